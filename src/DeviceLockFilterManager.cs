@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class DeviceLockFilterManager : SubComponent
+{
+	public DeviceLockFilter hairSway;
+}

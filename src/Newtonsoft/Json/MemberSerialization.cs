@@ -1,0 +1,11 @@
+namespace Newtonsoft.Json
+{
+    /// <summary>
+    /// OptOut is 0 and is therefore the default mode.
+    /// </summary>
+    public enum MemberSerialization
+    {
+        OptOut,
+        OptIn
+    }
+}

@@ -1,0 +1,156 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Turns Unity touch phases into pooled STTouch objects and submits every touch that changed this
+/// frame to SimplyTouch.
+/// </summary>
+public class STTouchProxy : SimplyTouch.TouchProxy {
+	Stack<STTouch> touchPool;
+	List<STTouch> touchList;
+	SimplyTouch st;
+
+	public STTouchProxy() {
+		st = SingleBehaviour<SimplyTouch>.Instance;
+		touchPool = new Stack<STTouch>();
+		touchList = new List<STTouch>();
+
+		// At most 100 fingers can be tracked at once; further presses are dropped while the pool
+		// is empty.
+		for (int i = 0; i < 100; ++i)
+			touchPool.Push(new STTouch());
+	}
+
+	public bool Update() {
+		bool status = false;
+		int actualTouchCount = 0;
+
+		List<STTouch> releaseTouches = null;
+
+		// Touches are numbered by fingerId, so a Moved or Ended touch with no earlier Began is
+		// skipped.
+		foreach (Touch touch in Input.touches) {
+			actualTouchCount++;
+
+			STTouch released = null;
+			switch (touch.phase) {
+			//Press
+			case TouchPhase.Began:
+				//be sure we don't have too many touches
+				if (touchPool.Count == 0)
+					continue;
+
+				//get and setup touch
+				released = touchPool.Pop();
+
+				if (null == released)
+					continue;
+
+				touchList.Add(released);
+
+				// Every field is reset here because pooled objects keep the values of their
+				// previous press.
+				released.Index = touch.fingerId;
+				released.State = STTouchState.Press;
+				released.UserData = null;
+				released.FramesDown = 0;
+				released.Used = false;
+				released.StartPosition = touch.position;
+				released.PrevPosition = released.StartPosition;
+				released.StartTime = Time.time;
+				
+				st.SubmitTouch(released);
+
+				status = true;
+				break;
+				
+			//MOVE and HOLD
+			case TouchPhase.Moved:
+			case TouchPhase.Stationary:
+				released = GetTouchById(touch.fingerId);
+
+				//can't find it? might be an error
+				if (null == released)
+					continue;
+				
+				//submit data
+				released.State = STTouchState.Hold;
+				released.FramesDown += 1;
+				// Position still holds last frame's value at this point, because it is overwritten
+				// only after the switch.
+				released.PrevPosition = released.Position;
+				
+				st.SubmitTouch(released);
+				
+				status = true;
+				break;
+
+			//RELEASE
+			case TouchPhase.Ended:
+			case TouchPhase.Canceled:
+				released = GetTouchById(touch.fingerId);
+
+				if (null == released)
+					continue;
+				
+				//submit data
+				released.State = STTouchState.Release;
+				
+				st.SubmitTouch(released);
+				
+				//remove from active touches
+				touchList.Remove(released);
+				
+				//be sure the release process is finished
+				if (null == releaseTouches)
+					releaseTouches = new List<STTouch>();
+				
+				// Released touches go back to the pool only after the loop, so a finger pressed in
+				// the same frame cannot reuse a touch while its release is still being handled.
+				releaseTouches.Add(released);
+				
+				status = true;
+				break;
+			}
+
+			//who knows whats changed
+			if (null == released)
+				continue;
+			
+			// A touch that reports no phase change still counts as a change when its position
+			// moved.
+			if (released.Position != touch.position)
+				status = true;
+			
+			released.Position = touch.position;
+		}
+		
+		//clear released touches
+		if (null != releaseTouches) {
+			foreach (STTouch touch in releaseTouches)
+				touchPool.Push(touch);
+		}
+		
+		// True when any touch was submitted or moved; SimplyTouch calls listeners only then.
+		return status;
+	}
+
+	STTouch GetTouchById(int index) {
+		foreach (STTouch touch in touchList) {
+			if (touch.Index == index)
+				return touch;
+		}
+		return null;
+	}
+	
+	public void ReleaseAllTouches() {
+		// Touches go back to the pool marked Release but are not submitted, so listeners get no
+		// release event from this call.
+		foreach(STTouch st in touchList) {
+			st.State = STTouchState.Release;
+			touchPool.Push(st);
+		}
+		
+		touchList.Clear();
+	}
+};
