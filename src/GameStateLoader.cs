@@ -8,7 +8,7 @@ public class GameStateLoader : MasterBehaviour {
 	[Header("Time of day")]
 	public int hour = -1;
 	public int day = -1;
-	public Interval3D.ProbabilityTemporalModifier.CustomDate.MonthEnum month;
+	public ProbabilityTemporalModifier.CustomDate.MonthEnum month;
 	
 	/// <summary>
 	/// Runs in Awake, so Game must already exist then.

@@ -285,7 +285,7 @@ public class Hair : MonoBehaviour
 		if (_hairTypeData == null) {
 			hairType = HairTypeEnum.Straight;
 		}
-		locationType = (isMustache || isBeard) ? HairLocationType.Face : HairLocationType.Head;
+		locationType = (isMustache || isBeard) ? HairLocationType.FacialHair : HairLocationType.HeadHair;
 	}
 
 	public void InitialCalculations ()

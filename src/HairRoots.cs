@@ -121,14 +121,14 @@ public class HairRoots : MasterBehaviour
   private Quaternion RootRotationOnSpline(int index)
   {
     var quaternion = Quaternion.Euler(rootModifier.eulerRotationOffset);
-    if (rootModifier.rotationModifierType == RootModifierType.RotatedTowardVelocity)
+    if (rootModifier.rotationModifierType == RootModifierType.SplineVelocity)
       return Quaternion.LookRotation(spline.GetVelocity(IndexToTime(index)), rootModifier.rootUp) * quaternion;
     return quaternion;
   }
 
   private float RootScatterOnSpline(int index)
   {
-    if (rootModifier.scatterModifierType == RootScatterType.Random)
+    if (rootModifier.scatterModifierType == RootScatterType.RandomSeed)
       return rootModifier.Random(rootModifier.scatterAmount.x, rootModifier.scatterAmount.y) * rootModifier.splineScatterMultiplier.Evaluate(IndexToTime(index));
     // Without random scatter, odd roots take scatterAmount.x and even roots take .y, alternating
     // sides.

@@ -1,5 +1,4 @@
 using System;
-using Interval;
 using UnityEngine;
 
 public class HairTypeManager : MonoBehaviour

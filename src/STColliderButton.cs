@@ -51,7 +51,7 @@ public class STColliderButton : MonoBehaviour
 		if (SimplyTouch.Instance == null)
 			return;
 		
-		SimplyTouch.Instance.RemoveTouchDelegate(OnPriorityTouch);
+		SimplyTouch.Instance.RemoveTouchDelegate(OnTouch);
 	}
 	
 	void OnPriorityTouch(List<STTouch> touches)

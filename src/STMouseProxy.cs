@@ -22,7 +22,10 @@ public class STMouseProxy : SimplyTouch.TouchProxy
 	
 	public bool Update()
 	{
-		return false;
+		Vector2 pos = Input.mousePosition;
+		bool changed = processTouch(ref mouseTouch1, Input.GetMouseButton(0), pos);
+		changed |= processTouch(ref mouseTouch2, Input.GetMouseButton(1), pos);
+		return processTouch(ref mouseTouch3, Input.GetMouseButton(2), pos) || changed;
 	}
 	
 	/// <summary>

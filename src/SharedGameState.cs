@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public enum ActiveTool {
-	kComb,
-	kScissors,
-	kWaterContainer,
-	kNone
-}
-
 public class SharedGameState
 {
 	public static int previousLoadedLevel = -1;

@@ -128,6 +128,11 @@ public partial class SimplyTouch : SingleBehaviour<SimplyTouch> {
 		
 		return false;
 	}
+
+	// Index of the entry holding this delegate, or -1.
+	int GetIndexOfTouchDelegate(OnTouchDelegate dg) {
+		return touchDelegates.FindIndex(entry => entry.Delegate == dg);
+	}
 	
 	public void SubmitTouch(STTouch touch) {
 		activeTouch.Add(touch);

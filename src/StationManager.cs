@@ -151,7 +151,7 @@ public class StationManager : SubComponent
                 for (var i = 0; i < touches.Count; i++)
                 {
                     var touch = touches[i];
-                    if (!touch.Used && touch.State == STTouchState.Began)
+                    if (!touch.Used && touch.State == STTouchState.Press)
                     {
                         var ray = touch.ToRay();
                         var canDecreaseTouchDetection = false;

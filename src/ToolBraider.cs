@@ -213,7 +213,7 @@ public class ToolBraider : ToolCurlStraightenFrizz {
         }
 
         if (_braidSoundTimer > 0f) {
-            if (activeBraidType.braidSizeType == BraidSizeType.small) {
+            if (activeBraidType.braidSizeType == BraidSizeType.Small) {
                 _braidSmallLoopSource = AudioManager.PlayLoop(braidSmallLoopSound, _braidSmallLoopSource, AudioManager.GetPan(_touchPosX));
             } else {
                 _braidBigLoopSource   = AudioManager.PlayLoop(braidBigLoopSound, _braidBigLoopSource, AudioManager.GetPan(_touchPosX));

@@ -251,9 +251,9 @@ public class ToolGUIColorPicker : ToolGUI
 							if(colorRow == 0)
 								volume = volume * 0.9f;
 	
-							AudioManager.PlayEffect(colorRow == 0 ? colorPickerNoteSoundC1 : colorPickerNoteSoundC2, pan:AudioManager.GetPan(_touch.Position.x), volumeMultiplier:volume, pitchMultiplier:noteC1PitchMultiplier);
+							AudioManager.PlayEffect(colorRow == 0 ? colorPickerNoteSoundC1 : colorPickerNoteSoundC2, pan:AudioManager.GetPan(_touch.Position.x), volume:volume, pitch:noteC1PitchMultiplier);
 							if(playSecondNote)
-								AudioManager.PlayEffect(colorPickerNoteSoundC2, pan:AudioManager.GetPan(_touch.Position.x), volumeMultiplier:volume, pitchMultiplier:AudioManager.GetMusicalPitch(colorColumn - 1));
+								AudioManager.PlayEffect(colorPickerNoteSoundC2, pan:AudioManager.GetPan(_touch.Position.x), volume:volume, pitch:AudioManager.GetMusicalPitch(colorColumn - 1));
 						}
 	
 						if(playSecondNote && _touch.State == STTouchState.Hold && animateStep > 1)

@@ -46,7 +46,7 @@ public class ToolGUIColouring : ToolGUI
 			if(Time.time > _lastTimePlayedUnselectSound + 0.4f)
 			{
 				// Big cans pan right and other sizes pan left.
-				AudioManager.PlayEffect(canUnselectSound, pan:paintSize == PaintSizeType.BIG ? 0.4f : -0.4f);
+				AudioManager.PlayEffect(canUnselectSound, pan:paintSize == PaintSizeType.Big ? 0.4f : -0.4f);
 				_lastTimePlayedUnselectSound = Time.time;
 			}
 
