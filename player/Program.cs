@@ -1,0 +1,122 @@
+// The player: does the engine's part for the game. It registers a builder for each scene, loads
+// level 0, runs frames, and feeds the touches and keys it reads, one command a line, from a file
+// named on its command line or from stdin:
+//   frames N | tap X Y | drag X1 Y1 X2 Y2 [frames] | key NAME | pause | resume | quit
+// After each command it prints one line of what the screen shows.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public static class Program
+{
+	const float FrameTime = 1f / 60f;
+
+	public static int Main(string[] args)
+	{
+		TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
+		Host.Reset();
+		Scenes.RegisterAll();
+		Host.LoadFirstLevel();
+		// The intro runs by itself: frames until it hands over to the next level (30 s at most).
+		for (int i = 0; i < 30 * 60 && Application.loadedLevel == 0 && !Host.QuitRequested; i++)
+			Host.RunFrame(FrameTime);
+		Console.WriteLine(Summary());
+
+		string line;
+		while (!Host.QuitRequested && (line = input.ReadLine()) != null) {
+			string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0 || words[0].StartsWith("#"))
+				continue;
+			if (!Run(words))
+				break;
+			Console.WriteLine(Summary());
+		}
+		return 0;
+	}
+
+	static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
+
+	// Runs one command; false ends the loop.
+	static bool Run(string[] words)
+	{
+		switch (words[0]) {
+		case "frames":
+			Host.RunFrames(int.Parse(words[1]), FrameTime);
+			break;
+		case "tap":
+			Drag(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[1]), Number(words[2])), 1);
+			break;
+		case "drag":
+			Drag(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4])),
+				words.Length > 5 ? int.Parse(words[5]) : 10);
+			break;
+		case "key":
+			KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
+			Host.SetKey(key, true);
+			Host.RunFrame(FrameTime);
+			Host.SetKey(key, false);
+			Host.RunFrame(FrameTime);
+			break;
+		case "pause":
+			Host.Pause(true);
+			Host.RunFrame(FrameTime);
+			break;
+		case "resume":
+			Host.Pause(false);
+			Host.RunFrame(FrameTime);
+			break;
+		case "quit":
+			return false;
+		default:
+			Console.WriteLine("unknown command: " + string.Join(" ", words));
+			break;
+		}
+		return true;
+	}
+
+	// One finger: down at from, moved to to over the given frames, lifted there.
+	static void Drag(Vector2 from, Vector2 to, int frames)
+	{
+		Host.SetTouches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
+		Host.RunFrame(FrameTime);
+		Vector2 previous = from;
+		for (int i = 1; i <= frames; i++) {
+			Vector2 position = Vector2.Lerp(from, to, (float)i / frames);
+			Host.SetTouches(new Touch { fingerId = 0, position = position, deltaPosition = position - previous, phase = TouchPhase.Moved });
+			Host.RunFrame(FrameTime);
+			previous = position;
+		}
+		Host.SetTouches(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended });
+		Host.RunFrame(FrameTime);
+		Host.SetTouches();
+		Host.RunFrame(FrameTime);
+	}
+
+	// What the screen shows: the level, and in the salon the station, the tool and the hair.
+	public static string Summary()
+	{
+		string text = "level " + Application.loadedLevel;
+		Game game = RootBehaviour<Game>.Instance;
+		if (game == null || game.stationManager == null)
+			return text;
+		Station station = game.stationManager.station;
+		Tool tool = game.toolManager.selectedTool;
+		text += " | station " + (station != null ? station.type.ToString() : "none") + " | tool " + (tool != null ? tool.type.ToString() : "none");
+		Character character = game.characterManager.characterInstance;
+		if (character == null || character.characterHairs.hairs == null)
+			return text;
+		Hair[] hairs = character.characterHairs.hairs.Where(hair => hair != null).ToArray();
+		if (hairs.Length == 0)
+			return text + " | hair 0 strands";
+		return text + string.Format(CultureInfo.InvariantCulture, " | hair {0} strands, length {1:0.00}, shaved {2}, wet {3:0.00}, colour {4}",
+			hairs.Length, hairs.Sum(hair => hair.length), hairs.Count(hair => hair.isShaved), hairs.Average(hair => hair.wetFactor),
+			Hex(hairs[0].hairColor != null ? hairs[0].hairColor.rootColor : default(Color32)));
+	}
+
+	static string Hex(Color32 c)
+	{
+		return string.Format("#{0:X2}{1:X2}{2:X2}", c.r, c.g, c.b);
+	}
+}
