@@ -18,7 +18,7 @@ public class IntroManager : SingleBehaviour<IntroManager>
 	void Start()
 	{
 		Debug.Log ("IntroManager:" + Application.loadedLevel);
-		Application.LoadLevel (Application.loadedLevel + 1);
+		loadingOperation = Application.LoadLevelAsync (Application.loadedLevel + 1);
 		Application.logMessageReceived += this.SendDetailsToCrashLytics;
 		Application.targetFrameRate = 60;
 		if (loadingAnimation != null)
@@ -84,7 +84,7 @@ public class IntroManager : SingleBehaviour<IntroManager>
 	}
 	
 	/// <summary>
-	/// loadingOperation must be set before this runs, or it throws.
+	/// loadingOperation is the level load that Start began.
 	/// </summary>
 	public void FinishLoadingScene ()
 	{

@@ -69,7 +69,7 @@ public class LockController : MonoBehaviour
         }
         // Maps a lock digit to the collider name of its picture slot. For example, "2" becomes
         // "Pos2-col".
-        if ("1".Equals(msg)) msg = "Pos1-col ";
+        if ("1".Equals(msg)) msg = "Pos1-col";
         if ("2".Equals(msg)) msg = "Pos2-col";
         if ("3".Equals(msg)) msg = "Pos3-col";
 

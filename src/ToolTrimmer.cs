@@ -156,7 +156,7 @@ public class ToolTrimmer : Tool
 			sideOutDir += hair.trans.localToWorldMatrix.MultiplyVector(Vector3.up) * dirSpeed;
 			sideOutDir.z = 0f;
 
-			hair.CutOffHairFromIndex(sideOutDir);
+			hair.CutOffHairFromIndex(sideOutDir, 0);
 			hair.length = 0.08f;
 			hair.customLineRenderer.width = hair.baseWidth;
 			hair.isShaved = true;

@@ -1,0 +1,486 @@
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.UI;
+
+// Level 1, the main menu: MainMenuManager with its parts, the start screen (logo, start button,
+// SDK corner) above the character select (four polaroid cards with a character each, the thrown
+// cards, the back and random buttons, the card locks), the two cameras and the debug tools.
+//
+// Screen layout at the default 1024x768: the start button at (512, 200), the polaroid area along
+// the bottom edge (y below 90) on the start screen; in character select the cards' centres at
+// x 200, 408, 616, 823 and y 384, the back button at (90, 690), the random button at (934, 77);
+// the debug menu button in the top right corner at (1000, 750).
+public static class MenuScene
+{
+	// The cards sit 5 in front of the main camera, 0.254 apart. A card's frame is scaled down to
+	// 0.125 so a character (2 units tall) fits on it: 1.6 x 2 in the frame, 0.2 x 0.25 in the world.
+	const float CardSpacing = 0.254f;
+	const float CardScale = 0.125f;
+	static readonly Vector3 CardSize = new Vector3(1.6f, 2f, 0.2f);
+	static readonly Vector2 PhotoSize = new Vector2(1.4f, 1.4f);
+
+	public static void Build()
+	{
+		// Awake runs once the build has returned, in the order the parts are made here: the device
+		// filters before MainMenuManager.Init makes SharedGameState, and the cards before the
+		// LockController looks them up.
+		Camera mainCamera = MainCamera();
+		Camera guiCamera = GuiCamera();
+		Filters();
+		SimplyTouch touch = new GameObject("SimplyTouch").AddComponent<SimplyTouch>();
+		touch.MainCamera = mainCamera;
+		new GameObject("SimplyAudio").AddComponent<SimplyAudio>();
+		ParameterTweaker tweaker = new GameObject("ParameterTweaker").AddComponent<ParameterTweaker>();
+		tweaker.skin = ScriptableObject.CreateInstance<GUISkin>();
+
+		GameObject rotationGroup = new GameObject("RotationGroup");
+		PolaroidPicture[] polaroids = new PolaroidPicture[4];
+		ThrownPolaroidPicture[] thrownPolaroids = new ThrownPolaroidPicture[4];
+		for (int i = 0; i < polaroids.Length; i++) {
+			polaroids[i] = Card(i, rotationGroup.transform);
+			thrownPolaroids[i] = ThrownCard(i, rotationGroup.transform);
+		}
+		Transform throwInOrigin = Child("CardsThrowInOrigin", rotationGroup.transform, new Vector3(0f, -0.8f, -0.3f)).transform;
+
+		MainMenuGUIManager gui = Gui(guiCamera.transform);
+		Locks(guiCamera.transform);
+		CameraMainMenuMovement cameraMovement = CameraMovement();
+		BuildLogo();
+
+		AudioMixer mixer = new AudioMixer();
+		mixer.name = "MainMenuMixer";
+		MainMenuAudioManager audio = new MainMenuAudioManager();
+		audio.mixer = mixer.AddGroup("Music");
+		audio.startScreenSnapshot = mixer.AddSnapshot("StartScreen");
+		audio.characterSelectSnapshot = mixer.AddSnapshot("CharacterSelect");
+		audio.startScreenSongSelector = MusicSelector();
+		audio.titleAppearSound = CharacterBuilder.Sound("TitleAppear", 1f);
+
+		GameObject managerObject = new GameObject("MainMenuManager");
+		MainMenuManager manager = managerObject.AddComponent<MainMenuManager>();
+		manager.rotationGroup = rotationGroup.transform;
+		manager.cameraManager = new CameraManager();
+		manager.cameraManager.mainCamera = mainCamera;
+		manager.cameraManager.guiCamera = guiCamera;
+		manager.aspectManager = new ScreenAspectManager();
+		manager.guiManager = gui;
+		manager.cameraMovement = cameraMovement;
+		manager.audioManager = audio;
+		manager.hairTexture = new Texture2D(4, 4);
+		manager.hairTexture.name = "HairTexture";
+		manager.hairTypeManager = HairTypes(managerObject.transform);
+		manager.curveManager = managerObject.AddComponent<AnimationCurveManager>();
+		// Disabled: its Update is the salon's, after Game has set it up; here it only answers the
+		// characters' accessories.
+		manager.accessoryManager = managerObject.AddComponent<AccessoryManager>();
+		manager.accessoryManager.enabled = false;
+		manager.accessoryManager.accessorySounds = new AccessorySounds[0];
+		manager.accessoryManager.attachingPriorities = new AccessoryTypeAttachingPriority[0];
+
+		MainMenuCharacterLoader loader = new MainMenuCharacterLoader();
+		loader.characterVariationsToLoad = new CharacterVariationsToLoad[] {
+			CharacterBuilder.MenuCharacter("Anton"), CharacterBuilder.MenuCharacter("Bella"), CharacterBuilder.MenuCharacter("Carl")
+		};
+		loader.polaroids = polaroids;
+		loader.thrownPolaroids = thrownPolaroids;
+		loader.cardsThrowInOrigin = throwInOrigin;
+		loader.cardsThrowInMoveCurve = Linear();
+		loader.cardsThrowInRotationCurve = Linear();
+		loader.cardsRampFadeCurve = Linear();
+		manager.characterLoader = loader;
+
+		FPSCounter fpsCounter = Child("FPSCounter", guiCamera.transform, GuiPosition(40f, 750f)).AddComponent<FPSCounter>();
+		fpsCounter.uiText = fpsCounter.gameObject.AddComponent<Text>();
+		GameObject debugButton = Child("DebugMenuEnableButton", guiCamera.transform, GuiPosition(1000f, 750f));
+		Box(debugButton, new Vector3(0.5f, 0.5f, 1f));
+		debugButton.AddComponent<DebugMenuEnableButton>();
+		BuildLogViewer(guiCamera.transform);
+		new GameObject("CharacterDebugLoader").AddComponent<CharacterDebugLoader>();
+	}
+
+	// The character select tip that MainMenuGUIManager loads from its asset bundle, kept under an
+	// inactive holder that outlives the level, as the bundle's file does.
+	public static void RegisterAssets()
+	{
+		GameObject holder = new GameObject("MenuAssets");
+		holder.SetActive(false);
+		Object.DontDestroyOnLoad(holder);
+		GameObject tip = Child("btntip", holder.transform, Vector3.zero);
+		GameObject canvas = Child("Canvas", tip.transform, Vector3.zero);
+		Child("Text", canvas.transform, Vector3.zero).AddComponent<Text>().text = "Tap a picture!";
+		AssetBundle bundle = new AssetBundle();
+		bundle.AddAsset("btntip", tip);
+		Host.RegisterAssetBundle(Application.dataPath + "!assets/btntip", bundle);
+	}
+
+	// Perspective, narrow: a 4:3 screen sees 2.5 units across at the ScreenAspectManager's depth
+	// of 10, its smallest device width, and 16:9 the widest.
+	static Camera MainCamera()
+	{
+		GameObject cameraObject = new GameObject("Main Camera");
+		cameraObject.tag = "MainCamera";
+		cameraObject.transform.position = new Vector3(0f, 0f, -5f);
+		Camera camera = cameraObject.AddComponent<Camera>();
+		camera.fieldOfView = 10.7f;
+		camera.nearClipPlane = 0.3f;
+		camera.farClipPlane = 20f;
+		cameraObject.AddComponent<AudioListener>();
+		return camera;
+	}
+
+	// Orthographic, 10 units high, far off the world's cards: the GUI is laid out in its space.
+	static Camera GuiCamera()
+	{
+		GameObject cameraObject = new GameObject("GUI Camera");
+		cameraObject.transform.position = new Vector3(0f, 100f, -10f);
+		Camera camera = cameraObject.AddComponent<Camera>();
+		camera.orthographic = true;
+		camera.orthographicSize = 5f;
+		camera.nearClipPlane = 0.3f;
+		camera.farClipPlane = 20f;
+		camera.depth = 1f;
+		camera.clearFlags = CameraClearFlags.Depth;
+		return camera;
+	}
+
+	// A point on the GUI plane (10 in front of the GUI camera) from a screen point at 1024x768.
+	static Vector3 GuiPosition(float x, float y)
+	{
+		return new Vector3((x - 512f) / 76.8f, (y - 384f) / 76.8f, 10f);
+	}
+
+	// Thresholds in MB of memory: under 1500 is low-end (hair material, antialiasing), under 1100
+	// loads the salon synchronously. Adreno 2xx and Tegra 3 GPUs are matched by name.
+	static HS3LockFilterManager Filters()
+	{
+		HS3LockFilterManager filters = new GameObject("HS3LockFilterManager").AddComponent<HS3LockFilterManager>();
+		filters.lowEndHairFilter = MemoryFilter("LowEndHairFilter", 1500);
+		filters.antialiasingFilter = MemoryFilter("AntialiasingFilter", 1500);
+		filters.loadLevelSynchronouslyFilter = MemoryFilter("LoadLevelSynchronouslyFilter", 1100);
+		filters.adrenoFilter = GraphicsFilter("AdrenoFilter", "adreno", 200, 299);
+		filters.tegraFilter = GraphicsFilter("TegraFilter", "tegra", 3, 3);
+		filters.hairMaterial = BlankMaterial("Hair");
+		filters.hairMaterialLowEnd = BlankMaterial("HairLowEnd");
+		filters.antialiasing = 4;
+		filters.antialiasingLowEnd = 0;
+		filters.sprayCanMaterial = BlankMaterial("SprayCan");
+		filters.sprayCanMaterialAdreno = BlankMaterial("SprayCanAdreno");
+		return filters;
+	}
+
+	// A filter judges the device when it is enabled, once the build has filled it in.
+	static DeviceLockFilter MemoryFilter(string name, int excludeDevicesOverRAM)
+	{
+		DeviceLockFilter filter = ScriptableObject.CreateInstance<DeviceLockFilter>();
+		filter.excludeDevicesOverRAM = excludeDevicesOverRAM;
+		filter.name = name;
+		return filter;
+	}
+
+	static DeviceLockFilterAndroidGraphicsDevice GraphicsFilter(string name, string graphicsDeviceName, int versionMin, int versionMax)
+	{
+		DeviceLockFilterAndroidGraphicsDevice filter = ScriptableObject.CreateInstance<DeviceLockFilterAndroidGraphicsDevice>();
+		filter.graphicsDeviceNameToMatch = graphicsDeviceName;
+		filter.deviceVersionRangeMin = versionMin;
+		filter.deviceVersionRangeMax = versionMax;
+		filter.name = name;
+		return filter;
+	}
+
+	// A card: PolaroidPicture on the part the aspect moves, its rotating frame with the photo's
+	// background behind the character, the tint overlay in front of it and the touch collider
+	// named Pos<i>-col.
+	static PolaroidPicture Card(int index, Transform parent)
+	{
+		float x = (index - 1.5f) * CardSpacing;
+		GameObject card = Child("Polaroid" + index, parent, new Vector3(x, 0f, 0f));
+		PolaroidPicture polaroid = card.AddComponent<PolaroidPicture>();
+		polaroid.aspectMoveTransform = card.transform;
+		polaroid.aspectPositions = new MinMaxTransformPosition();
+		polaroid.aspectPositions.min = Child("Polaroid" + index + "Min", parent, new Vector3(x, 0f, 0f)).transform;
+		polaroid.aspectPositions.max = Child("Polaroid" + index + "Max", parent, new Vector3(x * 1.11f, 0f, 0f)).transform;
+
+		GameObject frame = Child("Frame", card.transform, Vector3.zero);
+		frame.transform.localScale = Vector3.one * CardScale;
+		polaroid.parentTransform = frame.transform;
+		polaroid.frameRenderer = Quad(Child("FrameGraphics", frame.transform, new Vector3(0f, 0f, 0.6f)), CardSize);
+		GameObject background = Child("Background", frame.transform, new Vector3(0f, 0.15f, 0.5f));
+		polaroid.backgroundRenderer = Quad(background, PhotoSize);
+		polaroid.backgroundMeshFilter = background.GetComponent<MeshFilter>();
+		polaroid.tintOverlayRenderer = Quad(Child("TintOverlay", frame.transform, new Vector3(0f, 0.15f, -0.5f)), PhotoSize);
+		polaroid.touchCollider = Box(Child("Pos" + index + "-col", frame.transform, Vector3.zero), CardSize);
+		return polaroid;
+	}
+
+	// A card thrown in from below; it lands on the card of its index (the loader sends it).
+	static ThrownPolaroidPicture ThrownCard(int index, Transform parent)
+	{
+		GameObject card = Child("ThrownPolaroid" + index, parent, new Vector3(0f, -0.8f, 0f));
+		card.transform.localScale = Vector3.one * CardScale;
+		ThrownPolaroidPicture thrown = card.AddComponent<ThrownPolaroidPicture>();
+		thrown.parentTransform = card.transform;
+		thrown.frameRenderer = Quad(Child("FrameGraphics", card.transform, new Vector3(0f, 0f, -0.6f)), CardSize);
+		thrown.overlayRenderer = Quad(Child("Overlay", card.transform, new Vector3(0f, 0.15f, -0.7f)), PhotoSize);
+		GameObject shadow = Child("ThrownPolaroid" + index + "Shadow", parent, new Vector3(0f, -0.8f, 0.3f));
+		shadow.transform.localScale = Vector3.one * CardScale;
+		thrown.shadowRenderer = Quad(shadow, CardSize);
+		return thrown;
+	}
+
+	// From the start screen (raised, the cards' tops at the bottom edge) down to the cards.
+	static CameraMainMenuMovement CameraMovement()
+	{
+		GameObject movementObject = new GameObject("CameraMovement");
+		CameraMainMenuMovement movement = movementObject.AddComponent<CameraMainMenuMovement>();
+		movement.cameraFromTo = FromTo(movementObject.transform, "Camera", new Vector3(0f, 0.45f, -5f), new Vector3(0f, 0f, -5f));
+		movement.lookAtFromTo = FromTo(movementObject.transform, "LookAt", new Vector3(0f, 0.45f, 0f), Vector3.zero);
+		return movement;
+	}
+
+	static FromToPosition FromTo(Transform parent, string name, Vector3 startScreen, Vector3 characterSelect)
+	{
+		FromToPosition fromTo = new FromToPosition();
+		fromTo.from = Child(name + "StartScreen", parent, startScreen).transform;
+		fromTo.to = Child(name + "CharacterSelect", parent, characterSelect).transform;
+		fromTo.timeCurve = Linear();
+		return fromTo;
+	}
+
+	// The logo above the cards: "LightLogo" lights it up on a fresh launch and its event shows the
+	// start screen GUI 1.5 s in; "LightIdle" is what a return from the salon plays.
+	static void BuildLogo()
+	{
+		GameObject logoObject = new GameObject("Logo");
+		logoObject.transform.position = new Vector3(0f, 0.6f, 0.5f);
+		Renderer logoRenderer = Quad(logoObject, new Vector2(0.8f, 0.3f));
+		Animator animator = logoObject.AddComponent<Animator>();
+		AnimationClip lightLogo = Clip("LightLogo", 2f, WrapMode.Once);
+		AnimationEvent appearGui = new AnimationEvent();
+		appearGui.time = 1.5f;
+		appearGui.functionName = "AppearGUI";
+		lightLogo.AddEvent(appearGui);
+		animator.AddState("LightLogo", lightLogo);
+		animator.AddState("LightIdle", Clip("LightIdle", 1f, WrapMode.Loop));
+		Logo logo = logoObject.AddComponent<Logo>();
+		logo.animator = animator;
+		logo.activationMaterial = logoRenderer.sharedMaterial;
+		logo.depthOverlayRenderer = Quad(Child("DepthOverlay", logoObject.transform, new Vector3(0f, 0f, -0.1f)), new Vector2(2f, 2f));
+	}
+
+	static MainMenuGUIManager Gui(Transform guiCamera)
+	{
+		GameObject guiObject = Child("MainMenuGUI", guiCamera, Vector3.zero);
+		MainMenuGUIManager gui = guiObject.AddComponent<MainMenuGUIManager>();
+		gui.guiCamera = guiCamera.GetComponent<Camera>();
+		gui.startButton = Button<UiAnimationCurveButton>("StartButton", guiObject.transform, GuiPosition(512f, 200f), new Vector3(3f, 1.2f, 1f));
+		// Both buttons are authored 1.1 higher: MainMenuGUIManager.Setup moves them down.
+		gui.backButton = Button<UiAnimationCurveButton>("BackButton", guiObject.transform, GuiPosition(90f, 690f) + new Vector3(0f, 1.1f, 0f), new Vector3(1f, 1f, 1f));
+		gui.randomButton = Button<UiAnimationCurveRotationButton>("RandomButton", guiObject.transform, GuiPosition(934f, 77f) + new Vector3(0f, 1.1f, 0f), new Vector3(1f, 1f, 1f));
+		GameObject polaroidsButton = Child("PolaroidsButton", guiObject.transform, GuiPosition(512f, 45f));
+		gui.polaroidsButton = Box(polaroidsButton, new Vector3(13.4f, 1.2f, 1f));
+		// The tip the random button carries; AppearCharacterSelectGUI replaces it with the bundle's.
+		GameObject tip = Child("btntip", gui.randomButton.transform, Vector3.zero);
+		tip.SetActive(false);
+		gui.gameObject = tip;
+
+		GameObject overlayObject = Child("Overlay", guiObject.transform, new Vector3(0f, 0f, 1f));
+		Quad(overlayObject, new Vector2(14f, 10f)).sharedMaterial.color = Color.white;
+		gui.overlay = overlayObject.AddComponent<OverlayTransition>();
+
+		GameObject stencilObject = Child("StencilOverlay", guiObject.transform, Vector3.zero);
+		StencilOverlay stencil = stencilObject.AddComponent<StencilOverlay>();
+		stencil.objects = new Transform[] {
+			Quad(Child("StencilStar", stencilObject.transform, Vector3.zero), new Vector2(1f, 1f)).transform,
+			Quad(Child("StencilHeart", stencilObject.transform, Vector3.zero), new Vector2(1f, 1f)).transform
+		};
+		stencil.scaleCurve = Linear();
+		stencil.rotationCurve = Linear();
+		gui.stencilOverlay = stencil;
+		return gui;
+	}
+
+	// A button: its collider on the button object, its graphics in the first child.
+	static T Button<T>(string name, Transform parent, Vector3 localPosition, Vector3 size) where T : UiButton
+	{
+		GameObject buttonObject = Child(name, parent, localPosition);
+		GameObject graphics = Child("Graphics", buttonObject.transform, Vector3.zero);
+		Quad(graphics, new Vector2(size.x, size.y));
+		T button = buttonObject.AddComponent<T>();
+		button.ccCollider = Box(buttonObject, size);
+		UiAnimationCurveButton curveButton = button as UiAnimationCurveButton;
+		if (curveButton != null) {
+			curveButton.buttonTransform = graphics.transform;
+			curveButton.scaleInCurve = Linear();
+			curveButton.scaleOutCurve = Linear();
+			curveButton.appearCurve = Linear();
+			curveButton.removeCurve = Linear();
+			curveButton.removeByPressCurve = Linear();
+			curveButton.idlingCurve = new AnimationCurve();
+			curveButton.pressSound = CharacterBuilder.Sound(name + "Press", 0.3f);
+		}
+		UiAnimationCurveRotationButton rotationButton = button as UiAnimationCurveRotationButton;
+		if (rotationButton != null) {
+			rotationButton.buttonTransform = graphics.transform;
+			rotationButton.scaleInCurve = Linear();
+			rotationButton.scaleOutCurve = Linear();
+			rotationButton.rotationCurve = Linear();
+			rotationButton.appearCurve = Linear();
+			rotationButton.removeCurve = Linear();
+		}
+		return button;
+	}
+
+	// The unlock panel and a lock over each card but the first, lock<i> over card i; tapping a
+	// lock asks for a rewarded ad (LockController.YesBtnClick).
+	static void Locks(Transform guiCamera)
+	{
+		GameObject locksObject = Child("LockController", guiCamera, Vector3.zero);
+		LockController locks = locksObject.AddComponent<LockController>();
+		locks.AllUnlockPanel = Child("AllUnlockPanel", locksObject.transform, GuiPosition(512f, 384f));
+		locks.lockGameObject = new GameObject[3];
+		for (int i = 1; i <= 3; i++) {
+			GameObject lockObject = Child("lock" + i, locksObject.transform, GuiPosition(200f + 208f * i, 384f));
+			Quad(lockObject, new Vector2(0.6f, 0.6f));
+			int reward = i;
+			lockObject.AddComponent<Button>().onClick.AddListener(() => locks.YesBtnClick(reward));
+			locks.lockGameObject[i - 1] = lockObject;
+		}
+	}
+
+	// The menu song comes from the music list of the app's content type; the base game's list is
+	// there too.
+	static AppContentSelector MusicSelector()
+	{
+		GameObject selectorObject = new GameObject("StartScreenSongSelector");
+		AppContentSelector selector = selectorObject.AddComponent<AppContentSelector>();
+		selector.contents = new AppContent[] {
+			MusicList(selectorObject.transform, AppContentSelectorEnum.TELVELIX_HS3, "MenuSong"),
+			MusicList(selectorObject.transform, AppContentSelectorEnum.TELVELIX_HS3_UPDATE, "MenuSongUpdate")
+		};
+		return selector;
+	}
+
+	static MusicListContent MusicList(Transform parent, AppContentSelectorEnum contentType, string songName)
+	{
+		MusicListContent list = Child(songName + "List", parent, Vector3.zero).AddComponent<MusicListContent>();
+		list.contentType = contentType;
+		RadioMusic song = new RadioMusic();
+		song.clip = AudioClip.Create(songName, 44100 * 60, 2, 44100, false);
+		song.bpm = 115f;
+		list.music = new RadioMusic[] { song };
+		return list;
+	}
+
+	static HairTypeManager HairTypes(Transform parent)
+	{
+		HairTypeManager manager = parent.gameObject.AddComponent<HairTypeManager>();
+		System.Array values = System.Enum.GetValues(typeof(HairTypeEnum));
+		manager.hairTypes = new HairType[values.Length];
+		for (int i = 0; i < values.Length; i++) {
+			HairType hairType = Child("HairType" + values.GetValue(i), parent, Vector3.zero).AddComponent<HairType>();
+			hairType.hairType = (HairTypeEnum)values.GetValue(i);
+			hairType.hairFallOffCurve = Linear();
+			hairType.popInCurve = Linear();
+			hairType.popOutCurve = Linear();
+			manager.hairTypes[i] = hairType;
+		}
+		return manager;
+	}
+
+	// The console: an entry per log message under Content, opened by an error.
+	static void BuildLogViewer(Transform guiCamera)
+	{
+		GameObject canvas = UiChild("LogViewer", guiCamera);
+		LogViewer viewer = canvas.AddComponent<LogViewer>();
+		viewer.canvas = canvas;
+		viewer.toggleOpen = UiChild("ToggleOpen", canvas.transform).AddComponent<Toggle>();
+		viewer.contentGroup = UiChild("ContentGroup", canvas.transform);
+		viewer.contentGroup.SetActive(false);
+		viewer.Content = UiChild("Content", viewer.contentGroup.transform).GetComponent<RectTransform>();
+		viewer.Content.gameObject.AddComponent<ContentSizeFitter>();
+		viewer.StackTraceText = UiChild("StackTrace", viewer.contentGroup.transform).AddComponent<Text>();
+		viewer.Log = BlankSprite("Log");
+		viewer.Warning = BlankSprite("Warning");
+		viewer.Error = BlankSprite("Error");
+
+		// The entry prefab, kept under an inactive holder: its copies are live.
+		GameObject templates = UiChild("Templates", canvas.transform);
+		templates.SetActive(false);
+		GameObject entryObject = UiChild("LogEntry", templates.transform);
+		LogEntry entry = entryObject.AddComponent<LogEntry>();
+		entryObject.AddComponent<Outline>();
+		entry.background = entryObject.AddComponent<Image>();
+		entry.image = UiChild("Icon", entryObject.transform).AddComponent<Image>();
+		entry.text = UiChild("Text", entryObject.transform).AddComponent<Text>();
+		entry.errorColor = Color.red;
+		viewer.LogEntryPrefab = entryObject;
+	}
+
+	static GameObject Child(string name, Transform parent, Vector3 localPosition)
+	{
+		GameObject gameObject = new GameObject(name);
+		gameObject.transform.SetParent(parent, false);
+		gameObject.transform.localPosition = localPosition;
+		return gameObject;
+	}
+
+	static GameObject UiChild(string name, Transform parent)
+	{
+		GameObject gameObject = new GameObject(name, typeof(RectTransform));
+		if (parent != null) {
+			gameObject.transform.SetParent(parent, false);
+		}
+		return gameObject;
+	}
+
+	static BoxCollider Box(GameObject gameObject, Vector3 size)
+	{
+		BoxCollider box = gameObject.AddComponent<BoxCollider>();
+		box.size = size;
+		return box;
+	}
+
+	// A blank quad facing the cameras: vertices 0 and 3 along its bottom edge.
+	static MeshRenderer Quad(GameObject gameObject, Vector2 size)
+	{
+		Mesh mesh = new Mesh();
+		mesh.name = gameObject.name;
+		float x = size.x * 0.5f, y = size.y * 0.5f;
+		mesh.vertices = new Vector3[] { new Vector3(-x, -y, 0f), new Vector3(-x, y, 0f), new Vector3(x, y, 0f), new Vector3(x, -y, 0f) };
+		mesh.uv = new Vector2[] { new Vector2(0f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f), new Vector2(1f, 0f) };
+		mesh.triangles = new int[] { 0, 1, 2, 0, 2, 3 };
+		mesh.RecalculateBounds();
+		gameObject.AddComponent<MeshFilter>().sharedMesh = mesh;
+		MeshRenderer renderer = gameObject.AddComponent<MeshRenderer>();
+		renderer.sharedMaterial = BlankMaterial(gameObject.name);
+		return renderer;
+	}
+
+	static Material BlankMaterial(string name)
+	{
+		Material material = new Material(Shader.Find("Unlit/Transparent"));
+		material.name = name;
+		return material;
+	}
+
+	static Sprite BlankSprite(string name)
+	{
+		Sprite sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0f, 0f, 4f, 4f), new Vector2(0.5f, 0.5f));
+		sprite.name = name;
+		return sprite;
+	}
+
+	static AnimationClip Clip(string name, float length, WrapMode wrapMode)
+	{
+		AnimationClip clip = new AnimationClip();
+		clip.name = name;
+		clip.length = length;
+		clip.wrapMode = wrapMode;
+		return clip;
+	}
+
+	static AnimationCurve Linear()
+	{
+		return AnimationCurve.Linear(0f, 0f, 1f, 1f);
+	}
+}

@@ -1,0 +1,135 @@
+// Stand-in for the Unity engine (not Unity's code): renderers as state (materials, property blocks, bounds); nothing is drawn.
+using System;
+using UnityEngine.Rendering;
+
+namespace UnityEngine
+{
+	public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
+
+	public class Renderer : Component
+	{
+		bool m_Enabled = true;
+		Material[] m_Materials = new Material[0];
+		[NonSerialized] bool[] m_Instanced;
+		[NonSerialized] MaterialPropertyBlock m_Block;
+
+		public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+		public bool isVisible => m_Enabled && gameObject.activeInHierarchy;
+		public int sortingOrder;
+		public string sortingLayerName = "Default";
+		public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
+		public bool receiveShadows = true;
+		public ReflectionProbeUsage reflectionProbeUsage = ReflectionProbeUsage.BlendProbes;
+		public bool useLightProbes = true;
+
+		public Material sharedMaterial
+		{
+			get => m_Materials.Length > 0 ? m_Materials[0] : null;
+			set
+			{
+				var next = m_Materials.Length > 0 ? (Material[])m_Materials.Clone() : new Material[1];
+				next[0] = value;
+				m_Materials = next;
+				if (m_Instanced != null && m_Instanced.Length > 0) m_Instanced[0] = false;
+			}
+		}
+		public Material[] sharedMaterials
+		{
+			get => (Material[])m_Materials.Clone();
+			set { m_Materials = value != null ? (Material[])value.Clone() : new Material[0]; m_Instanced = null; }
+		}
+
+		// this renderer's own copies, made on first access
+		public Material material
+		{
+			get
+			{
+				if (m_Materials.Length == 0) return null;
+				Instance(0);
+				return m_Materials[0];
+			}
+			set => sharedMaterial = value;
+		}
+		public Material[] materials
+		{
+			get
+			{
+				for (int i = 0; i < m_Materials.Length; i++) Instance(i);
+				return (Material[])m_Materials.Clone();
+			}
+			set => sharedMaterials = value;
+		}
+		void Instance(int index)
+		{
+			if (m_Instanced == null || m_Instanced.Length != m_Materials.Length) m_Instanced = new bool[m_Materials.Length];
+			if (m_Instanced[index] || m_Materials[index] == null) return;
+			var next = (Material[])m_Materials.Clone();
+			next[index] = new Material(m_Materials[index]) { name = m_Materials[index].name + " (Instance)" };
+			m_Materials = next;
+			m_Instanced[index] = true;
+		}
+
+		public void SetPropertyBlock(MaterialPropertyBlock properties)
+		{
+			if (properties == null) { m_Block = null; return; }
+			m_Block ??= new MaterialPropertyBlock();
+			m_Block.props.CopyFrom(properties.props);
+		}
+		public void GetPropertyBlock(MaterialPropertyBlock dest)
+		{
+			if (m_Block != null) dest.props.CopyFrom(m_Block.props);
+			else dest.Clear();
+		}
+
+		// world-space box of the local mesh bounds, else a point at the transform
+		public Bounds bounds
+		{
+			get
+			{
+				Mesh mesh = LocalMesh;
+				if (mesh == null) return new Bounds(transform.position, Vector3.zero);
+				Bounds b = mesh.bounds;
+				Matrix4x4 m = transform.localToWorldMatrix;
+				var result = new Bounds(m.MultiplyPoint3x4(b.center), Vector3.zero);
+				Vector3 e = b.extents;
+				for (int i = 0; i < 8; i++)
+					result.Encapsulate(m.MultiplyPoint3x4(b.center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
+				return result;
+			}
+		}
+		internal virtual Mesh LocalMesh
+		{
+			get
+			{
+				var filter = GetComponent<MeshFilter>();
+				return filter != null ? filter.sharedMesh : null;
+			}
+		}
+	}
+
+	public class MeshRenderer : Renderer
+	{
+	}
+
+	public class SkinnedMeshRenderer : Renderer
+	{
+		public Mesh sharedMesh;
+		public Transform[] bones = new Transform[0];
+		public Transform rootBone;
+		public SkinQuality quality;
+		public bool updateWhenOffscreen;
+		internal override Mesh LocalMesh => sharedMesh;
+
+		// the mesh as it stands (no pose is applied here)
+		public void BakeMesh(Mesh mesh)
+		{
+			mesh.Clear();
+			if (sharedMesh == null) return;
+			mesh.vertices = sharedMesh.vertices;
+			mesh.normals = sharedMesh.normals;
+			mesh.uv = sharedMesh.uv;
+			mesh.colors32 = sharedMesh.colors32;
+			mesh.triangles = sharedMesh.triangles;
+		}
+	}
+}

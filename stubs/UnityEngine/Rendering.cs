@@ -1,0 +1,6 @@
+// Stand-in for the Unity engine (not Unity's code): UnityEngine.Rendering enums the game sets.
+namespace UnityEngine.Rendering
+{
+	public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
+	public enum ReflectionProbeUsage { Off = 0, BlendProbes = 1, BlendProbesAndSkybox = 2, Simple = 3 }
+}

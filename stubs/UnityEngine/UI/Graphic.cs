@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine (not Unity's code): the base of the UI's drawn elements (plain state; nothing is drawn).
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public abstract class Graphic : UIBehaviour
+	{
+		public Color color { get; set; } = Color.white;
+		public bool raycastTarget { get; set; } = true;
+		public Material material { get; set; }
+	}
+
+	public abstract class MaskableGraphic : Graphic
+	{
+	}
+}

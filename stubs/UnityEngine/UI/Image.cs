@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine (not Unity's code): a UI image (plain state; nothing is drawn).
+namespace UnityEngine.UI
+{
+	public class Image : MaskableGraphic
+	{
+		public enum Type { Simple, Sliced, Tiled, Filled }
+
+		public Sprite sprite { get; set; }
+		public Type type { get; set; }
+		public float fillAmount { get; set; } = 1f;
+	}
+}

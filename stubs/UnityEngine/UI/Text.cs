@@ -1,0 +1,11 @@
+// Stand-in for the Unity engine (not Unity's code): a UI label (its text is kept; nothing is drawn).
+namespace UnityEngine.UI
+{
+	public class Text : MaskableGraphic
+	{
+		public string text { get; set; } = "";
+		public Font font { get; set; }
+		public int fontSize { get; set; } = 14;
+		public TextAnchor alignment { get; set; }
+	}
+}

@@ -1,0 +1,325 @@
+using System.Linq;
+using MelreDor;
+using UnityEngine;
+using UnityEngine.Audio;
+using Xunit;
+
+// The main menu (issue 6; jobs 3-9, 38, 39, 42): the player's level 1, reached through the intro
+// and driven by touches and keys.
+public class MenuTests
+{
+	// A fresh launch: the intro, then the menu until its late set-up has run and touch is on. The
+	// game's statics start as in a new process.
+	static MainMenuManager FreshMenu(System.Action device = null)
+	{
+		Host.Reset();
+		if (device != null)
+			device();
+		SharedGameState.loadedLevel = 0;
+		LogViewer.isEnabled = false;
+		FPSCounter.active = true;
+		Scenes.RegisterAll();
+		MenuScene.RegisterAssets();
+		Host.LoadFirstLevel();
+		Host.RunFrames(6);
+		Assert.Equal(1, Application.loadedLevel);
+		return MainMenuManager.Instance;
+	}
+
+	// Until the logo's event (1.5 s into LightLogo) has shown the start button.
+	static MainMenuManager StartScreen()
+	{
+		MainMenuManager menu = FreshMenu();
+		Host.RunFrames(100);
+		return menu;
+	}
+
+	static MainMenuManager CharacterSelect()
+	{
+		MainMenuManager menu = StartScreen();
+		Tap(menu.guiManager.guiCamera, menu.guiManager.startButton.transform);
+		Host.RunFrames(65);
+		return menu;
+	}
+
+	// A finger down on the target as the camera shows it, and up again on the next frame.
+	static void Tap(Camera camera, Transform target)
+	{
+		Vector2 position = camera.WorldToScreenPoint(target.position);
+		Host.SetTouches(new Touch { fingerId = 0, position = position, phase = TouchPhase.Began });
+		Host.RunFrame();
+		Host.SetTouches(new Touch { fingerId = 0, position = position, phase = TouchPhase.Ended });
+		Host.RunFrame();
+		Host.SetTouches();
+		Host.RunFrame();
+	}
+
+	static void Press(KeyCode key)
+	{
+		Host.SetKey(key, true);
+		Host.RunFrame();
+		Host.SetKey(key, false);
+		Host.RunFrame();
+	}
+
+	static Character[] CardCharacters(MainMenuManager menu)
+	{
+		return menu.characterLoader.polaroids.Select(card => card.parentTransform.GetComponentInChildren<Character>()).ToArray();
+	}
+
+	static bool SdkCornerShown()
+	{
+		return Controller.Instance.Parents.transform.Find("Content").gameObject.activeSelf;
+	}
+
+	static void AssertNear(Vector3 expected, Vector3 actual)
+	{
+		Assert.True(Vector3.Distance(expected, actual) < 1e-4f, expected + " != " + actual);
+	}
+
+	[Fact]
+	public void OnAFreshLaunchTheLogosEventShowsTheStartButtonAndTheSdkCorner()
+	{
+		MainMenuManager menu = FreshMenu();
+		Assert.True(menu.IsInStartScreen());
+		AssertNear(menu.cameraMovement.cameraFromTo.from.position, menu.cameraManager.mainCamera.transform.position);
+		Assert.False(menu.guiManager.startButton.IsEnabled());
+		Assert.False(SdkCornerShown());
+		Assert.Equal(4, CardCharacters(menu).Count(character => character != null));
+
+		Host.RunFrames(90);
+		Assert.True(menu.guiManager.startButton.IsEnabled());
+		Assert.True(SdkCornerShown());
+	}
+
+	[Fact]
+	public void TappingStartMovesTheCameraToTheCardsInOneSecond()
+	{
+		MainMenuManager menu = StartScreen();
+		Tap(menu.guiManager.guiCamera, menu.guiManager.startButton.transform);
+		Assert.True(menu.IsInTransition());
+		Assert.False(SdkCornerShown());
+
+		Host.RunFrames(65);
+		Assert.False(menu.IsInTransition() || menu.IsInStartScreen());
+		AssertNear(menu.cameraMovement.cameraFromTo.to.position, menu.cameraManager.mainCamera.transform.position);
+		Assert.True(menu.guiManager.backButton.IsEnabled() && menu.guiManager.randomButton.ccCollider.enabled);
+		Assert.NotNull(GameObject.Find("btntip(Clone)/Canvas/Text"));
+	}
+
+	[Fact]
+	public void TheRandomButtonThrowsInANewSetOfCharacters()
+	{
+		MainMenuManager menu = CharacterSelect();
+		Character[] before = CardCharacters(menu);
+		Tap(menu.guiManager.guiCamera, menu.guiManager.randomButton.transform);
+		ThrownPolaroidPicture[] thrown = menu.characterLoader.thrownPolaroids;
+		Assert.True(thrown.All(card => card.IsMoving()));
+
+		// 0.5 s a card, each 0.1 s after the one before; then its photo develops for 1 s.
+		Host.RunFrames(55);
+		Assert.False(thrown.Any(card => card.IsMoving()));
+		Character[] after = CardCharacters(menu);
+		Assert.True(before.All(character => !character) && after.All(character => character));
+		Assert.False(menu.characterLoader.polaroids[3].AlphaIsZero());
+		Host.RunFrames(65);
+		Assert.True(menu.characterLoader.polaroids[3].AlphaIsZero());
+	}
+
+	[Fact]
+	public void BackAndEscapeReturnToTheStartScreenWhereEscapeQuits()
+	{
+		MainMenuManager menu = CharacterSelect();
+		Tap(menu.guiManager.guiCamera, menu.guiManager.backButton.transform);
+		Host.RunFrames(65);
+		Assert.True(menu.IsInStartScreen());
+		Assert.True(menu.guiManager.startButton.IsEnabled());
+
+		Tap(menu.guiManager.guiCamera, menu.guiManager.startButton.transform);
+		Host.RunFrames(65);
+		Press(KeyCode.Escape);
+		Host.RunFrames(65);
+		Assert.True(menu.IsInStartScreen());
+		Assert.False(Host.QuitRequested);
+
+		Press(KeyCode.Escape);
+		Assert.True(Host.QuitRequested);
+	}
+
+	[Fact]
+	public void TappingTheFirstCardFadesOutAndLoadsTheSalonWithItsCharacter()
+	{
+		MainMenuManager menu = CharacterSelect();
+		MainMenuCharacterLoader loader = menu.characterLoader;
+		Character onCard = CardCharacters(menu)[0];
+		Tap(menu.cameraManager.mainCamera, loader.polaroids[0].touchCollider.transform);
+		Assert.Same(onCard, loader.selectedCharacter);
+		Host.RunFrames(20);
+		Assert.True(menu.guiManager.overlay.IsFading());
+
+		Host.RunFrames(90);
+		Assert.Equal(2, Application.loadedLevel);
+		Assert.Equal(onCard.name, CharacterManager.characterToLoadPrefab.name + "(Clone)");
+		CharacterVariation variation = CharacterManager.characterVariationToLoad;
+		Assert.Same(onCard.hairVariation, variation.hairVariation);
+		Assert.Same(onCard.animationVariation, variation.animationVariation);
+		Assert.Same(onCard.voiceVariation, variation.voiceVariation);
+		Assert.Contains(Controller.Instance.Analytics.Events, e => e.Name == "Character Selected"
+			&& (string)e.Properties["Hair Name"] == variation.hairVariation.name);
+	}
+
+	[Fact]
+	public void ALockedCardOpensOnlyWithTheRewardOfItsAd()
+	{
+		MainMenuManager menu = CharacterSelect();
+		PolaroidPicture second = menu.characterLoader.polaroids[1];
+		Tap(menu.cameraManager.mainCamera, second.touchCollider.transform);
+		Assert.False(menu.IsInTransition());
+
+		// The ad's Java call does nothing here, so no reward comes back.
+		LockController._ins.YesBtnClick(1);
+		Host.RunFrames(5);
+		Assert.False(second.touchCollider.enabled);
+		Assert.NotNull(GameObject.Find("lock1"));
+
+		LockController._ins.SuccessAeward("1");
+		Assert.True(second.touchCollider.enabled);
+		Assert.Null(GameObject.Find("lock1"));
+		Assert.False(menu.characterLoader.polaroids[2].touchCollider.enabled);
+		Tap(menu.cameraManager.mainCamera, second.touchCollider.transform);
+		Assert.True(menu.IsInTransition());
+		Assert.Same(CardCharacters(menu)[1], menu.characterLoader.selectedCharacter);
+	}
+
+	[Fact]
+	public void TheMenuSongStartsAndTheSnapshotFollowsTheScreen()
+	{
+		MainMenuManager menu = StartScreen();
+		AudioMixer mixer = menu.audioManager.startScreenSnapshot.audioMixer;
+		AudioSource song = GameObject.Find("MusicSource").GetComponent<AudioSource>();
+		Assert.True(song.isPlaying);
+		Assert.Same(menu.audioManager.startScreenSnapshot, mixer.currentSnapshot);
+
+		// Half a second into the camera move.
+		Tap(menu.guiManager.guiCamera, menu.guiManager.startButton.transform);
+		Host.RunFrames(25);
+		Assert.Same(menu.audioManager.startScreenSnapshot, mixer.currentSnapshot);
+		Host.RunFrames(10);
+		Assert.Same(menu.audioManager.characterSelectSnapshot, mixer.currentSnapshot);
+	}
+
+	[Fact]
+	public void ComingBackFromTheSalonLandsOnTheCardsWithTheSongFadingIn()
+	{
+		FreshMenu();
+		// What the salon's Game sets before it loads the menu again.
+		SharedGameState.loadedLevel = 2;
+		Application.LoadLevel(1);
+		Host.RunFrames(6);
+		MainMenuManager menu = MainMenuManager.Instance;
+		Assert.False(menu.IsInStartScreen());
+		AssertNear(menu.cameraMovement.cameraFromTo.to.position, menu.cameraManager.mainCamera.transform.position);
+		Assert.True(menu.guiManager.randomButton.ccCollider.enabled);
+		Assert.Same(menu.audioManager.characterSelectSnapshot, menu.audioManager.characterSelectSnapshot.audioMixer.currentSnapshot);
+		AudioSource song = GameObject.Find("MusicSource").GetComponent<AudioSource>();
+		Assert.True(song.isPlaying && song.volume > 0f && song.volume < 0.9f);
+
+		// The logo idles: no start button.
+		Host.RunFrames(120);
+		Assert.False(menu.guiManager.startButton.IsEnabled());
+	}
+
+	[Fact]
+	public void TheDebugButtonShowsTheFpsCounterAndAnErrorOpensTheLogViewer()
+	{
+		MainMenuManager menu = StartScreen();
+		Transform gui = menu.guiManager.guiCamera.transform;
+		GameObject fps = gui.Find("FPSCounter").gameObject;
+		Transform debugButton = gui.Find("DebugMenuEnableButton");
+		Assert.False(fps.activeSelf);
+
+		Tap(menu.guiManager.guiCamera, debugButton);
+		Host.RunFrames(35);
+		Assert.True(fps.activeSelf && ParameterTweaker.enabled);
+		Assert.Equal("60", fps.GetComponent<UnityEngine.UI.Text>().text);
+		Tap(menu.guiManager.guiCamera, debugButton);
+		Assert.False(fps.activeSelf || ParameterTweaker.enabled);
+
+		LogViewer viewer = gui.Find("LogViewer").GetComponent<LogViewer>();
+		Debug.LogError("boom");
+		Host.RunFrame();
+		Assert.True(viewer.contentGroup.activeSelf && LogViewer.isEnabled);
+		Assert.Equal("boom", viewer.Content.GetChild(viewer.Content.childCount - 1).GetComponent<LogEntry>().text.text);
+		viewer.contentGroup.SetActive(false);
+		Host.RunFrame();
+		Assert.False(LogViewer.isEnabled);
+	}
+
+	[Fact]
+	public void TheDebugOverlayLoadsTheCharacterChosenInIt()
+	{
+		MainMenuManager menu = StartScreen();
+		Press(KeyCode.D);
+		Assert.True(ParameterTweaker.Instance.showing);
+		Assert.False(SimplyTouch.Instance.IsRunning);
+
+		// Clicks on the overlay: the second character, then Load.
+		ParameterTweaker.Instance.ClearParameters();
+		ParameterTweaker.Instance.PaintParamter("Character", "", 1, 3);
+		Host.RunFrame();
+		ParameterTweaker.Instance.ClearParameters();
+		ParameterTweaker.Instance.PaintParameter("Load", true);
+		Host.RunFrame();
+		CharacterVariations second = menu.characterLoader.characterVariationsToLoad[1].characterVariations;
+		Assert.True(menu.IsInTransition());
+		Assert.Same(menu.characterLoader.characterVariationsToLoad[1].characterPrefab, CharacterManager.characterToLoadPrefab);
+		Assert.Same(second.hairVariations[0], CharacterManager.characterVariationToLoad.hairVariation);
+		Assert.Same(second.voiceVariations.voiceSets[0].voices[0], CharacterManager.characterVariationToLoad.voiceVariation);
+	}
+
+	[Fact]
+	public void ALowEndAdrenoDeviceGetsTheLowEndSettingsAndLoadsSynchronously()
+	{
+		FreshMenu(() => Host.SetDevice(DeviceType.Handheld, "Nexus One", "Adreno (TM) 205", 1024));
+		HS3LockFilterManager filters = HS3LockFilterManager.Instance;
+		Assert.True(filters.loadLevelSynchronously && filters.hasAdrenoProblems && !filters.hasTegraProblems);
+		Assert.Same(filters.hairMaterialLowEnd, filters.finalHairMaterial);
+		Assert.Same(filters.sprayCanMaterialAdreno, filters.finalSprayCanMaterial);
+		Assert.Equal(filters.alphaCutOffInCharacterSelectLowEnd, filters.finalAlphaCutOffInCharacterSelect);
+		SharedGameState.Instance.setQualitySettings();
+		Assert.Equal(filters.antialiasingLowEnd, QualitySettings.antiAliasing);
+	}
+
+	[Fact]
+	public void OnATegraDeviceTheCharactersAreFlatUntilTheCameraReachesThem()
+	{
+		MainMenuManager menu = FreshMenu(() => Host.SetDevice(DeviceType.Handheld, "Nexus 7", "NVIDIA Tegra 3", 4096));
+		HS3LockFilterManager filters = HS3LockFilterManager.Instance;
+		Assert.True(filters.hasTegraProblems && !filters.hasAdrenoProblems && !filters.loadLevelSynchronously);
+		Assert.Same(filters.hairMaterial, filters.finalHairMaterial);
+		Assert.Equal(filters.antialiasing, filters.finalAntialiasing);
+		Host.RunFrames(2);
+		Assert.Equal(0f, CardCharacters(menu)[0].transform.localScale.z);
+		Assert.Equal(20f, menu.cameraManager.mainCamera.farClipPlane);
+
+		Host.RunFrames(100);
+		Tap(menu.guiManager.guiCamera, menu.guiManager.startButton.transform);
+		Host.RunFrames(65);
+		Assert.Equal(1f, CardCharacters(menu)[0].transform.localScale.z);
+		Assert.Equal(5.5f, menu.cameraManager.mainCamera.farClipPlane);
+	}
+
+	[Theory]
+	[InlineData(1024, 768, 1f, 0f)]
+	[InlineData(1280, 720, 1.11f, 1f)]
+	public void TheScreensAspectSpreadsAndScalesTheCardsAndTheAppsMusicListIsPlayed(int width, int height, float multiplier, float normalized)
+	{
+		MainMenuManager menu = FreshMenu(() => Host.SetScreen(width, height));
+		Assert.Equal(multiplier, SharedGameState.deviceAspectMultiplier, 2);
+		Assert.Equal(normalized, SharedGameState.deviceAspectNormalized, 1);
+		PolaroidPicture last = menu.characterLoader.polaroids[3];
+		AssertNear(Vector3.Lerp(last.aspectPositions.min.position, last.aspectPositions.max.position, SharedGameState.deviceAspectNormalized), last.aspectMoveTransform.position);
+		Assert.Equal(SharedGameState.deviceAspectMultiplier, last.aspectMoveTransform.localScale.x, 4);
+		Assert.Equal("MenuSongUpdate", menu.audioManager.startScreenSong.name);
+	}
+}
