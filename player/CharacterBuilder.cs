@@ -70,6 +70,7 @@ public static class CharacterBuilder
 
 	static GameObject _holder;
 	static readonly Dictionary<string, Character> _prefabs = new Dictionary<string, Character>();
+	static readonly Dictionary<string, CharacterVariationsToLoad> _menuCharacters = new Dictionary<string, CharacterVariationsToLoad>();
 
 	/// <summary>
 	/// The character prefab of that name, built on first use (again after Host.Reset). It carries
@@ -90,11 +91,15 @@ public static class CharacterBuilder
 
 	/// <summary>
 	/// A menu card entry: the prefab with two hair variations (the second recoloured, in another
-	/// cloth), one animation variation and a voice for it.
+	/// cloth), one animation variation and a voice for it. Made once, as the prefab.
 	/// </summary>
 	public static CharacterVariationsToLoad MenuCharacter(string name)
 	{
 		Character prefab = Prefab(name);
+		CharacterVariationsToLoad entry;
+		if (_menuCharacters.TryGetValue(name, out entry)) {
+			return entry;
+		}
 		CharacterVariations variations = new CharacterVariations();
 		variations.hairVariations = new[] {
 			prefab.hairVariation,
@@ -116,9 +121,10 @@ public static class CharacterBuilder
 		variations.voiceVariations = new CharacterVoiceVariations();
 		variations.voiceVariations.voiceSets = new[] { voiceSet };
 
-		CharacterVariationsToLoad entry = new CharacterVariationsToLoad();
+		entry = new CharacterVariationsToLoad();
 		entry.characterPrefab = prefab;
 		entry.characterVariations = variations;
+		_menuCharacters[name] = entry;
 		return entry;
 	}
 
@@ -407,6 +413,7 @@ public static class CharacterBuilder
 		_holder.SetActive(false);
 		Object.DontDestroyOnLoad(_holder);
 		_prefabs.Clear();
+		_menuCharacters.Clear();
 		return false;
 	}
 }

@@ -182,8 +182,8 @@ public class CharacterHairs
 	/// <summary>
 	/// Settles the strands: while hairUpdates > 0, each call moves every strand that is still
 	/// growing or falling back one step on. A strand still falling keeps hairUpdates from running
-	/// out, so none is left halfway. May run on a worker thread: it reads only the strands' data and
-	/// their SafeTransforms.
+	/// out, so none is left halfway. May run on a worker thread: it touches no engine object, only
+	/// the strands' points, their SafeTransforms and their hair types' curves.
 	/// </summary>
 	public void HairUpdate ()
 	{

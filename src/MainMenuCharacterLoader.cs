@@ -140,7 +140,6 @@ public class MainMenuCharacterLoader : SubComponent
 		character.voiceVariation = variation.voiceVariation;
 		character.transform.SetParent (polaroids[cardIndex].parentTransform, false);
 		character.transform.localPosition = character.polaroidOffset;
-		character.gameObject.SetActive (true);
 
 		if (variation.hairVariation != null) {
 			polaroids[cardIndex].GenerateBackgroundMesh (variation.hairVariation.polaroidColorTop, variation.hairVariation.polaroidColorBottom);

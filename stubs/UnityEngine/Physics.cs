@@ -61,7 +61,7 @@ namespace UnityEngine
 		public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
 		// the project's layer names: Unity's built-in ones and the game's own
-		static readonly string[] Names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Accessory" };
+		static readonly string[] Names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Accessory", "ToolGUI" };
 
 		public static int NameToLayer(string layerName) => layerName == null ? -1 : Array.IndexOf(Names, layerName);
 		public static string LayerToName(int layer) => layer >= 0 && layer < Names.Length ? Names[layer] ?? "" : "";

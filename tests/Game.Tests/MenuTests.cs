@@ -8,11 +8,18 @@ using Xunit;
 // and driven by touches and keys.
 public class MenuTests
 {
+	// A fresh world is a fresh start of the app: a Quit in an earlier test leaves no quitting flag.
+	class AppStart : Controller
+	{
+		public static void ClearQuitting() { IsQuitting = false; }
+	}
+
 	// A fresh launch: the intro, then the menu until its late set-up has run and touch is on. The
 	// game's statics start as in a new process.
 	static MainMenuManager FreshMenu(System.Action device = null)
 	{
 		Host.Reset();
+		AppStart.ClearQuitting();
 		if (device != null)
 			device();
 		SharedGameState.loadedLevel = 0;
@@ -144,6 +151,7 @@ public class MenuTests
 
 		Press(KeyCode.Escape);
 		Assert.True(Host.QuitRequested);
+		AppStart.ClearQuitting();
 	}
 
 	[Fact]
