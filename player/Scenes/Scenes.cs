@@ -6,6 +6,7 @@ public static class Scenes
 	public static void RegisterAll()
 	{
 		IntroScene.RegisterAssets();
+		MenuScene.RegisterAssets();
 		Host.RegisterScene(0, IntroScene.Build);
 		Host.RegisterScene(1, MenuScene.Build);
 		Host.RegisterScene(2, SalonScene.Build);

@@ -16,6 +16,7 @@ namespace UnityEngine
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
 			hitInfo = default;
+			if (!enabled || !gameObject.activeInHierarchy) return false;
 			if (!RaycastShape(ray, out float distance, out Vector3 normal) || distance > maxDistance) return false;
 			hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = normal, distance = distance, collider = this };
 			return true;

@@ -26,7 +26,6 @@ public class MenuTests
 		LogViewer.isEnabled = false;
 		FPSCounter.active = true;
 		Scenes.RegisterAll();
-		MenuScene.RegisterAssets();
 		Host.LoadFirstLevel();
 		Host.RunFrames(6);
 		Assert.Equal(1, Application.loadedLevel);
