@@ -285,9 +285,16 @@ public class CharacterAnimationSystem
 			this._leanRight.normalizedTime = ((this._leanAmount <= 0f) ? 0f : Mathf.Clamp01(this._leanAmount));
 			this._leanLeft.weight = this._leanLeft.normalizedTime;
 			this._leanRight.weight = this._leanRight.normalizedTime;
-			// The offset is added to root every frame rather than set. This only holds steady if
-			// the animation rewrites root's position each frame before this runs.
+			// The offset is added to root's pose of this frame. A pose that no animation rewrote
+			// since the last frame still holds the last offset, which is taken off first, so the
+			// root does not drift.
+			if (this.root.localPosition == this._leanedRootPosition)
+			{
+				this.root.localPosition = this._unleanedRootPosition;
+			}
+			this._unleanedRootPosition = this.root.localPosition;
 			this.root.position += new Vector3(this._leanAmount * 0.4f, 0f);
+			this._leanedRootPosition = this.root.localPosition;
 		}
 		// During the entry only the entry sound runner advances. Touch tracking, idle breaks,
 		// expression endings and distortion are all skipped until the entry ends or a scene change
@@ -1101,6 +1108,10 @@ public class CharacterAnimationSystem
 	private float _leanAmount;
 
 	private float _leanTargetAmount;
+
+	private Vector3 _unleanedRootPosition;
+
+	private Vector3 _leanedRootPosition;
 
 	private float _lastTimeExpressionSmall;
 

@@ -144,8 +144,12 @@ public class HairTypeManager : MonoBehaviour
 			if (setHaircutOffInfo)
 			{
 				bool gotació = cutOffInfo.SetHairCutOffInfo(h, cutDirection, startIndex);
-				// On failure the entry stays marked not free and is not handed out.
-				if (gotació)
+				// On failure the entry is freed again, so a failed cut does not leak it from the pool.
+				if (!gotació)
+				{
+					cutOffInfo.isFree = true;
+				}
+				else
 				{
 					if (small)
 					{

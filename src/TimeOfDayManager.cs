@@ -225,9 +225,13 @@ public class ProbabilityTemporalModifier
 	public CustomDate startDate;
 	public CustomDate endDate;
 
+	/// <summary>
+	/// dateMonth counts from 1 (January) as DateTime does, MonthEnum from 0, so the enum is shifted
+	/// by one to compare.
+	/// </summary>
 	public bool ContainsDate(int dateMonth, int dateDay)
 	{
-		if ((int)startDate.month <= dateMonth && (int)endDate.month >= dateMonth && startDate.day <= dateDay && endDate.day >= dateDay) {
+		if ((int)startDate.month + 1 <= dateMonth && (int)endDate.month + 1 >= dateMonth && startDate.day <= dateDay && endDate.day >= dateDay) {
 			return true;
 		}
 		return false;

@@ -129,10 +129,10 @@ public abstract class Tool : MonoBehaviour
 	public void OnTouch(List<STTouch> touches, float deltaTime)
 	{
 		if (_touch == null) {
-			// The first new touch that nothing with a higher priority used.
+			// The first new touch that nothing with a higher priority used. It is left unmarked, so
+			// the radio (lowest priority) still hears a tap while a tool is selected.
 			STTouch touch = SimplyTouch.FilterTouch(touches, STTouchState.Press);
 			if (touch != null) {
-				touch.Used = true;
 				StartTouch(touch, deltaTime);
 			}
 		} else if (_touch.State == STTouchState.Release) {

@@ -30,6 +30,13 @@ public class ToolShower : Tool
 		this._headColliderWidth = this.character.headCollider.bounds.extents.x * 1.3f;
 	}
 
+	// The finger on the character holds the shower handle: it is grabbed from the touch's start to
+	// its end and follows the finger, set on the main thread before the frame's Action reads it.
+	public override void ActionStart(STTouch touch, float deltaTime)
+	{
+		this.showerHandleGrabbed = true;
+	}
+
 	public override void Action(Tool.ToolAction action)
 	{
 		if (!this.showerHandleGrabbed)
@@ -52,6 +59,7 @@ public class ToolShower : Tool
 
 	public override void ActionMainThread (Tool.ToolAction action)
 	{
+		this.showerHandlePosition = action.touchWorldPos;
 		if (this.showerHandleGrabbed)
 		{
 			bool nearHead = Mathf.Abs(this.showerHandlePosition.x - this.character.transform.position.x) <= this._headColliderWidth;
@@ -74,6 +82,7 @@ public class ToolShower : Tool
 
 	public override void ActionEnd (STTouch touch, float deltaTime)
 	{
+		this.showerHandleGrabbed = false;
 		if (this._hitingHead)
 		{
 			this._hitingHead = false;
