@@ -1,7 +1,8 @@
 // The player: does the engine's part for the game. It registers a builder for each scene, loads
 // level 0, runs frames, and feeds the touches and keys it reads, one command a line, from a file
 // named on its command line or from stdin:
-//   frames N | tap X Y | drag X1 Y1 X2 Y2 [frames] | key NAME | pause | resume | quit
+//   frames N | tap X Y | drag X1 Y1 X2 Y2 [frames] | pinch AX1 AY1 AX2 AY2 BX1 BY1 BX2 BY2 [frames]
+//   | key NAME | pause | resume | quit
 // After each command it prints one line of what the screen shows.
 using System;
 using System.Globalization;
@@ -46,11 +47,13 @@ public static class Program
 			Host.RunFrames(int.Parse(words[1]), FrameTime);
 			break;
 		case "tap":
-			Drag(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[1]), Number(words[2])), 1);
+			Drag(1, Point(words, 1), Point(words, 1));
 			break;
 		case "drag":
-			Drag(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4])),
-				words.Length > 5 ? int.Parse(words[5]) : 10);
+			Drag(words.Length > 5 ? int.Parse(words[5]) : 10, Point(words, 1), Point(words, 3));
+			break;
+		case "pinch":
+			Drag(words.Length > 9 ? int.Parse(words[9]) : 10, Point(words, 1), Point(words, 3), Point(words, 5), Point(words, 7));
 			break;
 		case "key":
 			KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
@@ -76,20 +79,23 @@ public static class Program
 		return true;
 	}
 
-	// One finger: down at from, moved to to over the given frames, lifted there.
-	static void Drag(Vector2 from, Vector2 to, int frames)
+	static Vector2 Point(string[] words, int at) => new Vector2(Number(words[at]), Number(words[at + 1]));
+
+	// Fingers down at their start points (from, to pairs), moved to their ends over the given
+	// frames, lifted there.
+	static void Drag(int frames, params Vector2[] path)
 	{
-		Host.SetTouches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
-		Host.RunFrame(FrameTime);
-		Vector2 previous = from;
-		for (int i = 1; i <= frames; i++) {
-			Vector2 position = Vector2.Lerp(from, to, (float)i / frames);
-			Host.SetTouches(new Touch { fingerId = 0, position = position, deltaPosition = position - previous, phase = TouchPhase.Moved });
+		int fingers = path.Length / 2;
+		Touch[] touches = new Touch[fingers];
+		for (int i = 0; i <= frames + 1; i++) {
+			for (int finger = 0; finger < fingers; finger++) {
+				Vector2 position = Vector2.Lerp(path[2 * finger], path[2 * finger + 1], Mathf.Clamp01((float)i / frames));
+				TouchPhase phase = i == 0 ? TouchPhase.Began : i > frames ? TouchPhase.Ended : TouchPhase.Moved;
+				touches[finger] = new Touch { fingerId = finger, position = position, deltaPosition = i == 0 ? Vector2.zero : position - touches[finger].position, phase = phase };
+			}
+			Host.SetTouches(touches);
 			Host.RunFrame(FrameTime);
-			previous = position;
 		}
-		Host.SetTouches(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended });
-		Host.RunFrame(FrameTime);
 		Host.SetTouches();
 		Host.RunFrame(FrameTime);
 	}
@@ -104,9 +110,15 @@ public static class Program
 		Station station = game.stationManager.station;
 		Tool tool = game.toolManager.selectedTool;
 		text += " | station " + (station != null ? station.type.ToString() : "none") + " | tool " + (tool != null ? tool.type.ToString() : "none");
+		if (game.photoGUI != null && game.photoGUI.presentingPhoto)
+			text += " | photo shown";
 		Character character = game.characterManager.characterInstance;
 		if (character == null || character.characterHairs.hairs == null)
 			return text;
+		if (character.characterAccessories.accessories != null)
+			text += " | accessories " + character.characterAccessories.accessoriesCount;
+		if (character.characterClothes != null && character.characterClothes.GetCloth() != null)
+			text += " | cloth " + character.characterClothes.GetCloth().clothType;
 		Hair[] hairs = character.characterHairs.hairs.Where(hair => hair != null).ToArray();
 		if (hairs.Length == 0)
 			return text + " | hair 0 strands";
