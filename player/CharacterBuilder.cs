@@ -134,10 +134,7 @@ public static class CharacterBuilder
 	/// </summary>
 	public static GameObject Build(string name, Transform parent = null)
 	{
-		GameObject root = new GameObject(name);
-		if (parent != null) {
-			root.transform.SetParent(parent, false);
-		}
+		GameObject root = Child(name, parent, Vector3.zero);
 		Character character = root.AddComponent<Character>();
 		character.polaroidOffset = new Vector3(0f, -1f, 0f);
 
@@ -201,17 +198,17 @@ public static class CharacterBuilder
 		foreach (var entry in Clips) {
 			CharacterAnimationEvent animationEvent = new CharacterAnimationEvent();
 			animationEvent.reactionType = entry.reaction;
-			animationEvent.animationClip = Clip(animation, entry.clip, entry.length, entry.loop);
+			animationEvent.animationClip = AddClip(animation, entry.clip, entry.length, entry.loop ? WrapMode.Loop : WrapMode.Once);
 			animationSystem.animationEvents.Add(animationEvent);
 		}
 		// The animation variations' idle.
-		Clip(animation, "idle_happy", 3f, true);
+		AddClip(animation, "idle_happy", 3f, WrapMode.Loop);
 		animationSystem.photoFaces = new CharacterPhotoFaces();
 		animationSystem.photoFaces.photoFaces = new CharacterPhotoFaces.PhotoFace[PhotoFaceCount];
 		for (int i = 0; i < PhotoFaceCount; i++) {
 			CharacterPhotoFaces.PhotoFace photoFace = new CharacterPhotoFaces.PhotoFace();
-			photoFace.transition = Clip(animation, "photo_face_" + (i + 1), 0.5f, false);
-			photoFace.idle = Clip(animation, "photo_face_" + (i + 1) + "_idle", 1.5f, true);
+			photoFace.transition = AddClip(animation, "photo_face_" + (i + 1), 0.5f, WrapMode.Once);
+			photoFace.idle = AddClip(animation, "photo_face_" + (i + 1) + "_idle", 1.5f, WrapMode.Loop);
 			animationSystem.photoFaces.photoFaces[i] = photoFace;
 		}
 		character.characterAnimation = animationSystem;
@@ -238,10 +235,7 @@ public static class CharacterBuilder
 	/// </summary>
 	public static SAEffect Sound(string name, float length)
 	{
-		SAEffect effect = ScriptableObject.CreateInstance<SAEffect>();
-		effect.name = name;
-		effect.Clips = new[] { AudioClip.Create(name, (int)(length * 44100), 1, 44100, false) };
-		return effect;
+		return SceneParts.Sound<SAEffect>(name, length);
 	}
 
 	// A voice: a line for each voiced reaction, one for each photo pose, and the entrance's
@@ -368,38 +362,12 @@ public static class CharacterBuilder
 		roots.GenerateHairRoots();
 	}
 
-	static AnimationClip Clip(Animation animation, string name, float length, bool loop)
-	{
-		AnimationClip clip = new AnimationClip();
-		clip.name = name;
-		clip.legacy = true;
-		clip.length = length;
-		clip.wrapMode = loop ? WrapMode.Loop : WrapMode.Once;
-		animation.AddClip(clip, name);
-		return clip;
-	}
-
 	static BodyCollider BodyPart(GameObject gameObject, Collider collider, BodyCollider.BodyColliderType type)
 	{
 		BodyCollider bodyCollider = gameObject.AddComponent<BodyCollider>();
 		bodyCollider.colliderType = type;
 		bodyCollider.collider = collider;
 		return bodyCollider;
-	}
-
-	static BoxCollider Box(GameObject gameObject, Vector3 size)
-	{
-		BoxCollider box = gameObject.AddComponent<BoxCollider>();
-		box.size = size;
-		return box;
-	}
-
-	static GameObject Child(string name, Transform parent, Vector3 localPosition)
-	{
-		GameObject gameObject = new GameObject(name);
-		gameObject.transform.SetParent(parent, false);
-		gameObject.transform.localPosition = localPosition;
-		return gameObject;
 	}
 
 	// True while the holder of this world is there; else makes a new one and forgets the old

@@ -122,9 +122,11 @@ public static class Program
 		Hair[] hairs = character.characterHairs.hairs.Where(hair => hair != null).ToArray();
 		if (hairs.Length == 0)
 			return text + " | hair 0 strands";
-		return text + string.Format(CultureInfo.InvariantCulture, " | hair {0} strands, length {1:0.00}, shaved {2}, wet {3:0.00}, colour {4}",
+		// The first strand's colour as drawn, halfway along it.
+		CustomLineRenderer line = hairs[0].customLineRenderer;
+		return text + string.Format(CultureInfo.InvariantCulture, " | hair {0} strands, length {1:0.00}, shaved {2}, wet {3:0.00}, painted {4}, colour {5}",
 			hairs.Length, hairs.Sum(hair => hair.length), hairs.Count(hair => hair.isShaved), hairs.Average(hair => hair.wetFactor),
-			Hex(hairs[0].hairColor != null ? hairs[0].hairColor.rootColor : default(Color32)));
+			hairs.Count(hair => hair.isPainted), Hex(line.hairRenderer.colors[line.indexOffset + line.vertexCount / 2 * 2]));
 	}
 
 	static string Hex(Color32 c)

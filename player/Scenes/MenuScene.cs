@@ -143,50 +143,6 @@ public static class MenuScene
 		return camera;
 	}
 
-	// A point on the GUI plane (10 in front of the GUI camera) from a screen point at 1024x768.
-	static Vector3 GuiPosition(float x, float y)
-	{
-		return new Vector3((x - 512f) / 76.8f, (y - 384f) / 76.8f, 10f);
-	}
-
-	// Thresholds in MB of memory: under 1500 is low-end (hair material, antialiasing), under 1100
-	// loads the salon synchronously. Adreno 2xx and Tegra 3 GPUs are matched by name.
-	static HS3LockFilterManager Filters()
-	{
-		HS3LockFilterManager filters = new GameObject("HS3LockFilterManager").AddComponent<HS3LockFilterManager>();
-		filters.lowEndHairFilter = MemoryFilter("LowEndHairFilter", 1500);
-		filters.antialiasingFilter = MemoryFilter("AntialiasingFilter", 1500);
-		filters.loadLevelSynchronouslyFilter = MemoryFilter("LoadLevelSynchronouslyFilter", 1100);
-		filters.adrenoFilter = GraphicsFilter("AdrenoFilter", "adreno", 200, 299);
-		filters.tegraFilter = GraphicsFilter("TegraFilter", "tegra", 3, 3);
-		filters.hairMaterial = BlankMaterial("Hair");
-		filters.hairMaterialLowEnd = BlankMaterial("HairLowEnd");
-		filters.antialiasing = 4;
-		filters.antialiasingLowEnd = 0;
-		filters.sprayCanMaterial = BlankMaterial("SprayCan");
-		filters.sprayCanMaterialAdreno = BlankMaterial("SprayCanAdreno");
-		return filters;
-	}
-
-	// A filter judges the device when it is enabled, once the build has filled it in.
-	static DeviceLockFilter MemoryFilter(string name, int excludeDevicesOverRAM)
-	{
-		DeviceLockFilter filter = ScriptableObject.CreateInstance<DeviceLockFilter>();
-		filter.excludeDevicesOverRAM = excludeDevicesOverRAM;
-		filter.name = name;
-		return filter;
-	}
-
-	static DeviceLockFilterAndroidGraphicsDevice GraphicsFilter(string name, string graphicsDeviceName, int versionMin, int versionMax)
-	{
-		DeviceLockFilterAndroidGraphicsDevice filter = ScriptableObject.CreateInstance<DeviceLockFilterAndroidGraphicsDevice>();
-		filter.graphicsDeviceNameToMatch = graphicsDeviceName;
-		filter.deviceVersionRangeMin = versionMin;
-		filter.deviceVersionRangeMax = versionMax;
-		filter.name = name;
-		return filter;
-	}
-
 	// A card: PolaroidPicture on the part the aspect moves, its rotating frame with the photo's
 	// background behind the character, the tint overlay in front of it and the touch collider
 	// named Pos<i>-col.
@@ -254,12 +210,7 @@ public static class MenuScene
 		logoObject.transform.position = new Vector3(0f, 0.6f, 0.5f);
 		Renderer logoRenderer = Quad(logoObject, new Vector2(0.8f, 0.3f));
 		Animator animator = logoObject.AddComponent<Animator>();
-		AnimationClip lightLogo = Clip("LightLogo", 2f, WrapMode.Once);
-		AnimationEvent appearGui = new AnimationEvent();
-		appearGui.time = 1.5f;
-		appearGui.functionName = "AppearGUI";
-		lightLogo.AddEvent(appearGui);
-		animator.AddState("LightLogo", lightLogo);
+		animator.AddState("LightLogo", Clip("LightLogo", 2f, WrapMode.Once, (1.5f, "AppearGUI")));
 		animator.AddState("LightIdle", Clip("LightIdle", 1f, WrapMode.Loop));
 		Logo logo = logoObject.AddComponent<Logo>();
 		logo.animator = animator;
@@ -416,14 +367,6 @@ public static class MenuScene
 		viewer.LogEntryPrefab = entryObject;
 	}
 
-	static GameObject Child(string name, Transform parent, Vector3 localPosition)
-	{
-		GameObject gameObject = new GameObject(name);
-		gameObject.transform.SetParent(parent, false);
-		gameObject.transform.localPosition = localPosition;
-		return gameObject;
-	}
-
 	static GameObject UiChild(string name, Transform parent)
 	{
 		GameObject gameObject = new GameObject(name, typeof(RectTransform));
@@ -433,54 +376,10 @@ public static class MenuScene
 		return gameObject;
 	}
 
-	static BoxCollider Box(GameObject gameObject, Vector3 size)
-	{
-		BoxCollider box = gameObject.AddComponent<BoxCollider>();
-		box.size = size;
-		return box;
-	}
-
-	// A blank quad facing the cameras: vertices 0 and 3 along its bottom edge.
-	static MeshRenderer Quad(GameObject gameObject, Vector2 size)
-	{
-		Mesh mesh = new Mesh();
-		mesh.name = gameObject.name;
-		float x = size.x * 0.5f, y = size.y * 0.5f;
-		mesh.vertices = new Vector3[] { new Vector3(-x, -y, 0f), new Vector3(-x, y, 0f), new Vector3(x, y, 0f), new Vector3(x, -y, 0f) };
-		mesh.uv = new Vector2[] { new Vector2(0f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f), new Vector2(1f, 0f) };
-		mesh.triangles = new int[] { 0, 1, 2, 0, 2, 3 };
-		mesh.RecalculateBounds();
-		gameObject.AddComponent<MeshFilter>().sharedMesh = mesh;
-		MeshRenderer renderer = gameObject.AddComponent<MeshRenderer>();
-		renderer.sharedMaterial = BlankMaterial(gameObject.name);
-		return renderer;
-	}
-
-	static Material BlankMaterial(string name)
-	{
-		Material material = new Material(Shader.Find("Unlit/Transparent"));
-		material.name = name;
-		return material;
-	}
-
 	static Sprite BlankSprite(string name)
 	{
 		Sprite sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0f, 0f, 4f, 4f), new Vector2(0.5f, 0.5f));
 		sprite.name = name;
 		return sprite;
-	}
-
-	static AnimationClip Clip(string name, float length, WrapMode wrapMode)
-	{
-		AnimationClip clip = new AnimationClip();
-		clip.name = name;
-		clip.length = length;
-		clip.wrapMode = wrapMode;
-		return clip;
-	}
-
-	static AnimationCurve Linear()
-	{
-		return AnimationCurve.Linear(0f, 0f, 1f, 1f);
 	}
 }

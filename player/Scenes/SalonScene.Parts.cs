@@ -51,6 +51,11 @@ public static partial class SalonScene
 		if (photo != null) {
 			photo.photoGUI = (ToolGUIPhoto)buttons[0];
 		}
+		ToolGUIColorPicker picker = buttons[0] as ToolGUIColorPicker;
+		if (picker != null) {
+			// The cans show the colours picked.
+			picker.canRenderers = System.Array.ConvertAll(System.Array.FindAll(buttons, button => button is ToolGUIColouring), button => button.GetComponent<Renderer>());
+		}
 		return station;
 	}
 
@@ -67,6 +72,13 @@ public static partial class SalonScene
 			button = BackgroundSelectorButton(buttonObject);
 		} else if (type == ToolType.PhotoFaceChanger) {
 			button = buttonObject.AddComponent<ToolGUIPhotoFaceChanger>();
+		} else if (type == ToolType.None) {
+			button = ColorPicker(buttonObject);
+		} else if (type == ToolType.Paint) {
+			// The first can in the tray is the Big one, the next the Small one.
+			ToolGUIColouring can = Sounds(buttonObject.AddComponent<ToolGUIColouring>());
+			can.paintSize = (PaintSizeType)(station.GetComponentsInChildren<ToolGUIColouring>().Length - 1);
+			button = can;
 		} else {
 			button = buttonObject.AddComponent<ToolGUI>();
 		}
@@ -75,6 +87,65 @@ public static partial class SalonScene
 		button.newToolAnimation = Animation(buttonObject, ("select", 0.3f, WrapMode.Once), ("unselect", 0.3f, WrapMode.Once),
 			("poke", 0.5f, WrapMode.Once), ("takePhoto", 1f, WrapMode.Once));
 		return button;
+	}
+
+	// The colour picker: its face is the palette of 12 columns by 2 rows (a colour for each column,
+	// light on top and dark below, a rainbow in column 11 of the bottom row); a touch held on it picks the
+	// gradient the cans paint with, under its indicator. It unfolds as the station starts.
+	static ToolGUIColorPicker ColorPicker(GameObject buttonObject)
+	{
+		ToolGUIColorPicker picker = Sounds(buttonObject.AddComponent<ToolGUIColorPicker>());
+		picker.renderer = buttonObject.GetComponent<Renderer>();
+		picker.colorPickerAnimation = Animation(Child("Palette", buttonObject.transform, Vector3.zero), ("open", 0.5f, WrapMode.Once), ("close", 0.5f, WrapMode.Once));
+		GameObject indicator = Child("Indicator", buttonObject.transform, new Vector3(0f, 0f, 0.05f));
+		// Its up faces the camera: it moves in the palette's plane.
+		indicator.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
+		Quad(indicator, Vector2.one * 0.05f);
+		picker.colorPickerIndicator = indicator.AddComponent<ColorPickerIndicator>();
+		picker.selectedGradient = Gradient(Color.white, Color.white, Color.white);
+		ColorPickerGUI colors = buttonObject.AddComponent<ColorPickerGUI>();
+		for (int column = 0; column < 12; column++) {
+			Color colour = Palette[column];
+			colors.colorSectionsTop[column] = Section(Color.Lerp(colour, Color.white, 0.4f), colour);
+			colors.colorSectionsBottom[column] = Section(colour, Color.Lerp(colour, Color.black, 0.5f));
+		}
+		colors.rainbowSection = new ColorPickerRainbowSection();
+		colors.rainbowSection.rowPos = 1;
+		colors.rainbowSection.columnPos = 11;
+		colors.rainbowSection.topToBottomGradients = new[] { Gradient(Color.red, Color.yellow), Gradient(Color.green, Color.cyan), Gradient(Color.blue, Color.magenta) };
+		ColorPickerStartingColor start = new ColorPickerStartingColor();
+		start.columnPos = 3;
+		start.topToBottomPercentage = 0.5f;
+		colors.startingColors = new[] { start };
+		picker.colors = colors;
+		return picker;
+	}
+
+	// The palette's columns, 0 to 11 (0 on the screen's left here, the cameras looking along -z).
+	static readonly Color[] Palette = {
+		new Color(0.9f, 0.1f, 0.1f, 1f), new Color(1f, 0.5f, 0.1f, 1f), new Color(1f, 0.9f, 0.2f, 1f), new Color(0.6f, 0.9f, 0.2f, 1f),
+		new Color(0.1f, 0.7f, 0.2f, 1f), new Color(0.1f, 0.8f, 0.7f, 1f), new Color(0.2f, 0.6f, 1f, 1f), new Color(0.1f, 0.2f, 0.9f, 1f),
+		new Color(0.5f, 0.2f, 0.9f, 1f), new Color(0.9f, 0.3f, 0.9f, 1f), new Color(1f, 0.4f, 0.7f, 1f), new Color(0.5f, 0.3f, 0.1f, 1f),
+	};
+
+	static ColorPickerSection Section(Color top, Color bottom)
+	{
+		ColorPickerSection section = new ColorPickerSection();
+		section.gradientTop = Gradient(top, top);
+		section.gradientBottom = Gradient(bottom, bottom);
+		return section;
+	}
+
+	// Colours spread evenly from 0 to 1, opaque.
+	static Gradient Gradient(params Color[] colours)
+	{
+		GradientColorKey[] keys = new GradientColorKey[colours.Length];
+		for (int i = 0; i < colours.Length; i++) {
+			keys[i] = new GradientColorKey(colours[i], i / (colours.Length - 1f));
+		}
+		Gradient gradient = new Gradient();
+		gradient.SetKeys(keys, new[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) });
+		return gradient;
 	}
 
 	// The camera button: pressed it aims (OnTouchIn/Out); released over it the Capture clip's events
@@ -169,7 +240,8 @@ public static partial class SalonScene
 				break;
 			case ToolType.Curler: tool = HairTypeTool<ToolCurl>(toolObject, HairTypeEnum.Curly, 1f); break;
 			case ToolType.Straightener: tool = HairTypeTool<ToolStraighten>(toolObject, HairTypeEnum.Straight, 0f); break;
-			case ToolType.Frizzer: tool = HairTypeTool<ToolCurlStraightenFrizz>(toolObject, HairTypeEnum.Afro, 1f); break;
+			// Toward 0, as the straightener: curls unwind below the afro level and pop out into afro.
+			case ToolType.Frizzer: tool = HairTypeTool<ToolCurlStraightenFrizz>(toolObject, HairTypeEnum.Afro, 0f); break;
 			case ToolType.Braider:
 				ToolBraider braider = HairTypeTool<ToolBraider>(toolObject, HairTypeEnum.Braid, 1f);
 				braider.activeBraidType = new ToolBraider.BraidTypeConfig();
@@ -299,7 +371,8 @@ public static partial class SalonScene
 		return asset;
 	}
 
-	// Every curve linear from 0 to 1 over a second, but the entrance's pan (2 s, eased) and the comb's.
+	// Every curve linear from 0 to 1 over a second, but the entrance's pan (2 s, eased), the spray's and
+	// the comb's.
 	static AnimationCurveManager Curves(AnimationCurveManager curves)
 	{
 		foreach (var field in typeof(AnimationCurveManager).GetFields()) {
@@ -308,6 +381,8 @@ public static partial class SalonScene
 			}
 		}
 		curves.enterSalonCameraPan = AnimationCurve.EaseInOut(0f, 0f, 2f, 1f);
+		// The spray colours fastest in its middle, nothing at its rim.
+		curves.sprayColorAffectanceCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
 		AnimationCurveManager.CombHairCurve comb = new AnimationCurveManager.CombHairCurve();
 		comb.name = "Straight";
 		comb.curve = Linear();
@@ -326,9 +401,7 @@ public static partial class SalonScene
 	{
 		ColorManager.ColorPaint paint = new ColorManager.ColorPaint();
 		paint.name = name;
-		paint.rootToTipGradient = new Gradient();
-		paint.rootToTipGradient.SetKeys(new[] { new GradientColorKey(colour, 0f), new GradientColorKey(Color.white, 1f) },
-			new[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) });
+		paint.rootToTipGradient = Gradient(colour, Color.white);
 		return paint;
 	}
 
@@ -342,6 +415,8 @@ public static partial class SalonScene
 			hairType.hairType = (HairTypeEnum)values.GetValue(i);
 			hairType.hairCutEffectType = hairType.hairType == HairTypeEnum.Afro ? EffectType.AfroHairCut : hairType.hairType == HairTypeEnum.Curly ? EffectType.CurlHairCut : EffectType.StraightHairCut;
 			hairType.hairFallOffCurve = Linear();
+			// Curls and braids pop in and out of their type.
+			hairType.popTransition = hairType.hairType == HairTypeEnum.Curly || hairType.hairType == HairTypeEnum.Braid;
 			hairType.popInCurve = Linear();
 			hairType.popOutCurve = Linear();
 			manager.hairTypes[i] = hairType;

@@ -1,52 +1,10 @@
 using System.Reflection;
 using UnityEngine;
 
-// The salon builder's helpers: device filters, blank objects, clips, curves and sounds.
+// The salon builder's own helpers: private fields, sounds and animations (the shared ones are in
+// SceneParts).
 public static partial class SalonScene
 {
-	// Thresholds in MB of memory: under 1500 is low-end (hair material, antialiasing), under 1100
-	// loads the menu synchronously. Adreno 2xx and Tegra 3 GPUs are matched by name.
-	static HS3LockFilterManager Filters()
-	{
-		HS3LockFilterManager filters = new GameObject("HS3LockFilterManager").AddComponent<HS3LockFilterManager>();
-		filters.lowEndHairFilter = MemoryFilter("LowEndHairFilter", 1500);
-		filters.antialiasingFilter = MemoryFilter("AntialiasingFilter", 1500);
-		filters.loadLevelSynchronouslyFilter = MemoryFilter("LoadLevelSynchronouslyFilter", 1100);
-		filters.adrenoFilter = GraphicsFilter("AdrenoFilter", "adreno", 200, 299);
-		filters.tegraFilter = GraphicsFilter("TegraFilter", "tegra", 3, 3);
-		filters.hairMaterial = BlankMaterial("Hair");
-		filters.hairMaterialLowEnd = BlankMaterial("HairLowEnd");
-		filters.antialiasing = 4;
-		filters.antialiasingLowEnd = 0;
-		filters.sprayCanMaterial = BlankMaterial("SprayCan");
-		filters.sprayCanMaterialAdreno = BlankMaterial("SprayCanAdreno");
-		return filters;
-	}
-
-	static DeviceLockFilter MemoryFilter(string name, int excludeDevicesOverRAM)
-	{
-		DeviceLockFilter filter = ScriptableObject.CreateInstance<DeviceLockFilter>();
-		filter.excludeDevicesOverRAM = excludeDevicesOverRAM;
-		filter.name = name;
-		return filter;
-	}
-
-	static DeviceLockFilterAndroidGraphicsDevice GraphicsFilter(string name, string graphicsDeviceName, int versionMin, int versionMax)
-	{
-		DeviceLockFilterAndroidGraphicsDevice filter = ScriptableObject.CreateInstance<DeviceLockFilterAndroidGraphicsDevice>();
-		filter.graphicsDeviceNameToMatch = graphicsDeviceName;
-		filter.deviceVersionRangeMin = versionMin;
-		filter.deviceVersionRangeMax = versionMax;
-		filter.name = name;
-		return filter;
-	}
-
-	// A point on the GUI plane (10 in front of the GUI camera) from a screen point at 1024x768.
-	static Vector3 GuiPosition(float x, float y)
-	{
-		return new Vector3((x - 512f) / 76.8f, (y - 384f) / 76.8f, 10f);
-	}
-
 	// A private serialized field, as the scene file sets it.
 	static void Set(object target, string field, object value)
 	{
@@ -71,81 +29,15 @@ public static partial class SalonScene
 
 	static SALoop Loop(string name, float length)
 	{
-		SALoop loop = ScriptableObject.CreateInstance<SALoop>();
-		loop.name = name;
-		loop.Clips = new[] { AudioClip.Create(name, (int)(length * 44100), 1, 44100, false) };
-		return loop;
+		return Sound<SALoop>(name, length);
 	}
 
 	static Animation Animation(GameObject owner, params (string name, float length, WrapMode wrapMode)[] clips)
 	{
 		Animation animation = owner.AddComponent<Animation>();
 		foreach (var entry in clips) {
-			AnimationClip clip = Clip(entry.name, entry.length, entry.wrapMode);
-			clip.legacy = true;
-			animation.AddClip(clip, entry.name);
+			AddClip(animation, entry.name, entry.length, entry.wrapMode);
 		}
 		return animation;
-	}
-
-	// A clip with events (time, function) sent to its object's scripts as it passes them.
-	static AnimationClip Clip(string name, float length, WrapMode wrapMode, params (float time, string function)[] events)
-	{
-		AnimationClip clip = new AnimationClip();
-		clip.name = name;
-		clip.length = length;
-		clip.wrapMode = wrapMode;
-		foreach (var entry in events) {
-			AnimationEvent animationEvent = new AnimationEvent();
-			animationEvent.time = entry.time;
-			animationEvent.functionName = entry.function;
-			clip.AddEvent(animationEvent);
-		}
-		return clip;
-	}
-
-	static AnimationCurve Linear()
-	{
-		return AnimationCurve.Linear(0f, 0f, 1f, 1f);
-	}
-
-	static GameObject Child(string name, Transform parent, Vector3 localPosition)
-	{
-		GameObject gameObject = new GameObject(name);
-		if (parent != null) {
-			gameObject.transform.SetParent(parent, false);
-		}
-		gameObject.transform.localPosition = localPosition;
-		return gameObject;
-	}
-
-	static BoxCollider Box(GameObject gameObject, Vector3 size)
-	{
-		BoxCollider box = gameObject.AddComponent<BoxCollider>();
-		box.size = size;
-		return box;
-	}
-
-	// A blank quad of the given size in its object's xy plane.
-	static MeshRenderer Quad(GameObject gameObject, Vector2 size)
-	{
-		Mesh mesh = new Mesh();
-		mesh.name = gameObject.name;
-		float x = size.x * 0.5f, y = size.y * 0.5f;
-		mesh.vertices = new Vector3[] { new Vector3(-x, -y, 0f), new Vector3(-x, y, 0f), new Vector3(x, y, 0f), new Vector3(x, -y, 0f) };
-		mesh.uv = new Vector2[] { new Vector2(0f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f), new Vector2(1f, 0f) };
-		mesh.triangles = new int[] { 0, 1, 2, 0, 2, 3 };
-		mesh.RecalculateBounds();
-		gameObject.AddComponent<MeshFilter>().sharedMesh = mesh;
-		MeshRenderer renderer = gameObject.AddComponent<MeshRenderer>();
-		renderer.sharedMaterial = BlankMaterial(gameObject.name);
-		return renderer;
-	}
-
-	static Material BlankMaterial(string name)
-	{
-		Material material = new Material(Shader.Find("Unlit/Transparent"));
-		material.name = name;
-		return material;
 	}
 }

@@ -15,16 +15,18 @@ using UnityEngine;
 // Screen layout at the default 1024x768, at any station: the tray's buttons along y 108 at x 195,
 // 406, 618 and 829 (in tray order), the drag area below y 165 (taps above y 248 go to the tool),
 // the dots along y 25 from x 256 to 768, the back button at (90, 690); at the Cutting station the
-// radio at (783, 595) and the wall clock at (241, 625).
+// radio at (783, 595) and the wall clock at (241, 625); at the Colour station the first button is the
+// colour picker, its palette's 12 columns from x 129 to 261, its rows y 108 to 161 and 55 to 108.
 public static partial class SalonScene
 {
 	public const float StationSpacing = 4f;
 
-	// The stations from left to right, each with its tray (ToolType, in button order).
+	// The stations from left to right, each with its tray (ToolType, in button order). The Colour
+	// station's None is the colour picker and its two Paint buttons the Big and the Small spray can.
 	static readonly (StationType station, ToolType[] tray)[] Stations = {
 		(StationType.Cutting, new[] { ToolType.Comb, ToolType.Cut, ToolType.Trimmer, ToolType.Grow }),
 		(StationType.Curling, new[] { ToolType.Curler, ToolType.Straightener, ToolType.Frizzer, ToolType.Braider }),
-		(StationType.Colour, new[] { ToolType.Paint, ToolType.Brush }),
+		(StationType.Colour, new[] { ToolType.None, ToolType.Paint, ToolType.Paint, ToolType.Brush }),
 		(StationType.Shower, new[] { ToolType.Shower, ToolType.Shampoo, ToolType.Towel, ToolType.Blowdryier }),
 		(StationType.Beard, new[] { ToolType.BeardGrowingLotion, ToolType.ToolCutBeard, ToolType.ToolBeardTrimmer, ToolType.ShavingFoam }),
 		(StationType.Accessories, new[] { ToolType.AccessoriesPlacer, ToolType.ClothChanger }),

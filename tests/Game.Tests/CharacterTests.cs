@@ -7,17 +7,13 @@ using Xunit;
 // entrance sounds.
 public class CharacterTests
 {
-	// The Game root reduced to the parts these read (its Awake, the salon's set-up, not run).
+	// The Game root reduced to the parts these read.
 	static Game SalonRoot()
 	{
-		GameObject gameObject = new GameObject("Game");
-		gameObject.SetActive(false);
-		Game game = gameObject.AddComponent<Game>();
-		game.accessoryManager = gameObject.AddComponent<AccessoryManager>();
+		Game game = ReducedSalon.GameRoot();
+		game.accessoryManager = game.gameObject.AddComponent<AccessoryManager>();
 		game.audioManager = new AudioManager();
-		game.audioManager.audioHub = gameObject.AddComponent<AudioHub>();
-		Root.root = game;
-		Root.MasterBehaviours = new List<MasterBehaviour>();
+		game.audioManager.audioHub = game.gameObject.AddComponent<AudioHub>();
 		return game;
 	}
 

@@ -133,12 +133,55 @@ public class HairJobsTests
 	public void TheBrushDragsTheStrandsUnderIt()
 	{
 		var salon = new Salon(2);
-		salon.Tool(1);
+		salon.Tool(3);
 		Assert.Equal(ToolType.Brush, salon.game.toolManager.selectedToolType);
 		Hair top = Top(salon);
 		Vector2 before = top.p[top.hairPointsCount - 1];
 		salon.StrokeAcross(salon.Screen(top, top.hairPointsCount - 1));
 		Assert.True(Vector2.Distance(before, top.p[top.hairPointsCount - 1]) > 0.1f);
+	}
+
+	// The colours drawn at each strand's points (two vertices a point).
+	static Color32[] Drawn(Hair hair)
+	{
+		CustomLineRenderer line = hair.customLineRenderer;
+		return Enumerable.Range(0, line.vertexCount).Select(j => line.hairRenderer.colors[line.indexOffset + j * 2]).ToArray();
+	}
+
+	static float Distance(Color32 a, Color b)
+	{
+		return Mathf.Abs(a.r / 255f - b.r) + Mathf.Abs(a.g / 255f - b.g) + Mathf.Abs(a.b / 255f - b.b);
+	}
+
+	// Job 24: a touch on the colour picker picks the colour; a can's stroke then sprays it on the
+	// strands it passes, the Big can over a wider band than the Small one.
+	[Fact]
+	public void TheCansSprayThePickedColourOnTheStrandsTheyPass()
+	{
+		var salon = new Salon(2);
+		Color start = SharedGameState.Instance.activeColorGradient.Evaluate(0.5f);
+		Salon.Tap(TrayX[0] - 40f, 90f);
+		Color colour = SharedGameState.Instance.activeColorGradient.Evaluate(0.5f);
+		Assert.NotEqual(start, colour);
+
+		salon.Tool(2);
+		var paint = (ToolPaint)salon.game.toolManager.selectedTool;
+		Assert.Equal(PaintSizeType.Small, paint.paintSize);
+		Hair top = Top(salon);
+		Vector2 middle = salon.Screen(top, 2);
+		Color32[][] before = salon.hairs.Select(Drawn).ToArray();
+		salon.StrokeAcross(middle, 60f, 20);
+		Assert.True(top.isPainted);
+		Color32[] was = before[System.Array.IndexOf(salon.hairs, top)], painted = Drawn(top);
+		Assert.Contains(Enumerable.Range(0, painted.Length), j => Distance(painted[j], colour) < Distance(was[j], colour) - 0.05f);
+		int small = salon.hairs.Count(hair => hair.isPainted);
+		Assert.All(Enumerable.Range(0, before.Length).Where(i => !salon.hairs[i].isPainted), i => Assert.Equal(before[i], Drawn(salon.hairs[i])));
+
+		salon.Tool(1);
+		Assert.Equal(PaintSizeType.Big, paint.paintSize);
+		salon.StrokeAcross(middle, 60f, 20);
+		Assert.True(salon.hairs.Count(hair => hair.isPainted) > small, "small " + small);
+		Assert.Empty(salon.exceptions);
 	}
 
 	// Jobs 15 and 17.
@@ -264,7 +307,7 @@ public class HairJobsTests
 	}
 
 	// Job 19: held on a strand, each tool moves its type factor toward the tool's target and turns
-	// the strand into the tool's type.
+	// the strand into the tool's type, curls popping out.
 	[Fact]
 	public void CurlStraightenAndFrizzTurnTheStrandTheyHold()
 	{
@@ -280,11 +323,13 @@ public class HairJobsTests
 		Assert.True(curled > 0.3f, "curled " + curled);
 
 		salon.Tool(1);
-		Salon.Drag(tip, tip + Vector2.right, 20);
+		Salon.Drag(tip, tip + Vector2.right, 5);
 		Assert.Equal(HairTypeEnum.Curly, top.hairType);
 		Assert.True(top.hairTypeFactor < curled);
-		Salon.Drag(tip, tip + Vector2.right, 50);
+		// Below the afro level the curls pop out, long before they could unwind (0.8 a second) to 0.
+		Salon.Drag(tip, tip + Vector2.right, 20);
 		Assert.Equal(HairTypeEnum.Straight, top.hairType);
+		Assert.True(curled > 0.8f * 30f / 60f, "curled " + curled);
 		Assert.Equal(0f, top.hairTypeFactor);
 
 		salon.Tool(2);

@@ -32,23 +32,7 @@ public class HairTests
 			filters.hairMaterial = new Material(Shader.Find("Hair"));
 			filtersObject.SetActive(true);
 
-			var gameObject = new GameObject("Game");
-			gameObject.SetActive(false);
-			game = gameObject.AddComponent<Game>();
-			Root.root = game;
-			Root.MasterBehaviours = new List<MasterBehaviour>();
-			Game.deltaTime = 1f / 60f;
-			var straight = gameObject.AddComponent<HairType>();
-			straight.hairType = HairTypeEnum.Straight;
-			straight.hairFallOffCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-			game.hairTypeManager = gameObject.AddComponent<HairTypeManager>();
-			game.hairTypeManager.hairTypes = new[] { straight };
-			var cutoffPrefab = new GameObject("HairCutoff");
-			cutoffPrefab.SetActive(false);
-			game.hairTypeManager.hairCutOffPrefab = cutoffPrefab.AddComponent<HairCutoff>();
-			game.hairTypeManager.Init(gameObject.transform);
-			game.curveManager = gameObject.AddComponent<AnimationCurveManager>();
-			game.curveManager.hairWidthChangeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+			game = ReducedSalon.HairRoot();
 			game.characterManager = new CharacterManager();
 
 			character = AddCharacter(variation);

@@ -21,23 +21,7 @@ public class ToolTests
 		{
 			new SharedGameState();
 
-			var gameObject = new GameObject("Game");
-			gameObject.SetActive(false);
-			game = gameObject.AddComponent<Game>();
-			Root.root = game;
-			Root.MasterBehaviours = new List<MasterBehaviour>();
-			Game.deltaTime = 1f / 60f;
-			var straight = gameObject.AddComponent<HairType>();
-			straight.hairType = HairTypeEnum.Straight;
-			straight.hairFallOffCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-			game.hairTypeManager = gameObject.AddComponent<HairTypeManager>();
-			game.hairTypeManager.hairTypes = new[] { straight };
-			var cutoffPrefab = new GameObject("HairCutoff");
-			cutoffPrefab.SetActive(false);
-			game.hairTypeManager.hairCutOffPrefab = cutoffPrefab.AddComponent<HairCutoff>();
-			game.hairTypeManager.Init(gameObject.transform);
-			game.curveManager = gameObject.AddComponent<AnimationCurveManager>();
-			game.curveManager.hairWidthChangeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+			game = ReducedSalon.HairRoot();
 			// Full colour in the middle of the spray, none at its edge.
 			game.curveManager.sprayColorAffectanceCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
 			game.updateManager = new GameObject("UpdateManager").AddComponent<MultithreadedUpdateManager>();
