@@ -462,6 +462,8 @@ public static partial class SalonScene
 	static AccessoryManager Accessories(GameObject gameObject, Transform spawn)
 	{
 		AccessoryManager accessories = gameObject.AddComponent<AccessoryManager>();
+		// Disabled: Game's Tick runs its Update, once a frame.
+		accessories.enabled = false;
 		System.Array soundTypes = System.Enum.GetValues(typeof(AccessorySoundType));
 		accessories.accessorySounds = new AccessorySounds[soundTypes.Length];
 		for (int i = 0; i < soundTypes.Length; i++) {
