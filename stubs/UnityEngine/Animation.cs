@@ -61,8 +61,6 @@ namespace UnityEngine
 
 		public AnimationClip GetClip(string name) => this[name]?.clip;
 
-		public int GetClipCount() => _clips.Length;
-
 		public bool isPlaying
 		{
 			get
@@ -136,8 +134,6 @@ namespace UnityEngine
 			var s = this[name];
 			if (s != null) s.time = 0f;
 		}
-
-		public void Sample() { }
 
 		// Plays the default clip when the component comes on, as a scene's Animation does.
 		void OnEnable()

@@ -9,7 +9,6 @@ namespace UnityEngine
 		public float length { get; set; }
 		public WrapMode wrapMode { get; set; }
 		public bool legacy { get; set; }
-		public float frameRate { get; set; } = 60f;
 
 		// Kept sorted by time; replaced, never changed in place, so a firing loop may keep its array.
 		AnimationEvent[] _events = new AnimationEvent[0];
@@ -30,8 +29,6 @@ namespace UnityEngine
 			Array.Copy(_events, at, list, at + 1, _events.Length - at);
 			_events = list;
 		}
-
-		public void SampleAnimation(GameObject go, float time) { }
 
 		// Sends the events passed while a state's time moved from t0 to t1 (either way) under the
 		// wrap mode; at t0 itself only when includeStart (a state that just started).

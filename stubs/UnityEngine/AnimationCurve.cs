@@ -79,15 +79,6 @@ namespace UnityEngine
 			return index;
 		}
 
-		public int MoveKey(int index, Keyframe key)
-		{
-			var list = new List<Keyframe>(m_Keys);
-			list.RemoveAt(index);
-			m_Keys = list.ToArray();
-			int added = AddKey(key);
-			return added;
-		}
-
 		// tangents set to the slope between the neighbouring keys
 		void SmoothTangents(int index)
 		{

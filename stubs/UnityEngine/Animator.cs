@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): the Animator as a set of named states, each playing one clip with Time and sending its clip's events; no controller graph, no pose.
 using System;
-using System.Collections.Generic;
 using System.Text;
 
 namespace UnityEngine
@@ -16,7 +15,6 @@ namespace UnityEngine
 		[NonSerialized] int _current = -1;
 		[NonSerialized] float _time;
 		[NonSerialized] bool _fromStart;
-		[NonSerialized] Dictionary<int, float> _parameters = new Dictionary<int, float>();
 
 		// Host extra: adds a state playing the clip; the first state added is the one entered by default.
 		public void AddState(string name, AnimationClip clip)
@@ -56,25 +54,6 @@ namespace UnityEngine
 
 		public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity)
 			=> Play(stateNameHash, layer, normalizedTime);
-
-		public void SetTrigger(string name) => _parameters[StringToHash(name)] = 1f;
-		public void ResetTrigger(string name) => _parameters[StringToHash(name)] = 0f;
-		public void SetBool(string name, bool value) => _parameters[StringToHash(name)] = value ? 1f : 0f;
-		public void SetFloat(string name, float value) => _parameters[StringToHash(name)] = value;
-		public void SetInteger(string name, int value) => _parameters[StringToHash(name)] = value;
-		public bool GetBool(string name) => GetFloat(name) != 0f;
-		public int GetInteger(string name) => (int)GetFloat(name);
-		public float GetFloat(string name) => _parameters.TryGetValue(StringToHash(name), out float v) ? v : 0f;
-
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-		{
-			EnterDefault();
-			if (_current < 0) return default;
-			float len = Length(_current);
-			var clip = _stateClips[_current];
-			return new AnimatorStateInfo(StringToHash(_stateNames[_current]), StringToHash("Base Layer." + _stateNames[_current]),
-				len > 0f ? _time / len : 0f, len, speed, clip != null && clip.wrapMode == WrapMode.Loop);
-		}
 
 		public void Update(float deltaTime) => Advance(deltaTime);
 

@@ -1,8 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): a sound clip as its sizes only (no sample data, no output device).
 namespace UnityEngine
 {
-	public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
-
 	public sealed class AudioClip : Object
 	{
 		AudioClip() { }
@@ -11,7 +9,6 @@ namespace UnityEngine
 		public int channels { get; private set; }
 		public int frequency { get; private set; }
 		public float length => frequency > 0 ? (float)samples / frequency : 0f;
-		public AudioDataLoadState loadState => AudioDataLoadState.Loaded;
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 			=> new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };

@@ -11,7 +11,6 @@ namespace UnityEngine
 		public float pitch { get; set; } = 1f;
 		public float panStereo { get; set; }
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public AudioMixerGroup outputAudioMixerGroup { get; set; }
 		public float spatialBlend { get; set; }
@@ -23,11 +22,10 @@ namespace UnityEngine
 		public float dopplerLevel { get; set; } = 1f;
 		public bool ignoreListenerPause { get; set; }
 
-		[NonSerialized] bool _playing, _paused, _timeSet;
-		[NonSerialized] float _time, _delay, _oneShotLeft;
+		[NonSerialized] bool _playing, _timeSet;
+		[NonSerialized] float _time, _delay;
 
-		// A one-shot counts as playing until its clip is through.
-		public bool isPlaying => (_playing && _delay <= 0f) || _oneShotLeft > 0f;
+		public bool isPlaying => _playing && _delay <= 0f;
 
 		public float time
 		{
@@ -48,7 +46,6 @@ namespace UnityEngine
 			if (_playing && !_timeSet) _time = 0f;
 			_timeSet = false;
 			_playing = true;
-			_paused = false;
 			_delay = 0f;
 		}
 
@@ -58,29 +55,15 @@ namespace UnityEngine
 			_delay = delay;
 		}
 
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-		{
-			if (clip != null) _oneShotLeft = Mathf.Max(_oneShotLeft, clip.length);
-		}
-
 		public void Stop()
 		{
-			_playing = _paused = false;
-			_time = _delay = _oneShotLeft = 0f;
+			_playing = false;
+			_time = _delay = 0f;
 		}
 
 		public void Pause()
 		{
-			if (!_playing) return;
 			_playing = false;
-			_paused = true;
-		}
-
-		public void UnPause()
-		{
-			if (!_paused) return;
-			_paused = false;
-			_playing = true;
 		}
 
 		void OnEnable()
@@ -92,7 +75,6 @@ namespace UnityEngine
 		{
 			if (AudioListener.pause && !ignoreListenerPause) return;
 			float dt = Time.deltaTime * pitch;
-			_oneShotLeft = Mathf.Max(0f, _oneShotLeft - dt);
 			if (!_playing) return;
 			if (_delay > 0f)
 			{

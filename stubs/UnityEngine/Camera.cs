@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): Camera, perspective/orthographic projection between world, viewport and screen.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -15,7 +14,6 @@ namespace UnityEngine
 		public float farClipPlane = 1000f;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public float depth;
-		public int cullingMask = -1;
 		public int eventMask = -1;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
@@ -45,24 +43,12 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		public static Camera[] allCameras
-		{
-			get
-			{
-				var list = new List<Camera>();
-				foreach (var cam in Object.FindObjectsOfType<Camera>())
-					if (cam.enabled && cam.gameObject.activeInHierarchy) list.Add(cam);
-				list.Sort((a, b) => a.depth.CompareTo(b.depth));
-				return list.ToArray();
-			}
-		}
 
 		// camera space looks down -Z, as in OpenGL
 		public Matrix4x4 worldToCameraMatrix
 		{
 			get => Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
 		}
-		public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
 		public Matrix4x4 projectionMatrix
 		{
 			get

@@ -28,8 +28,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
-
 		// a local box (center, size) through the transform
 		internal Bounds WorldBoxBounds(Vector3 center, Vector3 size)
 		{
@@ -98,7 +96,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
-		public bool convex;
 		public override Bounds bounds => sharedMesh != null ? WorldBoxBounds(sharedMesh.bounds.center, sharedMesh.bounds.size) : base.bounds;
 		internal override bool RaycastShape(Ray ray, out float distance, out Vector3 normal)
 		{

@@ -65,7 +65,5 @@ namespace UnityEngine
 					World.Disable(this);
 			}
 		}
-
-		public bool isActiveAndEnabled => m_Enabled && m_EnableCalled;
 	}
 }

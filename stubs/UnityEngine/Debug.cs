@@ -20,11 +20,8 @@ namespace UnityEngine
 		internal static int s_MainThread = Thread.CurrentThread.ManagedThreadId;
 		static readonly ConcurrentQueue<(string, string, LogType)> s_FromWorkers = new ConcurrentQueue<(string, string, LogType)>();
 
-		public static bool isDebugBuild => true;
-
 		public static void Log(object message) => Write(message, LogType.Log);
 		public static void Log(object message, Object context) => Write(message, LogType.Log);
-		public static void LogFormat(string format, params object[] args) => Write(string.Format(format, args), LogType.Log);
 		public static void LogWarning(object message) => Write(message, LogType.Warning);
 		public static void LogWarning(object message, Object context) => Write(message, LogType.Warning);
 		public static void LogError(object message) => Write(message, LogType.Error);

@@ -218,13 +218,5 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (GameObject go in World.gameObjects)
-				if (!go.m_Destroyed && go.activeInHierarchy && go.tag == tag)
-					return go;
-			return null;
-		}
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): Input — touches, mouse and keys as the host feeds them,
-// taken as a snapshot at the start of each frame; the Down/Up edges come from the change since the last frame.
+// taken as a snapshot at the start of each frame; the Down edges come from the change since the last frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -19,7 +19,6 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public enum KeyCode
@@ -48,7 +47,6 @@ namespace UnityEngine
 		static Touch[] s_Touches = new Touch[0];
 		static Vector2 s_Mouse;
 		static readonly bool[] s_Buttons = new bool[3];
-		static readonly bool[] s_PrevButtons = new bool[3];
 		static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_PrevKeys = new HashSet<KeyCode>();
 
@@ -58,19 +56,14 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition => new Vector3(s_Mouse.x, s_Mouse.y, 0f);
 		public static bool GetMouseButton(int button) => s_Buttons[button];
-		public static bool GetMouseButtonDown(int button) => s_Buttons[button] && !s_PrevButtons[button];
-		public static bool GetMouseButtonUp(int button) => !s_Buttons[button] && s_PrevButtons[button];
 
-		public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => s_Keys.Contains(key) && !s_PrevKeys.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => !s_Keys.Contains(key) && s_PrevKeys.Contains(key);
 
 		// the start of a frame
 		internal static void NextFrame()
 		{
 			s_Touches = (Touch[])s_NextTouches.Clone();
 			s_Mouse = s_NextMouse;
-			s_Buttons.CopyTo(s_PrevButtons, 0);
 			s_NextButtons.CopyTo(s_Buttons, 0);
 			s_PrevKeys.Clear();
 			s_PrevKeys.UnionWith(s_Keys);
@@ -83,7 +76,7 @@ namespace UnityEngine
 			s_NextTouches = s_Touches = new Touch[0];
 			s_NextMouse = s_Mouse = Vector2.zero;
 			for (int i = 0; i < 3; i++)
-				s_NextButtons[i] = s_Buttons[i] = s_PrevButtons[i] = false;
+				s_NextButtons[i] = s_Buttons[i] = false;
 			s_NextKeys.Clear();
 			s_Keys.Clear();
 			s_PrevKeys.Clear();

@@ -61,8 +61,6 @@ namespace UnityEngine
 			lock (m_Values) return m_Values.TryGetValue(id, out var v) && v is T t ? t : fallback;
 		}
 		public bool Has(int id) { lock (m_Values) return m_Values.ContainsKey(id); }
-		public void Clear() { lock (m_Values) m_Values.Clear(); }
-		public bool IsEmpty { get { lock (m_Values) return m_Values.Count == 0; } }
 		public void CopyFrom(PropertyStore other)
 		{
 			lock (other.m_Values) lock (m_Values)
@@ -131,8 +129,6 @@ namespace UnityEngine
 	{
 		internal readonly PropertyStore props = new PropertyStore();
 
-		public bool isEmpty => props.IsEmpty;
-		public void Clear() => props.Clear();
 		public void SetFloat(string name, float value) => props.Set(Shader.PropertyToID(name), value);
 		public void SetFloat(int nameID, float value) => props.Set(nameID, value);
 		public void SetColor(string name, Color value) => props.Set(Shader.PropertyToID(name), (Vector4)value);

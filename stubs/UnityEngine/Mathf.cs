@@ -27,10 +27,8 @@ namespace UnityEngine
 		public static float Log(float f) => (float)Math.Log(f);
 		public static float Log(float f, float p) => (float)Math.Log(f, p);
 		public static float Log10(float f) => (float)Math.Log10(f);
-		public static float Ceil(float f) => (float)Math.Ceiling(f);
 		public static float Floor(float f) => (float)Math.Floor(f);
 		public static float Round(float f) => (float)Math.Round(f);
-		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
 		// Sign of 0 is 1
@@ -75,7 +73,6 @@ namespace UnityEngine
 
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-		public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
 		public static float LerpAngle(float a, float b, float t)
 		{
 			float delta = Repeat(b - a, 360f);
@@ -91,13 +88,6 @@ namespace UnityEngine
 
 		public static bool Approximately(float a, float b)
 			=> Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-
-		public static float SmoothStep(float from, float to, float t)
-		{
-			t = Clamp01(t);
-			t = t * t * (3f - 2f * t);
-			return from + (to - from) * t;
-		}
 
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
 			=> SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
@@ -138,47 +128,6 @@ namespace UnityEngine
 			float delta = Repeat(target - current, 360f);
 			if (delta > 180f) delta -= 360f;
 			return delta;
-		}
-
-		// 2D gradient noise in about 0..1, repeating every 256 units
-		public static float PerlinNoise(float x, float y)
-		{
-			int xi = (int)Math.Floor(x), yi = (int)Math.Floor(y);
-			float xf = x - xi, yf = y - yi;
-			xi &= 255; yi &= 255;
-			float u = Fade(xf), v = Fade(yf);
-			int aa = Perm[Perm[xi] + yi], ab = Perm[Perm[xi] + yi + 1];
-			int ba = Perm[Perm[xi + 1] + yi], bb = Perm[Perm[xi + 1] + yi + 1];
-			float x1 = LerpUnclamped(Grad(aa, xf, yf), Grad(ba, xf - 1f, yf), u);
-			float x2 = LerpUnclamped(Grad(ab, xf, yf - 1f), Grad(bb, xf - 1f, yf - 1f), u);
-			return Clamp01((LerpUnclamped(x1, x2, v) + 1f) * 0.5f);
-		}
-
-		static float Fade(float t) => t * t * t * (t * (t * 6f - 15f) + 10f);
-		static float Grad(int hash, float x, float y)
-		{
-			switch (hash & 7)
-			{
-				case 0: return x + y;
-				case 1: return -x + y;
-				case 2: return x - y;
-				case 3: return -x - y;
-				case 4: return x;
-				case 5: return -x;
-				case 6: return y;
-				default: return -y;
-			}
-		}
-		static readonly int[] Perm = MakePerm();
-		static int[] MakePerm()
-		{
-			var p = new int[512];
-			var rng = new System.Random(1234);
-			var basis = new int[256];
-			for (int i = 0; i < 256; i++) basis[i] = i;
-			for (int i = 255; i > 0; i--) { int j = rng.Next(i + 1); (basis[i], basis[j]) = (basis[j], basis[i]); }
-			for (int i = 0; i < 512; i++) p[i] = basis[i & 255];
-			return p;
 		}
 	}
 }

@@ -98,7 +98,6 @@ namespace UnityEngine
 			}
 		}
 		public static Matrix4x4 Inverse(Matrix4x4 m) => m.inverse;
-		public static Matrix4x4 Transpose(Matrix4x4 m) => m.transpose;
 
 		public static Matrix4x4 Scale(Vector3 v) => new Matrix4x4 { m00 = v.x, m11 = v.y, m22 = v.z, m33 = 1f };
 		public static Matrix4x4 Rotate(Quaternion q)
@@ -123,7 +122,6 @@ namespace UnityEngine
 			m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
 			return m;
 		}
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
 
 		// OpenGL-style projections (camera looks down -Z, clip z in -1..1)
 		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)

@@ -84,7 +84,6 @@ namespace UnityEngine
 				RecalculateBounds();
 			}
 		}
-		public int[] GetTriangles(int submesh) => Copy(m_Indices[submesh]);
 		public void SetTriangles(int[] triangles, int submesh)
 		{
 			if (submesh >= m_Indices.Length) subMeshCount = submesh + 1;
@@ -124,14 +123,6 @@ namespace UnityEngine
 			m_Normals = n;
 		}
 
-		public void Clear() => Clear(true);
-		public void Clear(bool keepVertexLayout)
-		{
-			m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_Tangents = new Vector4[0];
-			m_Uv = new Vector2[0]; m_Uv2 = new Vector2[0]; m_Colors = new Color[0]; m_Colors32 = new Color32[0];
-			m_BoneWeights = new BoneWeight[0]; m_Indices = new[] { new int[0] }; m_Bounds = default;
-		}
-
 		internal Mesh Duplicate()
 		{
 			var m = new Mesh { name = name + " Instance" };
@@ -143,7 +134,6 @@ namespace UnityEngine
 
 		public void MarkDynamic() { }
 		public void Optimize() { }
-		public void UploadMeshData(bool markNoLogerReadable) { }
 	}
 
 	public sealed class MeshFilter : Component

@@ -9,8 +9,6 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal bool m_Started;
 
-		public bool useGUILayout { get; set; } = true;
-
 		// runs the routine at once up to its first yield; null when the object is inactive
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{

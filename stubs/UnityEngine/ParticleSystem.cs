@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ParticleSystemSimulationSpace { Local = 0, World = 1, Custom = 2 }
-
 	public class ParticleSystem : Component
 	{
 		public struct EmitParams
@@ -17,7 +15,6 @@ namespace UnityEngine
 			public Vector3 velocity { get; set; }
 			public float startSize { get; set; }
 			public Color32 startColor { get; set; }
-			public bool applyShapeToPosition { get; set; }
 
 			public float startLifetime
 			{
@@ -29,28 +26,17 @@ namespace UnityEngine
 		public Color startColor { get; set; } = Color.white;
 		public float startSize { get; set; } = 1f;
 		public float startLifetime { get; set; } = 5f;
-		public float startSpeed { get; set; } = 5f;
 		public float emissionRate { get; set; } = 10f;
 		public float duration { get; set; } = 5f;
 		public bool loop { get; set; } = true;
 		public bool playOnAwake { get; set; } = true;
-		public ParticleSystemSimulationSpace simulationSpace { get; set; }
 
 		// Each live particle's remaining life.
 		[NonSerialized] List<float> _life = new List<float>();
 		[NonSerialized] bool _playing, _paused;
 		[NonSerialized] float _playTime, _toEmit;
 
-		public int particleCount => _life.Count;
 		public bool isPlaying => _playing;
-		public bool isPaused => _paused;
-		public bool isStopped => !_playing && !_paused;
-
-		public bool IsAlive(bool withChildren = true)
-		{
-			foreach (var ps in Systems(withChildren)) if (ps._playing || ps._life.Count > 0) return true;
-			return false;
-		}
 
 		public void Play(bool withChildren = true)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not Unity's code): renderers as state (materials, property blocks, bounds); nothing is drawn.
+// Stand-in for the Unity engine (not Unity's code): renderers as state (materials, bounds); a property block set is not kept; nothing is drawn.
 using System;
 using UnityEngine.Rendering;
 
@@ -11,12 +11,8 @@ namespace UnityEngine
 		bool m_Enabled = true;
 		Material[] m_Materials = new Material[0];
 		[NonSerialized] bool[] m_Instanced;
-		[NonSerialized] MaterialPropertyBlock m_Block;
 
 		public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-		public bool isVisible => m_Enabled && gameObject.activeInHierarchy;
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
 		public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
 		public bool receiveShadows = true;
 		public ReflectionProbeUsage reflectionProbeUsage = ReflectionProbeUsage.BlendProbes;
@@ -69,17 +65,7 @@ namespace UnityEngine
 			m_Instanced[index] = true;
 		}
 
-		public void SetPropertyBlock(MaterialPropertyBlock properties)
-		{
-			if (properties == null) { m_Block = null; return; }
-			m_Block ??= new MaterialPropertyBlock();
-			m_Block.props.CopyFrom(properties.props);
-		}
-		public void GetPropertyBlock(MaterialPropertyBlock dest)
-		{
-			if (m_Block != null) dest.props.CopyFrom(m_Block.props);
-			else dest.Clear();
-		}
+		public void SetPropertyBlock(MaterialPropertyBlock properties) { }
 
 		// world-space box of the local mesh bounds, else a point at the transform
 		public Bounds bounds
@@ -115,21 +101,8 @@ namespace UnityEngine
 	{
 		public Mesh sharedMesh;
 		public Transform[] bones = new Transform[0];
-		public Transform rootBone;
 		public SkinQuality quality;
 		public bool updateWhenOffscreen;
 		internal override Mesh LocalMesh => sharedMesh;
-
-		// the mesh as it stands (no pose is applied here)
-		public void BakeMesh(Mesh mesh)
-		{
-			mesh.Clear();
-			if (sharedMesh == null) return;
-			mesh.vertices = sharedMesh.vertices;
-			mesh.normals = sharedMesh.normals;
-			mesh.uv = sharedMesh.uv;
-			mesh.colors32 = sharedMesh.colors32;
-			mesh.triangles = sharedMesh.triangles;
-		}
 	}
 }

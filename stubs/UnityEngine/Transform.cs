@@ -84,7 +84,6 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint(Vector3 position) => localToWorldMatrix.MultiplyPoint3x4(position);
 		public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-		public Vector3 TransformVector(Vector3 vector) => localToWorldMatrix.MultiplyVector(vector);
 		public Vector3 InverseTransformPoint(Vector3 position) => worldToLocalMatrix.MultiplyPoint3x4(position);
 		public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
 		public Vector3 InverseTransformVector(Vector3 vector) => worldToLocalMatrix.MultiplyVector(vector);

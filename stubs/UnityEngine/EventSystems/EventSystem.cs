@@ -1,13 +1,11 @@
-// Stand-in for the Unity engine (not Unity's code): the UI event system; the enabled one is current, nothing is selected unless set, no pointer is over the UI.
+// Stand-in for the Unity engine (not Unity's code): the UI event system; the enabled one is current, nothing is selected, no pointer is over the UI.
 namespace UnityEngine.EventSystems
 {
 	public class EventSystem : UIBehaviour
 	{
 		public static EventSystem current { get; set; }
 
-		public GameObject currentSelectedGameObject { get; private set; }
-
-		public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+		public GameObject currentSelectedGameObject { get; }
 
 		public bool IsPointerOverGameObject() => false;
 

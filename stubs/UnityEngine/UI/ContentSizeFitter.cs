@@ -7,10 +7,7 @@ namespace UnityEngine.UI
 	{
 		public enum FitMode { Unconstrained, MinSize, PreferredSize }
 
-		public FitMode horizontalFit { get; set; }
 		public FitMode verticalFit { get; set; }
-
-		public void SetLayoutHorizontal() { }
 
 		public void SetLayoutVertical()
 		{

@@ -7,6 +7,5 @@ namespace UnityEngine.UI
 
 		public Sprite sprite { get; set; }
 		public Type type { get; set; }
-		public float fillAmount { get; set; } = 1f;
 	}
 }

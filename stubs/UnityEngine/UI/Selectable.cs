@@ -5,6 +5,5 @@ namespace UnityEngine.UI
 {
 	public class Selectable : UIBehaviour
 	{
-		public bool interactable { get; set; } = true;
 	}
 }

@@ -6,6 +6,5 @@ namespace UnityEngine.UI
 		public string text { get; set; } = "";
 		public Font font { get; set; }
 		public int fontSize { get; set; } = 14;
-		public TextAnchor alignment { get; set; }
 	}
 }

@@ -1,5 +1,0 @@
-// Stand-in for the Unity engine (not Unity's code): where text sits in its box.
-namespace UnityEngine
-{
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-}
