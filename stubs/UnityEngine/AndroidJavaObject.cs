@@ -10,10 +10,8 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args) { }
 
 		public void Call(string methodName, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) => Nothing<T>();
 		public void CallStatic(string methodName, params object[] args) { }
 		public T CallStatic<T>(string methodName, params object[] args) => Nothing<T>();
-		public T Get<T>(string fieldName) => Nothing<T>();
 		public T GetStatic<T>(string fieldName) => Nothing<T>();
 		public void Dispose() { }
 

@@ -52,13 +52,6 @@ namespace UnityEngine
 			_states?.Add(new AnimationState(clip, newName));
 		}
 
-		public void RemoveClip(AnimationClip clip)
-		{
-			for (int i = _clips.Length - 1; i >= 0; i--) if (_clips[i] == clip) RemoveAt(i);
-		}
-
-		public void RemoveClip(string clipName) => RemoveAt(Array.IndexOf(_names, clipName));
-
 		public AnimationClip GetClip(string name) => this[name]?.clip;
 
 		public bool isPlaying
@@ -96,15 +89,6 @@ namespace UnityEngine
 			Fade(s, 1f, fadeLength, false);
 		}
 
-		public void Blend(string animation, float targetWeight = 1f, float fadeLength = 0.3f)
-		{
-			var s = this[animation];
-			if (s == null) return;
-			if (!s.enabled) s.weight = 0f;
-			s.enabled = true;
-			Fade(s, targetWeight, fadeLength, false);
-		}
-
 		public AnimationState PlayQueued(string animation, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
 			=> Enqueue(new Queued { name = animation, fade = 0f, mode = mode }, queue);
 
@@ -115,24 +99,6 @@ namespace UnityEngine
 		{
 			_queue.Clear();
 			foreach (var s in States) StopState(s);
-		}
-
-		public void Stop(string name)
-		{
-			_queue.RemoveAll(q => q.name == name);
-			var s = this[name];
-			if (s != null) StopState(s);
-		}
-
-		public void Rewind()
-		{
-			foreach (var s in States) s.time = 0f;
-		}
-
-		public void Rewind(string name)
-		{
-			var s = this[name];
-			if (s != null) s.time = 0f;
 		}
 
 		// Plays the default clip when the component comes on, as a scene's Animation does.

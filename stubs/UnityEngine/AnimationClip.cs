@@ -13,12 +13,6 @@ namespace UnityEngine
 		// Kept sorted by time; replaced, never changed in place, so a firing loop may keep its array.
 		AnimationEvent[] _events = new AnimationEvent[0];
 
-		public AnimationEvent[] events
-		{
-			get => (AnimationEvent[])_events.Clone();
-			set { _events = new AnimationEvent[0]; if (value != null) foreach (var e in value) AddEvent(e); }
-		}
-
 		public void AddEvent(AnimationEvent evt)
 		{
 			int at = 0;

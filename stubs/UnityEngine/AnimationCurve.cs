@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): AnimationCurve, keyframes joined by cubic Hermite segments.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -41,7 +40,6 @@ namespace UnityEngine
 			}
 		}
 		public int length => m_Keys.Length;
-		public Keyframe this[int index] => m_Keys[index];
 
 		// before the first key and after the last the end values hold
 		public float Evaluate(float time)
@@ -59,36 +57,6 @@ namespace UnityEngine
 			float s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
 			return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * a.outTangent * dt
 				+ (-2f * s3 + 3f * s2) * b.value + (s3 - s2) * b.inTangent * dt;
-		}
-
-		// index of the new key, or -1 when a key already sits at that time
-		public int AddKey(Keyframe key)
-		{
-			foreach (var k in m_Keys)
-				if (k.time == key.time) return -1;
-			var list = new List<Keyframe>(m_Keys) { key };
-			list.Sort((a, b) => a.time.CompareTo(b.time));
-			m_Keys = list.ToArray();
-			return list.IndexOf(key);
-		}
-		// the new key gets smooth tangents from its neighbours
-		public int AddKey(float time, float value)
-		{
-			int index = AddKey(new Keyframe(time, value));
-			if (index >= 0) SmoothTangents(index);
-			return index;
-		}
-
-		// tangents set to the slope between the neighbouring keys
-		void SmoothTangents(int index)
-		{
-			var k = m_Keys;
-			if (k.Length < 2) return;
-			int prev = Math.Max(index - 1, 0), next = Math.Min(index + 1, k.Length - 1);
-			float dt = k[next].time - k[prev].time;
-			float slope = dt > 0f ? (k[next].value - k[prev].value) / dt : 0f;
-			k[index].inTangent = slope;
-			k[index].outTangent = slope;
 		}
 
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)

@@ -52,9 +52,6 @@ namespace UnityEngine
 		public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity)
 			=> Play(stateName, layer, normalizedTime);
 
-		public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity)
-			=> Play(stateNameHash, layer, normalizedTime);
-
 		public void Update(float deltaTime) => Advance(deltaTime);
 
 		protected internal override void EngineUpdate() => Advance(Time.deltaTime);

@@ -49,21 +49,10 @@ namespace UnityEngine
 			_delay = 0f;
 		}
 
-		public void PlayDelayed(float delay)
-		{
-			Play();
-			_delay = delay;
-		}
-
 		public void Stop()
 		{
 			_playing = false;
 			_time = _delay = 0f;
-		}
-
-		public void Pause()
-		{
-			_playing = false;
 		}
 
 		void OnEnable()

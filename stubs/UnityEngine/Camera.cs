@@ -16,7 +16,6 @@ namespace UnityEngine
 		public float depth;
 		public int eventMask = -1;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
 		public RenderTexture targetTexture;
 		float m_Aspect = -1f;
 

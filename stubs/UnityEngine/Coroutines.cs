@@ -175,9 +175,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Cancel(MonoBehaviour target, string methodName) => s_Entries.RemoveAll(e => e.target == (object)target && e.methodName == methodName);
 		internal static void CancelAll(MonoBehaviour target) => s_Entries.RemoveAll(e => e.target == (object)target);
-		internal static bool IsInvoking(MonoBehaviour target, string methodName) => s_Entries.Exists(e => e.target == (object)target && e.methodName == methodName);
 		internal static void Clear() => s_Entries.Clear();
 	}
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 			set => _skin = value;
 		}
 
-		public static Color color { get; set; } = Color.white;
 		public static Color backgroundColor { get; set; } = Color.white;
 	}
 }

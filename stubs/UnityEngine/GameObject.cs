@@ -30,7 +30,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get; internal set; }
-		public GameObject gameObject => this;
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
 		public bool activeSelf => m_ActiveSelf;
@@ -161,19 +160,6 @@ namespace UnityEngine
 				CollectInChildren(child.gameObject, includeInactive, found);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.m_Parent)
-			{
-				if (!t.gameObject.activeInHierarchy)
-					continue;
-				T found = t.gameObject.GetComponent<T>();
-				if (found != null)
-					return found;
-			}
-			return default;
-		}
-
 		// calls the method on every MonoBehaviour of this object
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -182,16 +168,6 @@ namespace UnityEngine
 		}
 
 		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
-		// calls the method on every MonoBehaviour of this object and its active children
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			foreach (Transform t in GetComponentsInChildren<Transform>(false))
-				received |= Messages.SendToObject(t.gameObject, methodName, parameter);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
 
 		// an active object by name, or by path ("a/b/c"; a leading '/' starts at a root)
 		public static GameObject Find(string name)

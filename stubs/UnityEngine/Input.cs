@@ -52,7 +52,6 @@ namespace UnityEngine
 
 		public static Touch[] touches => (Touch[])s_Touches.Clone();
 		public static int touchCount => s_Touches.Length;
-		public static Touch GetTouch(int index) => s_Touches[index];
 
 		public static Vector3 mousePosition => new Vector3(s_Mouse.x, s_Mouse.y, 0f);
 		public static bool GetMouseButton(int button) => s_Buttons[button];

@@ -30,24 +30,7 @@ namespace UnityEngine
 			}
 		}
 
-		public static void SetGlobalFloat(int nameID, float value) => s_Globals.Set(nameID, value);
-		public static void SetGlobalFloat(string name, float value) => s_Globals.Set(PropertyToID(name), value);
-		public static void SetGlobalInt(int nameID, int value) => s_Globals.Set(nameID, (float)value);
-		public static void SetGlobalInt(string name, int value) => s_Globals.Set(PropertyToID(name), (float)value);
-		public static void SetGlobalColor(int nameID, Color value) => s_Globals.Set(nameID, (Vector4)value);
-		public static void SetGlobalColor(string name, Color value) => s_Globals.Set(PropertyToID(name), (Vector4)value);
 		public static void SetGlobalVector(int nameID, Vector4 value) => s_Globals.Set(nameID, value);
-		public static void SetGlobalVector(string name, Vector4 value) => s_Globals.Set(PropertyToID(name), value);
-		public static void SetGlobalTexture(int nameID, Texture value) => s_Globals.Set(nameID, value);
-		public static void SetGlobalTexture(string name, Texture value) => s_Globals.Set(PropertyToID(name), value);
-		public static float GetGlobalFloat(int nameID) => s_Globals.Get(nameID, 0f);
-		public static float GetGlobalFloat(string name) => s_Globals.Get(PropertyToID(name), 0f);
-		public static Color GetGlobalColor(int nameID) => s_Globals.Get(nameID, Vector4.zero);
-		public static Color GetGlobalColor(string name) => s_Globals.Get(PropertyToID(name), Vector4.zero);
-		public static Vector4 GetGlobalVector(int nameID) => s_Globals.Get(nameID, Vector4.zero);
-		public static Vector4 GetGlobalVector(string name) => s_Globals.Get(PropertyToID(name), Vector4.zero);
-		public static Texture GetGlobalTexture(int nameID) => s_Globals.Get<Texture>(nameID, null);
-		public static Texture GetGlobalTexture(string name) => s_Globals.Get<Texture>(PropertyToID(name), null);
 	}
 
 	// values by property id; floats and ints share one slot, as do colours and vectors
@@ -60,7 +43,6 @@ namespace UnityEngine
 		{
 			lock (m_Values) return m_Values.TryGetValue(id, out var v) && v is T t ? t : fallback;
 		}
-		public bool Has(int id) { lock (m_Values) return m_Values.ContainsKey(id); }
 		public void CopyFrom(PropertyStore other)
 		{
 			lock (other.m_Values) lock (m_Values)
@@ -98,30 +80,16 @@ namespace UnityEngine
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
-		// a property counts as present once it has been set
-		public bool HasProperty(string name) => props.Has(Shader.PropertyToID(name));
-		public bool HasProperty(int nameID) => props.Has(nameID);
-
 		public void SetFloat(string name, float value) => props.Set(Shader.PropertyToID(name), value);
 		public void SetFloat(int nameID, float value) => props.Set(nameID, value);
-		public void SetInt(string name, int value) => props.Set(Shader.PropertyToID(name), (float)value);
-		public void SetInt(int nameID, int value) => props.Set(nameID, (float)value);
 		public void SetColor(string name, Color value) => props.Set(Shader.PropertyToID(name), (Vector4)value);
 		public void SetColor(int nameID, Color value) => props.Set(nameID, (Vector4)value);
-		public void SetVector(string name, Vector4 value) => props.Set(Shader.PropertyToID(name), value);
 		public void SetVector(int nameID, Vector4 value) => props.Set(nameID, value);
 		public void SetTexture(string name, Texture value) => props.Set(Shader.PropertyToID(name), value);
-		public void SetTexture(int nameID, Texture value) => props.Set(nameID, value);
-		public float GetFloat(string name) => props.Get(Shader.PropertyToID(name), 0f);
 		public float GetFloat(int nameID) => props.Get(nameID, 0f);
-		public int GetInt(string name) => (int)GetFloat(name);
-		public int GetInt(int nameID) => (int)GetFloat(nameID);
 		public Color GetColor(string name) => props.Get(Shader.PropertyToID(name), Vector4.zero);
 		public Color GetColor(int nameID) => props.Get(nameID, Vector4.zero);
-		public Vector4 GetVector(string name) => props.Get(Shader.PropertyToID(name), Vector4.zero);
-		public Vector4 GetVector(int nameID) => props.Get(nameID, Vector4.zero);
 		public Texture GetTexture(string name) => props.Get<Texture>(Shader.PropertyToID(name), null);
-		public Texture GetTexture(int nameID) => props.Get<Texture>(nameID, null);
 
 	}
 
@@ -129,21 +97,6 @@ namespace UnityEngine
 	{
 		internal readonly PropertyStore props = new PropertyStore();
 
-		public void SetFloat(string name, float value) => props.Set(Shader.PropertyToID(name), value);
-		public void SetFloat(int nameID, float value) => props.Set(nameID, value);
-		public void SetColor(string name, Color value) => props.Set(Shader.PropertyToID(name), (Vector4)value);
 		public void SetColor(int nameID, Color value) => props.Set(nameID, (Vector4)value);
-		public void SetVector(string name, Vector4 value) => props.Set(Shader.PropertyToID(name), value);
-		public void SetVector(int nameID, Vector4 value) => props.Set(nameID, value);
-		public void SetTexture(string name, Texture value) => props.Set(Shader.PropertyToID(name), value);
-		public void SetTexture(int nameID, Texture value) => props.Set(nameID, value);
-		public float GetFloat(string name) => props.Get(Shader.PropertyToID(name), 0f);
-		public float GetFloat(int nameID) => props.Get(nameID, 0f);
-		public Color GetColor(string name) => props.Get(Shader.PropertyToID(name), Vector4.zero);
-		public Color GetColor(int nameID) => props.Get(nameID, Vector4.zero);
-		public Vector4 GetVector(string name) => props.Get(Shader.PropertyToID(name), Vector4.zero);
-		public Vector4 GetVector(int nameID) => props.Get(nameID, Vector4.zero);
-		public Texture GetTexture(string name) => props.Get<Texture>(Shader.PropertyToID(name), null);
-		public Texture GetTexture(int nameID) => props.Get<Texture>(nameID, null);
 	}
 }

@@ -30,20 +30,8 @@ namespace UnityEngine
 		static T[] Copy<T>(T[] a) => a == null ? new T[0] : (T[])a.Clone();
 
 		public Vector3[] vertices { get => Copy(m_Vertices); set => m_Vertices = Copy(value); }
-		public Vector3[] normals { get => Copy(m_Normals); set => m_Normals = Copy(value); }
-		public Vector4[] tangents { get => Copy(m_Tangents); set => m_Tangents = Copy(value); }
 		public Vector2[] uv { get => Copy(m_Uv); set => m_Uv = Copy(value); }
 		public Vector2[] uv2 { get => Copy(m_Uv2); set => m_Uv2 = Copy(value); }
-		// one colour store, read as floats or bytes
-		public Color[] colors
-		{
-			get
-			{
-				if (m_Colors.Length > 0 || m_Colors32.Length == 0) return Copy(m_Colors);
-				return Array.ConvertAll(m_Colors32, c => (Color)c);
-			}
-			set { m_Colors = Copy(value); m_Colors32 = new Color32[0]; }
-		}
 		public Color32[] colors32
 		{
 			get
@@ -55,7 +43,6 @@ namespace UnityEngine
 		}
 		public BoneWeight[] boneWeights { get => Copy(m_BoneWeights); set => m_BoneWeights = Copy(value); }
 		public Matrix4x4[] bindposes { get => Copy(m_Bindposes); set => m_Bindposes = Copy(value); }
-		public int vertexCount => m_Vertices.Length;
 		public Bounds bounds { get => m_Bounds; set => m_Bounds = value; }
 
 		public int subMeshCount

@@ -20,29 +20,10 @@ namespace UnityEngine
 			return Coroutines.Start(this, routine, null);
 		}
 
-		public Coroutine StartCoroutine(string methodName, object value = null)
-		{
-			if (!gameObject.activeInHierarchy)
-			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
-				return null;
-			}
-			var routine = (IEnumerator)Messages.Call(this, methodName, value);
-			return routine == null ? null : Coroutines.Start(this, routine, methodName);
-		}
-
-		public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => c.m_Root == routine);
-		public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
-		public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.m_MethodName == methodName);
 		public void StopAllCoroutines() => Coroutines.StopAll(this);
 
 		// calls the method (by name) time seconds later
 		public void Invoke(string methodName, float time) => Invokes.Add(this, methodName, time, -1f);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Invokes.Add(this, methodName, time, repeatRate);
-		public void CancelInvoke() => Invokes.CancelAll(this);
-		public void CancelInvoke(string methodName) => Invokes.Cancel(this, methodName);
-		public bool IsInvoking(string methodName) => Invokes.IsInvoking(this, methodName);
-
-		public static void print(object message) => Debug.Log(message);
 	}
 }

@@ -11,11 +11,6 @@ namespace UnityEngine
 			internal bool lifetimeSet;
 			float _startLifetime;
 
-			public Vector3 position { get; set; }
-			public Vector3 velocity { get; set; }
-			public float startSize { get; set; }
-			public Color32 startColor { get; set; }
-
 			public float startLifetime
 			{
 				get => _startLifetime;
@@ -52,20 +47,6 @@ namespace UnityEngine
 		public void Stop(bool withChildren = true)
 		{
 			foreach (var ps in Systems(withChildren)) ps._playing = ps._paused = false;
-		}
-
-		public void Pause(bool withChildren = true)
-		{
-			foreach (var ps in Systems(withChildren))
-			{
-				ps._paused = true;
-				ps._playing = false;
-			}
-		}
-
-		public void Clear(bool withChildren = true)
-		{
-			foreach (var ps in Systems(withChildren)) ps._life.Clear();
 		}
 
 		public void Emit(int count)

@@ -20,9 +20,6 @@ namespace UnityEngine
 			if ((s0 | s1 | s2 | s3) == 0) s3 = 1u;
 		}
 
-		[Obsolete("Use InitState")]
-		public static int seed { get => (int)s0; set => InitState(value); }
-
 		static uint Next()
 		{
 			uint t = s0 ^ (s0 << 11);
@@ -43,17 +40,6 @@ namespace UnityEngine
 			if (min == max) return min;
 			if (min < max) return min + (int)(Next() % (uint)(max - min));
 			return min - (int)(Next() % (uint)(min - max));
-		}
-
-		// uniformly distributed
-		public static Quaternion rotation
-		{
-			get
-			{
-				float u1 = value, u2 = Range(0f, 2f * Mathf.PI), u3 = Range(0f, 2f * Mathf.PI);
-				float a = Mathf.Sqrt(1f - u1), b = Mathf.Sqrt(u1);
-				return new Quaternion(a * Mathf.Sin(u2), a * Mathf.Cos(u2), b * Mathf.Sin(u3), b * Mathf.Cos(u3));
-			}
 		}
 	}
 }

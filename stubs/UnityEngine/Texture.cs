@@ -42,40 +42,7 @@ namespace UnityEngine
 				Array.Copy(colors, j * blockWidth, m_Pixels, (y + j) * m_Width + x, blockWidth);
 		}
 
-		public Color[] GetPixels() => GetPixels(0, 0, m_Width, m_Height);
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-		{
-			var result = new Color[blockWidth * blockHeight];
-			for (int j = 0; j < blockHeight; j++)
-				for (int i = 0; i < blockWidth; i++)
-					result[j * blockWidth + i] = m_Pixels[(y + j) * m_Width + x + i];
-			return result;
-		}
-		public void SetPixels(Color[] colors) => SetPixels(0, 0, m_Width, m_Height, colors);
-		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-		{
-			for (int j = 0; j < blockHeight; j++)
-				for (int i = 0; i < blockWidth; i++)
-					m_Pixels[(y + j) * m_Width + x + i] = colors[j * blockWidth + i];
-		}
-
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-		// new size, blank pixels
-		public bool Resize(int width, int height)
-		{
-			m_Width = width;
-			m_Height = height;
-			m_Pixels = new Color32[width * height];
-			return true;
-		}
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-		{
-			this.format = format;
-			return Resize(width, height);
-		}
 
 		// nothing is rendered here, so the pixels read are blank
 		public void ReadPixels(Rect source, int destX, int destY) => ReadPixels(source, destX, destY, true);

@@ -1,14 +1,8 @@
-// Stand-in for the Unity engine (not Unity's code): an audio mixer with exposed values, making named snapshots and groups; it remembers the snapshot last transitioned to.
-using System.Collections.Generic;
-
+// Stand-in for the Unity engine (not Unity's code): an audio mixer making named snapshots and groups; it remembers the snapshot last transitioned to.
 namespace UnityEngine.Audio
 {
 	public class AudioMixer : Object
 	{
-		readonly Dictionary<string, float> _values = new Dictionary<string, float>();
-
-		public AudioMixerGroup outputAudioMixerGroup { get; set; }
-
 		// Host extra: the snapshot most recently transitioned to (null before any).
 		public AudioMixerSnapshot currentSnapshot { get; internal set; }
 
@@ -22,13 +16,5 @@ namespace UnityEngine.Audio
 		{
 			return new AudioMixerGroup(this) { name = name };
 		}
-
-		public bool SetFloat(string name, float value)
-		{
-			_values[name] = value;
-			return true;
-		}
-
-		public bool GetFloat(string name, out float value) => _values.TryGetValue(name, out value);
 	}
 }

@@ -7,10 +7,6 @@ namespace UnityEngine.EventSystems
 
 		public GameObject currentSelectedGameObject { get; }
 
-		public bool IsPointerOverGameObject() => false;
-
-		public bool IsPointerOverGameObject(int pointerId) => false;
-
 		void OnEnable() => current = this;
 
 		void OnDisable()

@@ -15,22 +15,11 @@ namespace UnityEngine.Events
 		readonly List<UnityAction> _listeners = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) => _listeners.Add(call);
-		public void RemoveListener(UnityAction call) => _listeners.Remove(call);
-		public void RemoveAllListeners() => _listeners.Clear();
-
-		public void Invoke()
-		{
-			foreach (var call in _listeners.ToArray()) call();
-		}
 	}
 
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
-
-		public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => _listeners.Remove(call);
-		public void RemoveAllListeners() => _listeners.Clear();
 
 		public void Invoke(T0 arg0)
 		{

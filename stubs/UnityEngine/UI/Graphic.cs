@@ -6,7 +6,6 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		public Color color { get; set; } = Color.white;
-		public Material material { get; set; }
 	}
 
 	public abstract class MaskableGraphic : Graphic

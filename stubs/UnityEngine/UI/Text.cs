@@ -4,7 +4,5 @@ namespace UnityEngine.UI
 	public class Text : MaskableGraphic
 	{
 		public string text { get; set; } = "";
-		public Font font { get; set; }
-		public int fontSize { get; set; } = 14;
 	}
 }
