@@ -1,9 +1,13 @@
 // The player: does the engine's part for the game. It registers a builder for each scene, loads
 // level 0, runs frames, and feeds the touches and keys it reads, one command a line, from a file
-// named on its command line or from stdin:
+// named on its command line or from stdin (no file, or "-"):
 //   frames N | tap X Y | drag X1 Y1 X2 Y2 [frames] | pinch AX1 AY1 AX2 AY2 BX1 BY1 BX2 BY2 [frames]
-//   | key NAME | pause | resume | quit
+//   | key NAME | pause | resume | native METHOD [DATA] (a phone's callback) | quit
 // After each command it prints one line of what the screen shows.
+// Arguments: [FILE [GPU [MEMORY [WIDTH HEIGHT]]]]: after the input file, the device's graphics device
+// name and memory (MB) and the screen's size in pixels (defaults "Stand-in GPU", 2048, 1024 768), set
+// before level 0 loads; with a device given it first prints what the game's device filters chose.
+// PlayerPrefs are kept between runs in one folder, as on a device (DataFolder).
 using System;
 using System.Globalization;
 using System.IO;
@@ -13,16 +17,24 @@ using UnityEngine;
 public static class Program
 {
 	const float FrameTime = 1f / 60f;
+	// ~/.local/share/hair-salon-player (on Windows under %LOCALAPPDATA%)
+	static readonly string DataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "hair-salon-player");
 
 	public static int Main(string[] args)
 	{
-		TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
-		Host.Reset();
+		TextReader input = args.Length > 0 && args[0] != "-" ? File.OpenText(args[0]) : Console.In;
+		Host.Reset(DataFolder);
+		if (args.Length > 1)
+			Host.SetDevice(DeviceType.Handheld, null, args[1], args.Length > 2 ? int.Parse(args[2]) : SystemInfo.systemMemorySize);
+		if (args.Length > 4)
+			Host.SetScreen(int.Parse(args[3]), int.Parse(args[4]));
 		Scenes.RegisterAll();
 		Host.LoadFirstLevel();
 		// The intro runs by itself: frames until it hands over to the next level (30 s at most).
 		for (int i = 0; i < 30 * 60 && Application.loadedLevel == 0 && !Host.QuitRequested; i++)
 			Host.RunFrame(FrameTime);
+		if (args.Length > 1)
+			Console.WriteLine(Device());
 		Console.WriteLine(Summary());
 
 		string line;
@@ -70,6 +82,10 @@ public static class Program
 			Host.Pause(false);
 			Host.RunFrame(FrameTime);
 			break;
+		case "native":
+			MelreDor.Native.SendCallback(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null);
+			Host.RunFrame(FrameTime);
+			break;
 		case "quit":
 			return false;
 		default:
@@ -100,10 +116,13 @@ public static class Program
 		Host.RunFrame(FrameTime);
 	}
 
-	// What the screen shows: the level, and in the salon the station, the tool and the hair.
+	// What the screen shows: the level (and the sound's volume while faded by a web view), and in the
+	// salon the station, the tool and the hair.
 	public static string Summary()
 	{
 		string text = "level " + Application.loadedLevel;
+		if (AudioListener.volume < 1f)
+			text += string.Format(CultureInfo.InvariantCulture, " | sound {0:0.00}", Mathf.Clamp01(AudioListener.volume));
 		Game game = RootBehaviour<Game>.Instance;
 		if (game == null || game.stationManager == null)
 			return text;
@@ -127,6 +146,15 @@ public static class Program
 		return text + string.Format(CultureInfo.InvariantCulture, " | hair {0} strands, length {1:0.00}, shaved {2}, wet {3:0.00}, painted {4}, colour {5}",
 			hairs.Length, hairs.Sum(hair => hair.length), hairs.Count(hair => hair.isShaved), hairs.Average(hair => hair.wetFactor),
 			hairs.Count(hair => hair.isPainted), Hex(line.hairRenderer.colors[line.indexOffset + line.vertexCount / 2 * 2]));
+	}
+
+	// The device given and what the game's device filters chose for it.
+	static string Device()
+	{
+		HS3LockFilterManager filters = HS3LockFilterManager.Instance;
+		return string.Format("device {0}, {1} MB, screen {2}x{3} | hair material {4}, antialiasing {5}, sync loading {6}, Adreno problems {7}, Tegra problems {8}",
+			SystemInfo.graphicsDeviceName, SystemInfo.systemMemorySize, Screen.width, Screen.height, filters.finalHairMaterial.name,
+			filters.finalAntialiasing, filters.loadLevelSynchronously, filters.hasAdrenoProblems, filters.hasTegraProblems);
 	}
 
 	static string Hex(Color32 c)

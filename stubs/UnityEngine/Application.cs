@@ -43,7 +43,7 @@ namespace UnityEngine
 		// the game's data folder (beside the program)
 		public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
 
-		// a folder of its own under the temp folder, made afresh by Host.Reset
+		// the folder given to Host.Reset, else a fresh one of its own under the temp folder
 		public static string persistentDataPath
 		{
 			get
@@ -79,9 +79,11 @@ namespace UnityEngine
 			logMessageReceivedThreaded = null;
 		}
 
-		internal static void Reset()
+		internal static void Reset(string persistentDataPath)
 		{
-			s_PersistentDataPath = null;
+			s_PersistentDataPath = persistentDataPath;
+			if (persistentDataPath != null)
+				Directory.CreateDirectory(persistentDataPath);
 			loadedLevel = 0;
 			targetFrameRate = -1;
 		}

@@ -34,7 +34,8 @@ namespace UnityEngine
 		// nothing is drawn here
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
 
-		static void Write(object message, LogType type) => Emit(message == null ? "Null" : message.ToString(), "", type);
+		// errors (and warnings, assertions) carry the caller's stack, as in the engine; plain logs none
+		static void Write(object message, LogType type) => Emit(message == null ? "Null" : message.ToString(), type == LogType.Log ? "" : new System.Diagnostics.StackTrace(2, true).ToString(), type);
 
 		static void Emit(string condition, string stackTrace, LogType type)
 		{

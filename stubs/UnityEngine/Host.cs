@@ -1,10 +1,11 @@
 // Stand-in for the Unity engine (not Unity's code): Host, the host-facing extras — what the engine's player loop
 // and its editor/device would do, for the player program and the tests. Nothing in the game calls these.
-//   Reset()                 a fresh world: every object destroyed now, scene builders, assets and bundles cleared,
-//                           input released, Time at 0, loadedLevel 0, PlayerPrefs in a fresh temp
-//                           persistentDataPath, Random reseeded (0), log event handlers removed, device and screen
-//                           back to the defaults (Handheld, 1024x768 at 160 dpi), quit request cleared, quality
-//                           settings and the audio listener back to their start.
+//   Reset(dataPath)         a fresh world: every object destroyed now, scene builders, assets and bundles cleared,
+//                           input released, Time at 0, loadedLevel 0, PlayerPrefs in the persistentDataPath given
+//                           (kept as it is, as a device's) or else in a fresh temp one, Random reseeded (0), log
+//                           event handlers removed, device and screen back to the defaults (Handheld, 1024x768 at
+//                           160 dpi), quit request cleared, quality settings and the audio listener back to their
+//                           start.
 //   RegisterScene(i, build) the builder that makes build index i's objects. While it runs (as during a level load
 //                           in Unity) Awake/OnEnable wait until it has returned, so it can wire fields first.
 //   RegisterAsset(path, o)  what Resources.Load(path) returns. A GameObject registered here becomes a prefab: it
@@ -36,7 +37,7 @@ namespace UnityEngine
 
 		public static bool QuitRequested { get; private set; }
 
-		public static void Reset()
+		public static void Reset(string persistentDataPath = null)
 		{
 			Debug.s_MainThread = Thread.CurrentThread.ManagedThreadId;
 			// the old world's handlers hear nothing of its end
@@ -52,7 +53,7 @@ namespace UnityEngine
 			s_QuitSent = false;
 			Input.Reset();
 			Time.Reset();
-			Application.Reset();
+			Application.Reset(persistentDataPath);
 			PlayerPrefs.Reset();
 			Random.InitState(0);
 			QualitySettings.ResetState();

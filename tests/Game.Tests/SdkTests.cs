@@ -15,19 +15,20 @@ public class SdkTests
 		public static void ClearQuitting() { IsQuitting = false; }
 	}
 
-	// A fresh world with the player's intro as level 0 and an empty level 1.
-	static void RegisterIntro()
+	// A fresh world with the player's intro as level 0 and an empty level 1 (PlayerPrefs in the data
+	// folder given, else in a fresh one).
+	static void RegisterIntro(string dataFolder = null)
 	{
-		Host.Reset();
+		Host.Reset(dataFolder);
 		AppStart.ClearQuitting();
 		IntroScene.RegisterAssets();
 		Host.RegisterScene(0, IntroScene.Build);
 		Host.RegisterScene(1, () => { });
 	}
 
-	static Controller RunIntro()
+	static Controller RunIntro(string dataFolder = null)
 	{
-		RegisterIntro();
+		RegisterIntro(dataFolder);
 		Host.LoadFirstLevel();
 		Host.RunFrames(2);
 		return Controller.Instance;
@@ -77,6 +78,30 @@ public class SdkTests
 		}
 		Assert.Contains(nameof(AnErrorLoggedAfterTheIntroGoesToCrashReportingWithItsStack), stack);
 		Assert.Equal(new[] { "InvalidOperationException: boom", stack }, NativeArgs(sdk, "SendDetailsToCrashLytics"));
+	}
+
+	[Fact]
+	public void AnErrorLoggedByLogErrorGoesToCrashReportingWithTheCallersStack()
+	{
+		Controller sdk = RunIntro();
+		Debug.LogError("bad");
+		string[] details = NativeArgs(sdk, "SendDetailsToCrashLytics").ToArray();
+		Assert.Equal("bad", details[0]);
+		Assert.Contains(nameof(AnErrorLoggedByLogErrorGoesToCrashReportingWithTheCallersStack), details[1]);
+	}
+
+	[Fact]
+	public void TheLaunchCountGoesOnInTheNextRunOnTheSameDataFolder()
+	{
+		// Two runs of the player sharing its data folder, as two launches on a device.
+		string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "launches-" + System.Guid.NewGuid().ToString("N"));
+		var counts = new List<object>();
+		for (int run = 0; run < 2; run++) {
+			Controller sdk = RunIntro(folder);
+			Facade.OnApplicationStart();
+			counts.Add(Events(sdk, MixpanelConstants.EventAppStarted).Single().Properties["count"]);
+		}
+		Assert.Equal(new object[] { 1, 2 }, counts);
 	}
 
 	[Fact]
