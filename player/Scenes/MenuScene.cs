@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // Level 1, the main menu: MainMenuManager with its parts, the start screen (logo, start button,
@@ -8,8 +9,13 @@ using UnityEngine.UI;
 //
 // Screen layout at the default 1024x768: the start button at (512, 200), the polaroid area along
 // the bottom edge (y below 90) on the start screen; in character select the cards' centres at
-// x 200, 408, 616, 823 and y 384, the back button at (90, 690), the random button at (934, 77);
-// the debug menu button in the top right corner at (1000, 750).
+// x 200, 408, 616, 823 and y 384, the locks of cards 1-3 over them at x 408, 616, 824 (a tap on a
+// lock, a uGUI Button the EventSystem clicks, asks for a rewarded ad), the back button at (90, 690),
+// the random button at (934, 77); the debug menu button in the top right corner at (1000, 750),
+// the FPS counter at (40, 750). On another screen anchors keep these as far from the edges (the
+// back button and the FPS counter from the top left corner, the random button from the bottom
+// right, the debug button from the top right, the polaroid area from the bottom centre) and a
+// lock over its card as the cards spread out on wider screens.
 public static class MenuScene
 {
 	// The cards sit 5 in front of the main camera, 0.254 apart. A card's frame is scaled down to
@@ -44,6 +50,7 @@ public static class MenuScene
 
 		MainMenuGUIManager gui = Gui(guiCamera.transform);
 		Locks(guiCamera.transform);
+		new GameObject("EventSystem").AddComponent<EventSystem>();
 		CameraMainMenuMovement cameraMovement = CameraMovement();
 		BuildLogo();
 
@@ -94,6 +101,8 @@ public static class MenuScene
 		GameObject debugButton = Child("DebugMenuEnableButton", guiCamera.transform, GuiPosition(1000f, 750f));
 		Box(debugButton, new Vector3(0.5f, 0.5f, 1f));
 		debugButton.AddComponent<DebugMenuEnableButton>();
+		Anchor3D(fpsCounter.gameObject, guiCamera, 0, 2);
+		Anchor3D(debugButton, guiCamera, 2, 2);
 		BuildLogViewer(guiCamera.transform);
 		new GameObject("CharacterDebugLoader").AddComponent<CharacterDebugLoader>();
 	}
@@ -229,6 +238,9 @@ public static class MenuScene
 		gui.randomButton = Button<UiAnimationCurveRotationButton>("RandomButton", guiObject.transform, GuiPosition(934f, 77f) + new Vector3(0f, 1.1f, 0f), new Vector3(1f, 1f, 1f));
 		GameObject polaroidsButton = Child("PolaroidsButton", guiObject.transform, GuiPosition(512f, 45f));
 		gui.polaroidsButton = Box(polaroidsButton, new Vector3(13.4f, 1.2f, 1f));
+		Anchor(gui.backButton.gameObject, gui.guiCamera, 0, 2);
+		Anchor(gui.randomButton.gameObject, gui.guiCamera, 2, 0);
+		Anchor(polaroidsButton, gui.guiCamera, 1, 0);
 		// The tip the random button carries; AppearCharacterSelectGUI replaces it with the bundle's.
 		GameObject tip = Child("btntip", gui.randomButton.transform, Vector3.zero);
 		tip.SetActive(false);
@@ -292,6 +304,10 @@ public static class MenuScene
 		for (int i = 1; i <= 3; i++) {
 			GameObject lockObject = Child("lock" + i, locksObject.transform, GuiPosition(200f + 208f * i, 384f));
 			Quad(lockObject, new Vector2(0.6f, 0.6f));
+			// Where the widest screens put it: over its card, which spreads out and grows by 1.11.
+			GameObject widest = Child("lock" + i + "Widest", locksObject.transform, GuiPosition(512f + (208f * i - 312f) * 1.11f, 384f));
+			widest.transform.localScale = Vector3.one * 1.11f;
+			lockObject.AddComponent<ScreenAspectTransformAnchor>().maxAspectTransform = widest.transform;
 			int reward = i;
 			lockObject.AddComponent<Button>().onClick.AddListener(() => locks.YesBtnClick(reward));
 			locks.lockGameObject[i - 1] = lockObject;

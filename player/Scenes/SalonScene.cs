@@ -17,6 +17,8 @@ using UnityEngine;
 // the dots along y 25 from x 256 to 768, the back button at (90, 690); at the Cutting station the
 // radio at (783, 595) and the wall clock at (241, 625); at the Colour station the first button is the
 // colour picker, its palette's 12 columns from x 129 to 261, its rows y 108 to 161 and 55 to 108.
+// On another screen anchors keep the back button as far from the top left corner and the dots
+// from the bottom centre.
 public static partial class SalonScene
 {
 	public const float StationSpacing = 4f;
@@ -149,6 +151,7 @@ public static partial class SalonScene
 		GUIManager gui = guiObject.AddComponent<GUIManager>();
 		// Authored 1.1 higher: GUIManager.Setup moves it down.
 		gui.backButton = BackButton(guiObject.transform, GuiPosition(90f, 690f) + new Vector3(0f, 1.1f, 0f));
+		Anchor(gui.backButton.gameObject, guiCamera.GetComponent<Camera>(), 0, 2);
 
 		GameObject overlayObject = Child("Overlay", guiObject.transform, new Vector3(0f, 0f, 1f));
 		Quad(overlayObject, new Vector2(14f, 10f)).sharedMaterial.color = Color.black;
@@ -158,6 +161,7 @@ public static partial class SalonScene
 		GameObject dotsObject = Child("Dots", guiObject.transform, GuiPosition(512f, 25f));
 		DotManager dots = dotsObject.AddComponent<DotManager>();
 		dots.touchCollider = Box(dotsObject, new Vector3(512f / 76.8f, 0.5f, 1f));
+		Anchor3D(dotsObject, guiCamera.GetComponent<Camera>(), 1, 0);
 		GameObject dot = Child("Dot", dotsObject.transform, Vector3.zero);
 		dot.transform.localScale = Vector3.one * 0.25f;
 		Quad(dot, Vector2.one);

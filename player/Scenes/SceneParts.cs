@@ -50,6 +50,34 @@ static class SceneParts
 		return new Vector3((x - 512f) / 76.8f, (y - 384f) / 76.8f, 10f);
 	}
 
+	// The viewport anchors as a scene holds them: the object's offset from a point of the GUI
+	// camera's view (x, y: 0 left or bottom, 1 centre, 2 right or top) as laid out at 1024x768; on
+	// another screen the object keeps that offset from the same point. ViewportAnchor corrects the
+	// place in Awake, ViewportAnchor3D (its camera left empty: the GUI camera of Game or the main
+	// menu) in Start.
+	internal static void Anchor(GameObject target, Camera guiCamera, int x, int y)
+	{
+		ViewportAnchor anchor = target.AddComponent<ViewportAnchor>();
+		anchor.ViewportCamera = guiCamera;
+		anchor.XAnchor = x;
+		anchor.YAnchor = y;
+		anchor.Anchor = AnchorOffset(target, guiCamera, x, y);
+	}
+
+	internal static void Anchor3D(GameObject target, Camera guiCamera, int x, int y)
+	{
+		ViewportAnchor3D anchor = target.AddComponent<ViewportAnchor3D>();
+		anchor.XAnchor = x;
+		anchor.YAnchor = y;
+		anchor.Anchor = AnchorOffset(target, guiCamera, x, y);
+	}
+
+	static Vector2 AnchorOffset(GameObject target, Camera guiCamera, int x, int y)
+	{
+		Transform camera = guiCamera.transform;
+		return camera.rotation * (camera.InverseTransformPoint(target.transform.position) - GuiPosition(x * 512f, y * 384f));
+	}
+
 	// A sound (an effect or a loop) with one silent clip of the given length.
 	internal static T Sound<T>(string name, float length) where T : SABase
 	{

@@ -329,4 +329,29 @@ public class MenuTests
 		Assert.Equal(SharedGameState.deviceAspectMultiplier, last.aspectMoveTransform.localScale.x, 4);
 		Assert.Equal("MenuSongUpdate", menu.audioManager.startScreenSong.name);
 	}
+
+	[Fact]
+	public void TappingALockAsksForItsAdAndTheCardStaysLocked()
+	{
+		MainMenuManager menu = CharacterSelect();
+		string asked = null;
+		Application.logMessageReceived += (message, stack, type) => asked = message.StartsWith("RewardLog") ? message : asked;
+		Tap(menu.guiManager.guiCamera, GameObject.Find("lock2").transform);
+		Host.RunFrames(5);
+		Assert.EndsWith("\"methodName\":\"SuccessAeward\",\"parameter\":\"2\"}", asked);
+		Assert.False(menu.characterLoader.polaroids[2].touchCollider.enabled || menu.IsInTransition());
+		Assert.NotNull(GameObject.Find("lock2"));
+	}
+
+	// 16:9: the corner buttons keep their distance from the edges, a lock stays over its card.
+	[Fact]
+	public void OnAWiderScreenTheCornerButtonsFollowTheEdgesAndTheLocksTheirCards()
+	{
+		MainMenuManager menu = FreshMenu(() => Host.SetScreen(1366, 768));
+		Camera gui = menu.guiManager.guiCamera;
+		Assert.Equal(90f, gui.WorldToScreenPoint(menu.guiManager.backButton.transform.position).x, 2);
+		Assert.Equal(1366f - 24f, gui.WorldToScreenPoint(gui.transform.Find("DebugMenuEnableButton").position).x, 2);
+		float card = menu.cameraManager.mainCamera.WorldToScreenPoint(menu.characterLoader.polaroids[3].touchCollider.transform.position).x;
+		Assert.InRange(gui.WorldToScreenPoint(GameObject.Find("lock3").transform.position).x, card - 1f, card + 1f);
+	}
 }

@@ -15,6 +15,11 @@ namespace UnityEngine.Events
 		readonly List<UnityAction> _listeners = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) => _listeners.Add(call);
+
+		public void Invoke()
+		{
+			foreach (var call in _listeners.ToArray()) call();
+		}
 	}
 
 	public abstract class UnityEvent<T0> : UnityEventBase

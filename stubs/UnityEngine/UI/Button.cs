@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not Unity's code): a UI button; its onClick runs when code invokes it (no pointer here).
+// Stand-in for the Unity engine (not Unity's code): a UI button; its onClick runs when code invokes it or the EventSystem clicks it.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
