@@ -90,10 +90,7 @@ public class AccessoryDragging
 		_prevTouchScreenPos = touch.DIPos ();
 		_touchLerpedPos = _prevTouchPos;
 		_prevTouchLerpedPos = _touchLerpedPos;
-		// A drag that needs no travel is valid at once (a box grab sets it back to invalid), so a
-		// cloth picked up again previews its drop area too.
 		_minDraggedAmountForValidDrag = 0.0f;
-		accessory.validDrag = true;
 		accessory.deltaVelocity = Vector3.zero;
 		accessory.deltaMovement = Vector3.zero;
 		_accessoryManager.PlayAccessorySound (_accessory.accessorySoundType, AccessorySoundEventType.Take, AudioManager.GetPan (touch.Position.x));

@@ -44,9 +44,6 @@ public static partial class SalonScene
 			beard.toolsInFlap = new List<ToolGUI> { buttons[1], buttons[2], buttons[3] };
 			beard.beardStationIntroSound = CharacterBuilder.Sound("BeardFlapOpen", 0.5f);
 		}
-		if (type == StationType.Accessories) {
-			AccessoryItems(stationObject.transform);
-		}
 		PhotoStation photo = station as PhotoStation;
 		if (photo != null) {
 			photo.photoGUI = (ToolGUIPhoto)buttons[0];
@@ -263,6 +260,8 @@ public static partial class SalonScene
 				break;
 			case ToolType.Photo: tool = toolObject.AddComponent<ToolPhoto>(); break;
 			case ToolType.PhotoBackgroundSelector: tool = toolObject.AddComponent<ToolPhotoBackgroundSelector>(); break;
+			case ToolType.AccessoriesPlacer:
+			case ToolType.ClothChanger: tool = ItemsBox(toolObject, types[i] == ToolType.ClothChanger, prefabs); break;
 			default: tool = toolObject.AddComponent<ToolEmpty>(); break;
 			}
 			tool.type = types[i];
@@ -470,13 +469,14 @@ public static partial class SalonScene
 			accessories.accessorySounds[i] = Sounds(new AccessorySounds());
 			accessories.accessorySounds[i].accessorySoundType = (AccessorySoundType)soundTypes.GetValue(i);
 		}
-		// Hats go on the hair first, else on the head; necklaces on the neck, else the body; the
-		// others try the colliders in the character's order, the hair last.
+		// Hats go on the hair first, else on the head; necklaces on the neck, else the body; glasses
+		// on the face; hair clips on the hair; the colliders not named follow in the character's order.
 		accessories.attachingPriorities = new[] {
 			Priority(AccessoryType.Hat, BodyCollider.BodyColliderType.Hair, BodyCollider.BodyColliderType.Head),
 			Priority(AccessoryType.Necklace, BodyCollider.BodyColliderType.Neck, BodyCollider.BodyColliderType.Body),
 			Priority(AccessoryType.Glasses, BodyCollider.BodyColliderType.Face),
 			Priority(AccessoryType.HeadDecoration, BodyCollider.BodyColliderType.Hair, BodyCollider.BodyColliderType.Head),
+			Priority(AccessoryType.Other, BodyCollider.BodyColliderType.Hair),
 		};
 		GameObject hair = Child("HairCollider", spawn, new Vector3(0f, 1.75f, 0f));
 		SphereCollider collider = hair.AddComponent<SphereCollider>();
@@ -612,19 +612,35 @@ public static partial class SalonScene
 		return wheel;
 	}
 
-	// Loose on the accessories station's shelves, three each side of the character (at 1024x768:
-	// x 150 and 874, y 500, 375 and 250), as the items box would hand them out: instances of
-	// prefabs kept under an inactive holder, on the Accessory layer.
-	static void AccessoryItems(Transform station)
+	// The box of the Accessories station's AccessoriesPlacer or ClothChanger button, beside the
+	// character there (at 1024x768: x 150 and 874, y 500, 375 and 250): the accessories (Hat and
+	// Glasses on the left, HairClip and Necklace on the right, from the top) or the clothes (Jacket
+	// left, Dress right, at the bottom) of the update's list; the base game's list holds fewer.
+	static ToolItemsBox ItemsBox(GameObject toolObject, bool clothes, Transform prefabs)
 	{
-		Transform prefabs = Child("AccessoryPrefabs", station, Vector3.zero).transform;
-		prefabs.gameObject.SetActive(false);
-		Item(Accessory<Accessory>("Hat", AccessoryType.Hat, AccessorySoundType.HatSounds, new Vector2(0.5f, 0.3f), prefabs), station, new Vector3(1.7f, 1.55f, 1f));
-		Item(Accessory<Accessory>("Glasses", AccessoryType.Glasses, AccessorySoundType.GlassesSounds, new Vector2(0.4f, 0.15f), prefabs), station, new Vector3(1.7f, 0.96f, 1f));
-		Item(Cloth("Jacket", ClothType.Jacket, prefabs), station, new Vector3(1.7f, 0.37f, 1f));
-		Item(Accessory<Accessory>("HairClip", AccessoryType.Other, AccessorySoundType.SmallMetallicSounds, new Vector2(0.2f, 0.1f), prefabs), station, new Vector3(-1.7f, 1.55f, 1f));
-		Item(Accessory<Accessory>("Necklace", AccessoryType.Necklace, AccessorySoundType.SmallMetallicSounds, new Vector2(0.3f, 0.2f), prefabs), station, new Vector3(-1.7f, 0.96f, 1f));
-		Item(Cloth("Dress", ClothType.Dress, prefabs), station, new Vector3(-1.7f, 0.37f, 1f));
+		toolObject.transform.position = new Vector3(-StationSpacing * System.Array.FindIndex(Stations, s => s.station == StationType.Accessories), 0f, 0f);
+		ToolItemsBox box = toolObject.AddComponent<ToolItemsBox>();
+		Accessory[] items = clothes ? new Accessory[] { Cloth("Jacket", ClothType.Jacket, prefabs), Cloth("Dress", ClothType.Dress, prefabs) } : new[] {
+			Accessory<Accessory>("Hat", AccessoryType.Hat, AccessorySoundType.HatSounds, new Vector2(0.5f, 0.3f), prefabs),
+			Accessory<Accessory>("Glasses", AccessoryType.Glasses, AccessorySoundType.GlassesSounds, new Vector2(0.4f, 0.15f), prefabs),
+			Accessory<Accessory>("HairClip", AccessoryType.Other, AccessorySoundType.SmallMetallicSounds, new Vector2(0.2f, 0.1f), prefabs),
+			Accessory<Accessory>("Necklace", AccessoryType.Necklace, AccessorySoundType.SmallMetallicSounds, new Vector2(0.3f, 0.2f), prefabs),
+		};
+		Vector3[] slots = clothes ? new[] { new Vector3(1.7f, 0.37f, 1f), new Vector3(-1.7f, 0.37f, 1f) }
+			: new[] { new Vector3(1.7f, 1.55f, 1f), new Vector3(1.7f, 0.96f, 1f), new Vector3(-1.7f, 1.55f, 1f), new Vector3(-1.7f, 0.96f, 1f) };
+		box.slots = System.Array.ConvertAll(slots, slot => Child("Slot", toolObject.transform, slot).transform);
+		box.accessoriesSelector = Child("ItemsSelector", toolObject.transform, Vector3.zero).AddComponent<AppContentSelector>();
+		box.accessoriesSelector.contents = new AppContent[] { ItemsList(box.accessoriesSelector.transform, AppContentSelectorEnum.TELVELIX_HS3, items[0]),
+			ItemsList(box.accessoriesSelector.transform, AppContentSelectorEnum.TELVELIX_HS3_UPDATE, items) };
+		return box;
+	}
+
+	static AccessoriesListContent ItemsList(Transform parent, AppContentSelectorEnum contentType, params Accessory[] accessories)
+	{
+		AccessoriesListContent list = Child(contentType + "Items", parent, Vector3.zero).AddComponent<AccessoriesListContent>();
+		list.contentType = contentType;
+		list.accessories = accessories;
+		return list;
 	}
 
 	static T Accessory<T>(string name, AccessoryType type, AccessorySoundType soundType, Vector2 size, Transform prefabs) where T : Accessory
@@ -646,12 +662,5 @@ public static partial class SalonScene
 		cloth.clothMaterial = BlankMaterial(name);
 		cloth.clothMaterial.mainTexture = new Texture2D(4, 4);
 		return cloth;
-	}
-
-	static void Item(Accessory prefab, Transform station, Vector3 localPosition)
-	{
-		Accessory item = Object.Instantiate(prefab);
-		item.transform.position = station.TransformPoint(localPosition);
-		item.accessoryPrefab = prefab;
 	}
 }

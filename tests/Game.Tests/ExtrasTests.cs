@@ -55,16 +55,36 @@ public class ExtrasTests
 		return Game.Instance.cameraManager.mainCamera.WorldToScreenPoint(world);
 	}
 
+	// The item of that name resting in the open box.
 	static Accessory Item(string name)
 	{
-		return GameObject.Find(name + "(Clone)").GetComponent<Accessory>();
+		return Object.FindObjectsOfType<Accessory>().Single(a => a.insideBox && a.name == name + "(Clone)");
 	}
 
-	// A slow drag of the item to where its centre shows the point; a grabbed item rides 0.3 above
-	// the finger.
-	static void DropOn(Accessory item, Vector3 world)
+	// A press on the box's item: the accessory it takes out.
+	static Accessory Press(Accessory item)
 	{
-		Drag(OnScreen(item.transform.position), OnScreen(world - new Vector3(0f, 0.3f, 0f)), 60);
+		Accessory[] before = Object.FindObjectsOfType<Accessory>();
+		Touches((OnScreen(item.transform.position), TouchPhase.Began));
+		return Object.FindObjectsOfType<Accessory>().Single(a => !before.Contains(a));
+	}
+
+	// Taken from the box and dragged over the frames; the accessory taken.
+	static Accessory Take(string name, Vector2 to, int frames)
+	{
+		Vector2 from = OnScreen(Item(name).transform.position);
+		Accessory taken = Press(Item(name));
+		for (int i = 1; i <= frames; i++)
+			Touches((Vector2.Lerp(from, to, (float)i / frames), TouchPhase.Moved));
+		Touches((to, TouchPhase.Ended));
+		Touches();
+		return taken;
+	}
+
+	// Taken slowly to where its centre shows the point: out of the box it rides 0.5 above the finger.
+	static Accessory DropOn(string name, Vector3 world)
+	{
+		return Take(name, OnScreen(world - new Vector3(0f, 0.5f, 0f)), 60);
 	}
 
 	static bool Heard(string clip)
@@ -78,18 +98,19 @@ public class ExtrasTests
 			.OrderBy(hair => hair.transform.TransformPoint(hair.customLineRenderer.points[14].position).y).Last();
 	}
 
-	// Job 26: dropped slowly over the hair, the hat rides its strand with a layer of its own; the
-	// glasses thrown fast fall off the screen and are gone; a cut below the hat drops it too.
+	// Job 26: taken from the box and dropped slowly over the hair, the hat rides its strand with a
+	// layer of its own, and so does a hair clip; the glasses thrown fast fall off the screen and are
+	// gone; a cut below the hat drops it too.
 	[Fact]
 	public void AnAccessoryDroppedOnTheHairFollowsItsStrandAndAThrownOneFallsAway()
 	{
 		Game game = Salon();
 		Character character = game.characterManager.characterInstance;
 		ToStation(StationType.Accessories);
-		Accessory hat = Item("Hat");
 		Hair strand = TallestStrand(character);
-		DropOn(hat, strand.transform.TransformPoint(strand.customLineRenderer.points[14].position));
+		Accessory hat = DropOn("Hat", strand.transform.TransformPoint(strand.customLineRenderer.points[14].position));
 		Assert.True(hat.placed);
+		Assert.NotSame(hat, Item("Hat"));
 		Assert.NotNull(hat.hairObjectToFollow);
 		Assert.Contains(hat, character.characterAccessories.accessories);
 		Host.RunFrames(30);
@@ -98,9 +119,11 @@ public class ExtrasTests
 		Assert.Equal(follow.x, hat.transform.position.x, 3);
 		Assert.Equal(follow.y, hat.transform.position.y, 3);
 		Assert.Equal(hat.layerOrder.renderZOffset, hat.transform.position.z, 3);
+		Accessory clip = DropOn("HairClip", strand.transform.TransformPoint(strand.customLineRenderer.points[8].position));
+		Assert.True(clip.placed);
+		Assert.NotNull(clip.hairObjectToFollow);
 
-		Accessory glasses = Item("Glasses");
-		Drag(OnScreen(glasses.transform.position), new Vector2(600f, 700f), 4);
+		Accessory glasses = Take("Glasses", new Vector2(600f, 700f), 4);
 		Assert.True(glasses.falling);
 		Assert.False(glasses.placed);
 		Host.RunFrames(120);
@@ -115,17 +138,19 @@ public class ExtrasTests
 		Assert.Empty(hair.accessories);
 	}
 
-	// Job 26: a second finger scales and turns the necklace; dropped on the body it rides the bone.
+	// Job 26: out of the box, a second finger scales and turns the necklace; dropped on the body it
+	// rides the bone.
 	[Fact]
 	public void TwoFingersScaleAndTurnTheNecklaceAndOnTheBodyItFollowsTheBone()
 	{
 		Game game = Salon();
 		Character character = game.characterManager.characterInstance;
 		ToStation(StationType.Accessories);
-		Accessory necklace = Item("Necklace");
-		Vector2 at = OnScreen(necklace.transform.position);
+		Vector2 from = OnScreen(Item("Necklace").transform.position), at = new Vector2(700f, 450f);
+		Accessory necklace = Press(Item("Necklace"));
+		for (int i = 1; i <= 70; i++)
+			Touches((Vector2.Lerp(from, at, i / 70f), TouchPhase.Moved));
 		float scale = necklace.transform.localScale.x;
-		Touches((at, TouchPhase.Began));
 		Touches((at, TouchPhase.Stationary), (at + new Vector2(-60f, 0f), TouchPhase.Began));
 		for (int i = 1; i <= 20; i++)
 			Touches((at, TouchPhase.Stationary), (at + (Vector2)(Quaternion.Euler(0f, 0f, -2f * i) * new Vector3(-60f - 3f * i, 0f, 0f)), TouchPhase.Moved));
@@ -147,7 +172,8 @@ public class ExtrasTests
 		Assert.Equal(x + 0.1f, necklace.transform.position.x, 3);
 	}
 
-	// Job 27: the jacket's draggable cloth follows it and swells over the body; dropped there it
+	// Job 27: the clothes box (its tray button); a dress dropped away from the body falls and is
+	// not worn; the jacket's draggable cloth follows it and swells over the body; dropped there it
 	// goes on in place of the sweater, the character reacts, and the item and its cloth are gone.
 	[Fact]
 	public void AClothDroppedOnTheBodyIsPutOnInPlaceOfTheWornOne()
@@ -155,18 +181,20 @@ public class ExtrasTests
 		Game game = Salon();
 		Character character = game.characterManager.characterInstance;
 		ToStation(StationType.Accessories);
+		Tap(new Vector2(406f, 108f));
+		Accessory dress = Take("Dress", new Vector2(900f, 650f), 60);
+		Assert.True(dress.falling && !dress.placed);
 		Assert.Equal(ClothType.Sweater, character.characterClothes.GetCloth().clothType);
-		ClothAccessory jacket = (ClothAccessory)Item("Jacket");
-		DraggableCloth cloth = Object.FindObjectsOfType<DraggableCloth>().Single(d => (d.transform.position - jacket.transform.position).magnitude < 0.5f);
-		float shelfScale = cloth.transform.localScale.x;
+		Vector3 box = Item("Jacket").transform.position;
+		float boxScale = Object.FindObjectsOfType<DraggableCloth>().Single(d => (d.transform.position - box).magnitude < 0.1f).transform.localScale.x;
 
 		Transform body = character.characterAccessories.bodyCollider.transform;
-		Vector2 from = OnScreen(jacket.transform.position), to = OnScreen(body.position - new Vector3(0f, 0.3f, 0f));
-		Touches((from, TouchPhase.Began));
+		Vector2 from = OnScreen(box), to = OnScreen(body.position - new Vector3(0f, 0.5f, 0f));
+		ClothAccessory jacket = (ClothAccessory)Press(Item("Jacket"));
 		for (int i = 1; i <= 60; i++)
 			Touches((Vector2.Lerp(from, to, i / 60f), TouchPhase.Moved));
-		Assert.True((cloth.transform.position - jacket.transform.position).magnitude < 0.1f);
-		Assert.True(cloth.transform.localScale.x > shelfScale * 1.2f);
+		DraggableCloth cloth = Object.FindObjectsOfType<DraggableCloth>().Single(d => (d.transform.position - jacket.transform.position).magnitude < 0.1f);
+		Assert.True(cloth.transform.localScale.x > boxScale * 1.2f);
 		Touches((to, TouchPhase.Ended));
 		Touches();
 		Assert.True(jacket.placed && jacket.animatingAttachmentToBody);
@@ -261,7 +289,8 @@ public class ExtrasTests
 	}
 
 	// Job 34: left idle, the character breaks the idle within 20 s of the entrance's end, saying
-	// its line; the trimmer through the hair makes it react with its voice.
+	// its line; the trimmer through the hair makes it react with its voice, and so does an accessory
+	// from the box put on (the props pose's reaction).
 	[Fact]
 	public void TheCharacterBreaksItsIdleAndReactsToTheTrimmer()
 	{
@@ -280,6 +309,12 @@ public class ExtrasTests
 		Drag(new Vector2(400f, 540f), new Vector2(620f, 540f), 20);
 		Assert.True(animation.IsPlaying("reaction_small_start") || animation.IsPlaying("reaction_big_start"));
 		Assert.True(Heard(voice + "ReactionSmallStart") || Heard(voice + "ReactionBigStart"));
+
+		ToStation(StationType.Accessories);
+		Host.RunFrames(60);
+		Assert.True(DropOn("Necklace", character.characterAccessories.bodyCollider.transform.position).placed);
+		Assert.True(animation.IsPlaying("props_reaction"));
+		Assert.True(Heard(voice + "ReactionSmallStart"));
 	}
 
 	// Job 34: the character leans against a slide and sits straight again where it stopped; its
@@ -333,6 +368,7 @@ public class ExtrasTests
 	{
 		Game game = Salon();
 		CharacterAccessories accessories = game.characterManager.characterInstance.characterAccessories;
+		ToStation(StationType.Accessories);
 		Accessory prefab = Item("Necklace").accessoryPrefab;
 		Accessory[] placed = new Accessory[CharacterAccessories.maxAccessories + 1];
 		for (int i = 0; i < placed.Length; i++) {
