@@ -16,7 +16,10 @@ using UnityEngine;
 // 406, 618 and 829 (in tray order), the drag area below y 165 (taps above y 248 go to the tool),
 // the dots along y 25 from x 256 to 768, the back button at (90, 690); at the Cutting station the
 // radio at (783, 595) and the wall clock at (241, 625); at the Colour station the first button is the
-// colour picker, its palette's 12 columns from x 129 to 261, its rows y 108 to 161 and 55 to 108.
+// colour picker, its palette's 12 columns from x 129 to 261, its rows y 108 to 161 and 55 to 108; at
+// the Accessories station the box of the selected button shows its items beside the character: the
+// first button's (selected as the station starts) the hat (153, 500), glasses (153, 375), hair clip
+// (871, 500) and necklace (871, 375), the second's the jacket (153, 251) and dress (871, 251).
 public static partial class SalonScene
 {
 	public const float StationSpacing = 4f;

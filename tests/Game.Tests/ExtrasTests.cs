@@ -151,6 +151,7 @@ public class ExtrasTests
 		for (int i = 1; i <= 70; i++)
 			Touches((Vector2.Lerp(from, at, i / 70f), TouchPhase.Moved));
 		float scale = necklace.transform.localScale.x;
+		Assert.Equal(Item("Necklace").transform.localScale.x, scale, 3);
 		Touches((at, TouchPhase.Stationary), (at + new Vector2(-60f, 0f), TouchPhase.Began));
 		for (int i = 1; i <= 20; i++)
 			Touches((at, TouchPhase.Stationary), (at + (Vector2)(Quaternion.Euler(0f, 0f, -2f * i) * new Vector3(-60f - 3f * i, 0f, 0f)), TouchPhase.Moved));
@@ -172,7 +173,7 @@ public class ExtrasTests
 		Assert.Equal(x + 0.1f, necklace.transform.position.x, 3);
 	}
 
-	// Job 27: the clothes box (its tray button); a dress dropped away from the body falls and is
+	// Job 27: the clothes box opens from its tray button; a dress dropped away from the body falls and is
 	// not worn; the jacket's draggable cloth follows it and swells over the body; dropped there it
 	// goes on in place of the sweater, the character reacts, and the item and its cloth are gone.
 	[Fact]
@@ -182,6 +183,8 @@ public class ExtrasTests
 		Character character = game.characterManager.characterInstance;
 		ToStation(StationType.Accessories);
 		Tap(new Vector2(406f, 108f));
+		// In place of the accessories: the update's two clothes.
+		Assert.Equal(2, Object.FindObjectsOfType<Accessory>().Count(a => a.insideBox));
 		Accessory dress = Take("Dress", new Vector2(900f, 650f), 60);
 		Assert.True(dress.falling && !dress.placed);
 		Assert.Equal(ClothType.Sweater, character.characterClothes.GetCloth().clothType);
@@ -194,7 +197,8 @@ public class ExtrasTests
 		for (int i = 1; i <= 60; i++)
 			Touches((Vector2.Lerp(from, to, i / 60f), TouchPhase.Moved));
 		DraggableCloth cloth = Object.FindObjectsOfType<DraggableCloth>().Single(d => (d.transform.position - jacket.transform.position).magnitude < 0.1f);
-		Assert.True(cloth.transform.localScale.x > boxScale * 1.2f);
+		// Out of the box the grab lifts it to 1.3 times its box size; over the body it swells more.
+		Assert.True(cloth.transform.localScale.x > boxScale * 1.5f);
 		Touches((to, TouchPhase.Ended));
 		Touches();
 		Assert.True(jacket.placed && jacket.animatingAttachmentToBody);
