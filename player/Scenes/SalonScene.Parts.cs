@@ -612,10 +612,10 @@ public static partial class SalonScene
 		return wheel;
 	}
 
-	// The box of the Accessories station's AccessoriesPlacer or ClothChanger button, beside the
-	// character there (at 1024x768: x 150 and 874, y 500, 375 and 250): the accessories (Hat and
-	// Glasses on the left, HairClip and Necklace on the right, from the top) or the clothes (Jacket
-	// left, Dress right, at the bottom) of the update's list; the base game's list holds fewer.
+	// The box of the Accessories station's AccessoriesPlacer or ClothChanger button, its slots beside
+	// the character there (the header gives where): the accessories or the clothes of the update's
+	// list, prefabs under the inactive holder on the Accessory layer; the base game's list holds the
+	// first only.
 	static ToolItemsBox ItemsBox(GameObject toolObject, bool clothes, Transform prefabs)
 	{
 		toolObject.transform.position = new Vector3(-StationSpacing * System.Array.FindIndex(Stations, s => s.station == StationType.Accessories), 0f, 0f);
