@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -314,6 +315,9 @@ public class HairJobsTests
 		var salon = new Salon(1);
 		Hair top = Top(salon);
 		Vector2 tip = salon.Screen(top, top.hairPointsCount - 1);
+		// A fresh start of the app: the frame an earlier test's pop sound held the next one back to
+		// is gone.
+		typeof(Hair).GetField("lastSoundPopFrame", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
 
 		salon.Tool(0);
 		Assert.Equal(ToolType.Curler, salon.game.toolManager.selectedToolType);
@@ -326,11 +330,13 @@ public class HairJobsTests
 		Salon.Drag(tip, tip + Vector2.right, 5);
 		Assert.Equal(HairTypeEnum.Curly, top.hairType);
 		Assert.True(top.hairTypeFactor < curled);
-		// Below the afro level the curls pop out, long before they could unwind (0.8 a second) to 0.
+		// Below the afro level the curls pop out with their sound, long before they could unwind (0.8
+		// a second) to 0.
 		Salon.Drag(tip, tip + Vector2.right, 20);
 		Assert.Equal(HairTypeEnum.Straight, top.hairType);
 		Assert.True(curled > 0.8f * 30f / 60f, "curled " + curled);
 		Assert.Equal(0f, top.hairTypeFactor);
+		Assert.Contains(SimplyAudio.Instance.GetComponentsInChildren<AudioSource>(), source => source.isPlaying && source.clip.name == "unPopHair");
 
 		salon.Tool(2);
 		Salon.Drag(tip, tip + Vector2.right, 30);

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using MelreDor;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -117,16 +118,19 @@ public class MenuTests
 	public void TheRandomButtonThrowsInANewSetOfCharacters()
 	{
 		MainMenuManager menu = CharacterSelect();
+		MainMenuCharacterLoader loader = menu.characterLoader;
 		Character[] before = CardCharacters(menu);
 		Tap(menu.guiManager.guiCamera, menu.guiManager.randomButton.transform);
-		ThrownPolaroidPicture[] thrown = menu.characterLoader.thrownPolaroids;
+		ThrownPolaroidPicture[] thrown = loader.thrownPolaroids;
 		Assert.True(thrown.All(card => card.IsMoving()));
+		int[] chosen = (int[])typeof(MainMenuCharacterLoader).GetField("_thrownCardEntries", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(loader);
 
 		// 0.5 s a card, each 0.1 s after the one before; then its photo develops for 1 s.
 		Host.RunFrames(55);
 		Assert.False(thrown.Any(card => card.IsMoving()));
 		Character[] after = CardCharacters(menu);
 		Assert.True(before.All(character => !character) && after.All(character => character));
+		Assert.Equal(chosen.Select(entry => loader.characterVariationsToLoad[entry].characterPrefab.name + "(Clone)"), after.Select(character => character.name));
 		Assert.False(menu.characterLoader.polaroids[3].AlphaIsZero());
 		Host.RunFrames(65);
 		Assert.True(menu.characterLoader.polaroids[3].AlphaIsZero());
@@ -166,13 +170,13 @@ public class MenuTests
 
 		Host.RunFrames(90);
 		Assert.Equal(2, Application.loadedLevel);
-		Assert.Equal(onCard.name, CharacterManager.characterToLoadPrefab.name + "(Clone)");
-		CharacterVariation variation = CharacterManager.characterVariationToLoad;
-		Assert.Same(onCard.hairVariation, variation.hairVariation);
-		Assert.Same(onCard.animationVariation, variation.animationVariation);
-		Assert.Same(onCard.voiceVariation, variation.voiceVariation);
+		Character spawned = Game.Instance.characterManager.characterInstance;
+		Assert.Equal(onCard.name, spawned.name);
+		Assert.Same(onCard.hairVariation, spawned.hairVariation);
+		Assert.Same(onCard.animationVariation, spawned.animationVariation);
+		Assert.Same(onCard.voiceVariation, spawned.voiceVariation);
 		Assert.Contains(Controller.Instance.Analytics.Events, e => e.Name == "Character Selected"
-			&& (string)e.Properties["Hair Name"] == variation.hairVariation.name);
+			&& (string)e.Properties["Hair Name"] == onCard.hairVariation.name);
 	}
 
 	[Fact]

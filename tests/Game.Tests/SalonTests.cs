@@ -146,18 +146,19 @@ public class SalonTests
 			stations.stations.Select(station => station.type));
 		Assert.Equal(Enumerable.Range(0, 7), stations.stations.Select(station => station.arrayIndex));
 
-		stations.SelectStationWithDeltaIndex(-1);
-		Assert.Equal(StationType.Cutting, stations.station.type);
 		Drag(new Vector2(400f, 100f), new Vector2(700f, 100f), 5);
 		Assert.Equal(StationType.Cutting, stations.station.type);
 		Drag(new Vector2(600f, 100f), new Vector2(560f, 100f), 30);
 		Assert.Equal(StationType.Cutting, stations.station.type);
+		Host.RunFrames(60);
+		Assert.Equal(0f, stations.stationDragging.GetStationRelativePosition(), 3);
 
 		stations.Select(StationType.Photo);
 		Host.RunFrames(90);
-		stations.SelectStationWithDeltaIndex(1);
+		Drag(new Vector2(700f, 100f), new Vector2(400f, 100f), 5);
 		Assert.Equal(StationType.Photo, stations.station.type);
-		Assert.InRange(stations.stationDragging.GetRelativePosition(), 0.8f, 1f);
+		Host.RunFrames(60);
+		Assert.Equal(1f, stations.stationDragging.GetStationRelativePosition(), 3);
 	}
 
 	// Job 12: a tap on a tray button selects its tool; the button plays its select clip and the one
@@ -188,10 +189,19 @@ public class SalonTests
 			Tap(radio);
 		}
 		Assert.Equal(tracks - 1, music.GetCurrentTrack());
-		Host.RunFrames(60);
 		Animation animation = UnityEngine.Object.FindObjectOfType<Radio>().GetComponent<Animation>();
-		Assert.True(animation.IsPlaying("upBeat") || animation.IsPlaying("downBeat"));
-		Assert.InRange(music.GetBeat(), 0f, 1f);
+		// Past the taps' queued bobs, every other turn of the song's beat starts a down bob.
+		Host.RunFrames(120);
+		int beats = 0, downBeats = 0;
+		for (int i = 0; i < 180; i++) {
+			float beat = music.GetBeat();
+			bool down = animation.IsPlaying("downBeat");
+			Host.RunFrame();
+			beats += music.GetBeat() < beat ? 1 : 0;
+			downBeats += !down && animation.IsPlaying("downBeat") ? 1 : 0;
+		}
+		Assert.True(beats >= 6, "beats " + beats);
+		Assert.InRange(downBeats, beats / 2 - 1, beats / 2 + 1);
 
 		Tap(radio);
 		Assert.True(animation.IsPlaying("switch"));
@@ -216,14 +226,13 @@ public class SalonTests
 		TimeOfDayManager._day = 10;
 		TimeOfDayManager._month = 7;
 		game.timeOfDayManager.OnPause(false); // a fresh weather roll, not the last test's
+		UnityEngine.Random.InitState(12345); // its roll comes out Rainy
 		Host.RunFrames(3);
 		BackgroundManager background = game.backgroundManager;
 		Assert.Equal("NightSky", background.skyMeshFilter.sharedMesh.name);
 		Assert.True(TimeOfDayManager.darkDayTime);
-		Color wall = background.tintMaterial.color;
-		Color sky = background.skyTintMaterial.color;
-		Assert.True(sky == Color.white || sky == new Color(0.6f, 0.6f, 0.7f, 1f));
-		Assert.Equal(new Color(0.3f * sky.r, 0.3f * sky.g, 0.6f * sky.b, 1f), wall);
+		Assert.Equal(new Color(0.6f, 0.6f, 0.7f, 1f), background.skyTintMaterial.color);
+		Assert.Equal(new Color(0.3f * 0.6f, 0.3f * 0.6f, 0.6f * 0.7f, 1f), background.tintMaterial.color);
 	}
 
 	// The rule of job 31: a modifier's date range replaces the base probability; the months count
@@ -240,7 +249,7 @@ public class SalonTests
 	}
 
 	// Job 32: 5 to 8 s in, a car sets off along its lane, drives it to the end and goes back to the
-	// pool (inactive again).
+	// pool (inactive again), from which it sets off once more after the others.
 	[Fact]
 	public void ACarDrivesAlongItsLaneAndIsFreed()
 	{
@@ -259,6 +268,12 @@ public class SalonTests
 			Host.RunFrame(0.1f);
 		}
 		Assert.False(car.gameObject.activeSelf);
+
+		// Back in the pool behind the two cars parked there: the lanes send those off, then it.
+		for (int i = 0; i < 600 && !car.gameObject.activeSelf; i++) {
+			Host.RunFrame(0.1f);
+		}
+		Assert.True(car.gameObject.activeSelf);
 	}
 
 	// Job 33: the wall clock's hands show the time of day.
@@ -304,21 +319,44 @@ public class SalonTests
 	}
 
 	// Job 36: on resume the music switch is read again (switched off, the song stops), the next set
-	// up rolls the weather anew, and the SDK's corner stays hidden in the salon.
+	// up rolls the weather anew, and the SDK's corner stays hidden in the salon; on the start screen
+	// a pause hides the corner and the resume shows it again.
 	[Fact]
 	public void PauseAndResumeRereadMusicSwitchAndWeather()
 	{
 		Game game = EnteredSalon();
 		Controller sdk = Controller.Instance;
 		FieldInfo lastRoll = typeof(TimeOfDayManager).GetField("lastWeatherUpdateTime", BindingFlags.Static | BindingFlags.NonPublic);
-		Assert.True((float)lastRoll.GetValue(null) >= 0f);
 		PlayerPrefs.SetInt("music_enabled", 0);
 		Host.Pause(true);
 		Host.RunFrame();
 		Host.Pause(false);
 		Host.RunFrame();
 		Assert.False(game.musicManager.IsMusicPlaying());
-		Assert.True((float)lastRoll.GetValue(null) < -1000f);
-		Assert.False(sdk.Parents.transform.Find("Content").gameObject.activeSelf);
+		Assert.False(Shown(sdk.Parents) || Shown(sdk.Promo));
+
+		Press(KeyCode.Escape);
+		Host.RunFrames(90);
+		Press(KeyCode.Escape);
+		Host.RunFrames(65);
+		Assert.True(MainMenuManager.Instance.IsInStartScreen());
+		Assert.True(Shown(sdk.Parents) && Shown(sdk.Promo));
+		Host.Pause(true);
+		Host.RunFrame();
+		Assert.False(Shown(sdk.Parents) || Shown(sdk.Promo));
+		Host.Pause(false);
+		Host.RunFrame();
+		Assert.True(Shown(sdk.Parents) && Shown(sdk.Promo));
+
+		// Well within the 30 s that a weather is kept for.
+		float loadedAt = Time.realtimeSinceStartup;
+		Application.LoadLevel(2);
+		Host.RunFrames(4);
+		Assert.InRange((float)lastRoll.GetValue(null), loadedAt, Time.realtimeSinceStartup);
+	}
+
+	static bool Shown(Component part)
+	{
+		return part.transform.Find("Content").gameObject.activeSelf;
 	}
 }
