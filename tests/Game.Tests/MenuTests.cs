@@ -160,9 +160,14 @@ public class MenuTests
 	[Fact]
 	public void TappingTheFirstCardFadesOutAndLoadsTheSalonWithItsCharacter()
 	{
-		MainMenuManager menu = CharacterSelect();
+		// A launch whose first card shows Bella, not the salon's default Anton, in her other hair.
+		MainMenuManager menu = FreshMenu(() => Random.InitState(4));
+		Host.RunFrames(100);
+		Tap(menu.guiManager.guiCamera, menu.guiManager.startButton.transform);
+		Host.RunFrames(65);
 		MainMenuCharacterLoader loader = menu.characterLoader;
 		Character onCard = CardCharacters(menu)[0];
+		Assert.Equal("BellaHairDyed", onCard.hairVariation.name);
 		Tap(menu.cameraManager.mainCamera, loader.polaroids[0].touchCollider.transform);
 		Assert.Same(onCard, loader.selectedCharacter);
 		Host.RunFrames(20);
