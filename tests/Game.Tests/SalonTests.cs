@@ -190,8 +190,8 @@ public class SalonTests
 		}
 		Assert.Equal(tracks - 1, music.GetCurrentTrack());
 		Animation animation = UnityEngine.Object.FindObjectOfType<Radio>().GetComponent<Animation>();
-		// Past the taps' queued bobs, every other turn of the song's beat starts a down bob.
-		Host.RunFrames(120);
+		// Once the track indicator has slid over, every other turn of the song's beat starts a down bob.
+		Host.RunFrames(60);
 		int beats = 0, downBeats = 0;
 		for (int i = 0; i < 180; i++) {
 			float beat = music.GetBeat();
