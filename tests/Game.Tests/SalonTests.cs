@@ -226,7 +226,7 @@ public class SalonTests
 		TimeOfDayManager._day = 10;
 		TimeOfDayManager._month = 7;
 		game.timeOfDayManager.OnPause(false); // a fresh weather roll, not the last test's
-		UnityEngine.Random.InitState(12345); // its roll comes out Rainy
+		game.timeOfDayManager.weathers[0].probability = 0f; // no Sunny: in July the roll comes out Rainy
 		Host.RunFrames(3);
 		BackgroundManager background = game.backgroundManager;
 		Assert.Equal("NightSky", background.skyMeshFilter.sharedMesh.name);
