@@ -5,7 +5,7 @@ using UnityEngine;
 
 // The character prefab: a Character wired as the prefab would be, with blank placeholder meshes,
 // materials, clips and sounds. About 2 units tall at scale 1, feet at its origin:
-//   Name [Character]
+//   Name [Character, PrefabHairs]
 //     Model [Animation: a clip for each reaction the code plays by name]   characterGameObject
 //       Root                                                             characterAnimation.root
 //         Body [BoxCollider, BodyCollider]   bodyCollider, the clothes' drop area
@@ -136,6 +136,7 @@ public static class CharacterBuilder
 	{
 		GameObject root = Child(name, parent, Vector3.zero);
 		Character character = root.AddComponent<Character>();
+		root.AddComponent<PrefabHairs>();
 		character.polaroidOffset = new Vector3(0f, -1f, 0f);
 
 		GameObject model = Child("Model", root.transform, Vector3.zero);
@@ -215,8 +216,9 @@ public static class CharacterBuilder
 
 		// Hair: head hair and a beard, drawn by one renderer.
 		HairInfo hairBase = HairBase();
+		// The second point leans in, so the first root's tangent is not parallel to rootUp.
 		HairRoots(head.transform, "HeadHair", hairBase, HairLocationEnum.Head, 8, 0.6f,
-			new Vector3(-0.35f, 0f, 0f), new Vector3(-0.35f, 0.45f, 0f), new Vector3(0.35f, 0.45f, 0f), new Vector3(0.35f, 0f, 0f));
+			new Vector3(-0.35f, 0f, 0f), new Vector3(-0.3f, 0.45f, 0f), new Vector3(0.35f, 0.45f, 0f), new Vector3(0.35f, 0f, 0f));
 		HairRoots(face.transform, "Beard", hairBase, HairLocationEnum.Beard, 5, 0.15f,
 			new Vector3(-0.2f, -0.1f, 0f), new Vector3(-0.1f, -0.25f, 0f), new Vector3(0.1f, -0.25f, 0f), new Vector3(0.2f, -0.1f, 0f));
 		GameObject hair = Child("Hair", root.transform, Vector3.zero);
@@ -228,6 +230,17 @@ public static class CharacterBuilder
 		character.characterHairs.hairCenterTrans = head.transform;
 
 		return root;
+	}
+
+	// The strands a prefab carries: an instance has them from its Awake on, before its Start sets
+	// up the hair.
+	class PrefabHairs : MonoBehaviour
+	{
+		void Awake()
+		{
+			Character character = GetComponent<Character>();
+			character.characterHairs.InstallHairs(character);
+		}
 	}
 
 	/// <summary>

@@ -122,8 +122,8 @@ public static class Program
 		Hair[] hairs = character.characterHairs.hairs.Where(hair => hair != null).ToArray();
 		if (hairs.Length == 0)
 			return text + " | hair 0 strands";
-		// The first strand's colour as drawn, halfway along it.
-		CustomLineRenderer line = hairs[0].customLineRenderer;
+		// The first head strand's colour as drawn, halfway along it.
+		CustomLineRenderer line = hairs.First(hair => hair.locationType == HairLocationType.HeadHair).customLineRenderer;
 		return text + string.Format(CultureInfo.InvariantCulture, " | hair {0} strands, length {1:0.00}, shaved {2}, wet {3:0.00}, painted {4}, colour {5}",
 			hairs.Length, hairs.Sum(hair => hair.length), hairs.Count(hair => hair.isShaved), hairs.Average(hair => hair.wetFactor),
 			hairs.Count(hair => hair.isPainted), Hex(line.hairRenderer.colors[line.indexOffset + line.vertexCount / 2 * 2]));

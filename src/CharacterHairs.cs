@@ -28,10 +28,10 @@ public class CharacterHairs
 	/// <summary>
 	/// Puts a strand on every root of the character's HairRoots, in hierarchy order, so the same
 	/// character always gets the same hairIds and SerializedCharacter can match strands by index.
-	/// The mesh is built once every strand is installed, and the first rasterisation is forced so
-	/// the hair shows at its set-up shape at once.
+	/// A prefab's strands are there as soon as it is instantiated (the player's builder calls this
+	/// then); SetupHair puts them on a character that has none.
 	/// </summary>
-	public void SetupHair (Character character)
+	public void InstallHairs (Character character)
 	{
 		HairRoots[] rootGroups = character.GetComponentsInChildren<HairRoots> ();
 		hairCount = 0;
@@ -53,7 +53,18 @@ public class CharacterHairs
 				hairId++;
 			}
 		}
+	}
 
+	/// <summary>
+	/// The mesh is built once every strand is installed, and the first rasterisation is forced so
+	/// the hair shows at its set-up shape at once.
+	/// </summary>
+	public void SetupHair (Character character)
+	{
+		if (hairs == null) {
+			InstallHairs (character);
+		}
+		HairRoots[] rootGroups = character.GetComponentsInChildren<HairRoots> ();
 		hairRenderer.GenerateHairMesh (character);
 
 		// Shapes, uvs and shadows write into the renderer's arrays, so they follow GenerateHairMesh.
@@ -63,7 +74,7 @@ public class CharacterHairs
 		}
 
 		// Neighbours are strands next to each other on the same roots, found from the rest shapes.
-		hairId = 0;
+		int hairId = 0;
 		for (int i = 0; i < rootGroups.Length; i++) {
 			if (!rootGroups [i].CanUpdateHairRoots ()) {
 				continue;
@@ -169,6 +180,7 @@ public class CharacterHairs
 	/// </summary>
 	public void Update ()
 	{
+		WaitForHairJob ();
 		for (int i = 0; i < hairCount; i++) {
 			hairs [i].EffectsUpdate ();
 		}
@@ -176,6 +188,18 @@ public class CharacterHairs
 			Hair hair = hairs [UnityEngine.Random.Range (0, hairCount)];
 			hair.UpdateWetParticle ();
 			hair.PlayShampooParticle ();
+		}
+	}
+
+	/// <summary>
+	/// Main-thread code waits here before it touches what the update manager's job uses (the
+	/// strands, the tool's action). No job runs outside the salon or while its scene changes.
+	/// </summary>
+	public static void WaitForHairJob ()
+	{
+		Game game = RootBehaviour<Game>.Instance;
+		while (game != null && !game.changingScene && !game.updateManager.IsDoneThread ()) {
+			System.Threading.Thread.Sleep (0);
 		}
 	}
 

@@ -77,6 +77,7 @@ public abstract class Tool : MonoBehaviour
 
 	public virtual void Tick()
 	{
+		CharacterHairs.WaitForHairJob();
 		_perFrameRandom01 = Random.value;
 
 		if (_pendingReaction) {
@@ -224,6 +225,7 @@ public abstract class Tool : MonoBehaviour
 
 	private void StartTouch(STTouch touch, float deltaTime)
 	{
+		CharacterHairs.WaitForHairJob();
 		_touch = touch;
 		_didAffectHair = false;
 		_prevTouchWorldPos = TouchWorldPosition(touch);
@@ -233,6 +235,7 @@ public abstract class Tool : MonoBehaviour
 
 	private void UpdateTouch(float deltaTime)
 	{
+		CharacterHairs.WaitForHairJob();
 		Vector3 touchWorldPos = TouchWorldPosition(_touch);
 
 		ToolAction action = new ToolAction {
@@ -254,6 +257,7 @@ public abstract class Tool : MonoBehaviour
 
 	private void EndTouch(float deltaTime)
 	{
+		CharacterHairs.WaitForHairJob();
 		STTouch touch = _touch;
 		_touch = null;
 		_hasThreadedAction = false;

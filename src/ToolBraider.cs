@@ -106,10 +106,7 @@ public class ToolBraider : ToolCurlStraightenFrizz {
 
             _closestHair.braidTouchWorldPos = action.touchWorldPos;
 
-            // Both positions are in the strand's local space, so the drag delta matches the hair
-            // points it moves.
-            Braid(cpLocal, lpLocal, _closestHair, action.deltaTime, Game.time);
-
+            // Marked before Braid, whose first frame already turns a straight strand into a braid.
             if (_closestHair.hairType != HairTypeEnum.Braid) {
                 _closestHair.braidHair = true;
 
@@ -121,6 +118,10 @@ public class ToolBraider : ToolCurlStraightenFrizz {
                     TriggerCharacterReactionExpression(0.3f, 0.1f);
                 }
             }
+
+            // Both positions are in the strand's local space, so the drag delta matches the hair
+            // points it moves.
+            Braid(cpLocal, lpLocal, _closestHair, action.deltaTime, Game.time);
         }
     }
 

@@ -83,6 +83,7 @@ public static partial class SalonScene
 		game.deviceLockFilterManager = new DeviceLockFilterManager();
 		game.deviceLockFilterManager.hairSway = MemoryFilter("HairSwayFilter", 1100);
 		game.updateManager = gameObject.AddComponent<MultithreadedUpdateManager>();
+		game.updateManager.multithreading = true;
 		game.stationManager = new StationManager();
 		game.stationManager.stations = stations;
 		game.stationManager.stationDragging = new StationDragging();

@@ -128,6 +128,33 @@ public class HairJobsTests
 		Assert.Empty(salon.exceptions);
 	}
 
+	// Job 40: the salon moves the hair on a worker thread; a comb stroke settles as it does with
+	// the hair update on the main thread.
+	[Fact]
+	public void AStrokeSettlesAlikeWithTheHairUpdateThreadedOrNot()
+	{
+		Vector2[] mainThread = CombAndSettle(false), threaded = CombAndSettle(true);
+		// Unity's == allows float rounding: two salons in one process differ in the last bits.
+		Assert.True(Enumerable.Range(0, mainThread.Length).All(i => mainThread[i] == threaded[i]));
+	}
+
+	static Vector2[] CombAndSettle(bool multithreading)
+	{
+		var salon = new Salon();
+		Assert.True(salon.game.updateManager.multithreading);
+		salon.game.updateManager.multithreading = multithreading;
+		salon.Tool(0);
+		// The comb draws each strand's fall-back frames from its own generator: seeded alike.
+		foreach (Hair hair in salon.hairs) {
+			hair.rand = new System.Random(hair.hairId);
+		}
+		Hair top = Top(salon);
+		salon.StrokeAcross(salon.Screen(top, 2), 120f, 30);
+		Host.RunFrames(40);
+		Assert.Empty(salon.exceptions);
+		return salon.hairs.SelectMany(hair => hair.p).ToArray();
+	}
+
 	// Job 14, at the colour station.
 	[Fact]
 	public void TheBrushDragsTheStrandsUnderIt()
@@ -356,6 +383,15 @@ public class HairJobsTests
 		Assert.NotEqual(before, top.p[top.hairPointsCount - 1]);
 		Assert.Equal(1, salon.hairs.Count(hair => hair.hairType == HairTypeEnum.Braid));
 		Assert.False(top.braidHair);
+
+		// A short stroke on a straight strand goes on braiding after release until done.
+		Hair side = salon.headHairs.OrderBy(hair => salon.Screen(hair, 0).x).First();
+		tip = salon.Screen(side, side.hairPointsCount - 1);
+		Salon.Drag(tip, tip + new Vector2(-10f, -10f), 20);
+		Assert.True(side.hairTypeFactor < 1f);
+		Host.RunFrames(120);
+		Assert.Equal(1f, side.hairTypeFactor);
+		Assert.False(side.braidHair);
 		Assert.Empty(salon.exceptions);
 	}
 

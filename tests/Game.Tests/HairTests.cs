@@ -1,11 +1,11 @@
 using System.Collections.Generic;
-using System.Threading;
 using PlaygroundSplines;
 using UnityEngine;
 using Xunit;
 
-// The character's hair (issue 4): CharacterHairs set-up and settling, the threaded hair update
-// (job 40), saving and loading a styled character (job 41) and the trimmer's shave (job 16).
+// The character's hair (issue 4): CharacterHairs set-up and settling, saving and loading a styled
+// character (job 41) and the trimmer's shave (job 16). The threaded hair update (job 40) is a
+// stroke in the salon (HairJobsTests).
 public class HairTests
 {
 	// A salon reduced to what the hair reads: the Game root (its Awake, the whole salon's set-up, not
@@ -105,10 +105,7 @@ public class HairTests
 
 		public void RunFrames(int count)
 		{
-			for (int i = 0; i < count; i++) {
-				Host.RunFrame();
-				Assert.True(SpinWait.SpinUntil(updateManager.IsDoneThread, 5000), "the hair job did not finish");
-			}
+			Host.RunFrames(count);
 		}
 	}
 
@@ -163,25 +160,6 @@ public class HairTests
 		world.RunFrames(3);
 		Assert.Equal(settledTip, hair.p[hair.hairPointsCount - 1]);
 		Assert.False(world.hairs.WantsHairMeshUpdate());
-	}
-
-	static Vector2[] SettleOnce(bool multithreading)
-	{
-		Host.Reset();
-		var world = new World();
-		world.updateManager.multithreading = multithreading;
-		world.MoveAndRelease(world.hairs.hairs[2]);
-		world.RunFrames(14);
-		return (Vector2[])world.hairs.hairs[2].p.Clone();
-	}
-
-	[Fact]
-	public void ThreadedHairUpdateSettlesLikeTheMainThread()
-	{
-		Vector2[] mainThread = SettleOnce(false);
-		Vector2[] threaded = SettleOnce(true);
-		Host.Reset();
-		Assert.Equal(mainThread, threaded);
 	}
 
 	[Fact]
