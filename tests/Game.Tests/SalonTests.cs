@@ -276,11 +276,12 @@ public class SalonTests
 		Assert.True(car.gameObject.activeSelf);
 	}
 
-	// Job 33: the wall clock's hands show the time of day.
+	// Job 33: the wall clock's hands show the time of day. The minute hand eases over 1 s; run long
+	// enough that a minute turning over during its first ease has settled too.
 	[Fact]
 	public void WallClockShowsTheTime()
 	{
-		Salon(60);
+		Salon(150);
 		Clock clock = UnityEngine.Object.FindObjectOfType<Clock>();
 		DateTime now = DateTime.Now;
 		Assert.True(Quaternion.Angle(Quaternion.Euler(-(float)now.TimeOfDay.TotalHours * 30f, 0f, 0f), clock.hoursTrans.localRotation) < 1f);
