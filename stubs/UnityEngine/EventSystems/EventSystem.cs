@@ -34,8 +34,9 @@ namespace UnityEngine.EventSystems
 
 		static Button ButtonAt(Vector2 position)
 		{
+			Button[] buttons = FindObjectsOfType<Button>();
 			foreach (Camera camera in FindObjectsOfType<Camera>())
-				foreach (Button button in FindObjectsOfType<Button>())
+				foreach (Button button in buttons)
 				{
 					Renderer renderer = button.GetComponent<Renderer>();
 					if (camera.enabled && button.enabled && renderer != null && renderer.enabled
