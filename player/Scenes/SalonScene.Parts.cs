@@ -230,6 +230,14 @@ public static partial class SalonScene
 				tool = toolObject.AddComponent<ToolCut>();
 				tool.affectedHairLocationTypes = HairLocationType.FacialHair;
 				break;
+			case ToolType.Grow:
+				tool = toolObject.AddComponent<ToolGrow>();
+				tool.affectedHairLocationTypes = HairLocationType.HeadHair;
+				break;
+			case ToolType.BeardGrowingLotion:
+				tool = toolObject.AddComponent<ToolGrow>();
+				tool.affectedHairLocationTypes = HairLocationType.FacialHair;
+				break;
 			case ToolType.Trimmer: tool = toolObject.AddComponent<ToolTrimmer>(); break;
 			case ToolType.ToolBeardTrimmer:
 				tool = toolObject.AddComponent<ToolTrimmer>();

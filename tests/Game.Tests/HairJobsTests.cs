@@ -236,6 +236,30 @@ public class HairJobsTests
 		Assert.Empty(salon.exceptions);
 	}
 
+	// Job 12: Grow brings a strand the scissors cut back toward its installed length, never past it.
+	[Fact]
+	public void GrowRegrowsACutStrandUpToItsMaxLength()
+	{
+		var salon = new Salon();
+		salon.Tool(1);
+		Hair top = Top(salon);
+		salon.StrokeAcross(salon.Screen(top, 2), 12f, 2);
+		float cut = top.length;
+		Assert.True(cut < top.maxLength * 0.9f, "cut " + cut);
+
+		salon.Tool(3);
+		Assert.Equal(ToolType.Grow, salon.game.toolManager.selectedToolType);
+		salon.StrokeAcross(salon.Screen(top, 1), 5f, 2);
+		Host.RunFrames(30);
+		Assert.True(top.length > cut, cut + " -> " + top.length);
+		// Held far longer than the strand needs to reach its maxLength.
+		salon.StrokeAcross(salon.Screen(top, 1), 5f, 300);
+		Host.RunFrames(30);
+		Assert.InRange(top.length, top.maxLength - 0.01f, top.maxLength + 0.0001f);
+		Assert.Equal(0.15f, salon.beardHairs[0].length);
+		Assert.Empty(salon.exceptions);
+	}
+
 	// Job 16: the trimmer through the roots of the head shaves them to stubble.
 	[Fact]
 	public void TheTrimmerShavesTheStrandsWhoseRootsItPasses()
@@ -424,14 +448,17 @@ public class HairJobsTests
 	}
 
 	// Job 25: without a visible beard the flap stays shut over the beard tools and the lotion is the
-	// tool; once a beard shows, the flap opens and the scissors are picked.
+	// tool; the lotion grows the shaved beard back, then the flap opens and the scissors are picked.
 	[Fact]
-	public void TheBeardFlapOpensOnceABeardShows()
+	public void TheLotionRegrowsAShavedBeardAndTheFlapOpens()
 	{
-		var salon = new Salon();
+		var salon = new Salon(4);
+		salon.Tool(2);
 		foreach (Hair hair in salon.beardHairs) {
-			hair.isShaved = true;
+			salon.StrokeAcross(salon.Screen(hair, 0), 30f, 20);
 		}
+		Assert.All(salon.beardHairs, hair => Assert.True(hair.isShaved));
+		salon.GoTo(5);
 		salon.GoTo(4);
 		var station = (BeardStation)salon.game.stationManager.station;
 		Assert.Equal(ToolType.BeardGrowingLotion, salon.game.toolManager.selectedToolType);
@@ -439,10 +466,14 @@ public class HairJobsTests
 		Assert.Equal(ToolType.BeardGrowingLotion, salon.game.toolManager.selectedToolType);
 		Assert.False(station.toolFlap.IsPlaying("open"));
 
-		salon.beardHairs[0].isShaved = false;
+		Hair beard = salon.beardHairs[2];
+		salon.StrokeAcross(salon.Screen(beard, 0), 10f, 30);
 		Host.RunFrames(2);
-		Assert.True(station.toolFlap.IsPlaying("open"));
+		Assert.False(beard.isShaved);
+		Assert.True(beard.length > 0.08f, "length " + beard.length);
+		// Open: the flap's tools can be picked.
 		salon.Tool(1);
 		Assert.Equal(ToolType.ToolCutBeard, salon.game.toolManager.selectedToolType);
+		Assert.Empty(salon.exceptions);
 	}
 }
