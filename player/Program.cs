@@ -18,7 +18,7 @@ public static class Program
 {
 	const float FrameTime = 1f / 60f;
 	// ~/.local/share/hair-salon-player (on Windows under %LOCALAPPDATA%)
-	static readonly string DataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "hair-salon-player");
+	static readonly string DataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "hair-salon-player");
 
 	public static int Main(string[] args)
 	{

@@ -14,8 +14,8 @@ using UnityEngine.UI;
 // the random button at (934, 77); the debug menu button in the top right corner at (1000, 750),
 // the FPS counter at (40, 750). On another screen anchors keep these as far from the edges (the
 // back button and the FPS counter from the top left corner, the random button from the bottom
-// right, the debug button from the top right, the polaroid area from the bottom centre) and a
-// lock over its card as the cards spread out on wider screens.
+// right, the debug button from the top right, the polaroid area from the bottom centre); a lock
+// rides on its card, below the screen with it on the start screen, spread out with it when wider.
 public static class MenuScene
 {
 	// The cards sit 5 in front of the main camera, 0.254 apart. A card's frame is scaled down to
@@ -49,7 +49,7 @@ public static class MenuScene
 		Transform throwInOrigin = Child("CardsThrowInOrigin", rotationGroup.transform, new Vector3(0f, -0.8f, -0.3f)).transform;
 
 		MainMenuGUIManager gui = Gui(guiCamera.transform);
-		Locks(guiCamera.transform);
+		Locks(guiCamera.transform, polaroids);
 		new GameObject("EventSystem").AddComponent<EventSystem>();
 		CameraMainMenuMovement cameraMovement = CameraMovement();
 		BuildLogo();
@@ -247,7 +247,7 @@ public static class MenuScene
 		gui.gameObject = tip;
 
 		GameObject overlayObject = Child("Overlay", guiObject.transform, new Vector3(0f, 0f, 1f));
-		Quad(overlayObject, new Vector2(14f, 10f)).sharedMaterial.color = Color.white;
+		Quad(overlayObject, new Vector2(10f * gui.guiCamera.aspect, 10f)).sharedMaterial.color = Color.white;
 		gui.overlay = overlayObject.AddComponent<OverlayTransition>();
 
 		GameObject stencilObject = Child("StencilOverlay", guiObject.transform, Vector3.zero);
@@ -293,21 +293,18 @@ public static class MenuScene
 		return button;
 	}
 
-	// The unlock panel and a lock over each card but the first, lock<i> over card i; tapping a
-	// lock asks for a rewarded ad (LockController.YesBtnClick).
-	static void Locks(Transform guiCamera)
+	// The unlock panel and a lock over each card but the first, lock<i> in front of card i in the
+	// world, so it moves and grows with it; tapping a lock asks for a rewarded ad
+	// (LockController.YesBtnClick).
+	static void Locks(Transform guiCamera, PolaroidPicture[] cards)
 	{
 		GameObject locksObject = Child("LockController", guiCamera, Vector3.zero);
 		LockController locks = locksObject.AddComponent<LockController>();
 		locks.AllUnlockPanel = Child("AllUnlockPanel", locksObject.transform, GuiPosition(512f, 384f));
 		locks.lockGameObject = new GameObject[3];
 		for (int i = 1; i <= 3; i++) {
-			GameObject lockObject = Child("lock" + i, locksObject.transform, GuiPosition(200f + 208f * i, 384f));
-			Quad(lockObject, new Vector2(0.6f, 0.6f));
-			// Where the widest screens put it: over its card, which spreads out and grows by 1.11.
-			GameObject widest = Child("lock" + i + "Widest", locksObject.transform, GuiPosition(512f + (208f * i - 312f) * 1.11f, 384f));
-			widest.transform.localScale = Vector3.one * 1.11f;
-			lockObject.AddComponent<ScreenAspectTransformAnchor>().maxAspectTransform = widest.transform;
+			GameObject lockObject = Child("lock" + i, cards[i].aspectMoveTransform, new Vector3(0f, 0f, -0.01f));
+			Quad(lockObject, new Vector2(0.06f, 0.06f));
 			int reward = i;
 			lockObject.AddComponent<Button>().onClick.AddListener(() => locks.YesBtnClick(reward));
 			locks.lockGameObject[i - 1] = lockObject;

@@ -158,7 +158,7 @@ public static partial class SalonScene
 		Anchor(gui.backButton.gameObject, guiCamera.GetComponent<Camera>(), 0, 2);
 
 		GameObject overlayObject = Child("Overlay", guiObject.transform, new Vector3(0f, 0f, 1f));
-		Quad(overlayObject, new Vector2(14f, 10f)).sharedMaterial.color = Color.black;
+		Quad(overlayObject, new Vector2(10f * guiCamera.GetComponent<Camera>().aspect, 10f)).sharedMaterial.color = Color.black;
 		gui.overlay = overlayObject.AddComponent<OverlayTransition>();
 
 		// The dots' row is half the screen wide; their collider spans it (DotManager widens it).

@@ -52,7 +52,11 @@ public class MenuTests
 	// A finger down on the target as the camera shows it, and up again on the next frame.
 	static void Tap(Camera camera, Transform target)
 	{
-		Vector2 position = camera.WorldToScreenPoint(target.position);
+		Tap(camera.WorldToScreenPoint(target.position));
+	}
+
+	static void Tap(Vector2 position)
+	{
 		Host.SetTouches(new Touch { fingerId = 0, position = position, phase = TouchPhase.Began });
 		Host.RunFrame();
 		Host.SetTouches(new Touch { fingerId = 0, position = position, phase = TouchPhase.Ended });
@@ -339,13 +343,19 @@ public class MenuTests
 		Assert.Equal("MenuSongUpdate", menu.audioManager.startScreenSong.name);
 	}
 
+	// The same tap on lock2's place asks for nothing on the start screen, where the cards are below it.
 	[Fact]
 	public void TappingALockAsksForItsAdAndTheCardStaysLocked()
 	{
-		MainMenuManager menu = CharacterSelect();
+		MainMenuManager menu = StartScreen();
 		string asked = null;
 		Application.logMessageReceived += (message, stack, type) => asked = message.StartsWith("RewardLog") ? message : asked;
-		Tap(menu.guiManager.guiCamera, GameObject.Find("lock2").transform);
+		Vector2 lock2 = new Vector2(616f, 384f);
+		Tap(lock2);
+		Assert.Null(asked);
+		Tap(menu.guiManager.guiCamera, menu.guiManager.startButton.transform);
+		Host.RunFrames(65);
+		Tap(lock2);
 		Host.RunFrames(5);
 		Assert.EndsWith("\"methodName\":\"SuccessAeward\",\"parameter\":\"2\"}", asked);
 		Assert.False(menu.characterLoader.polaroids[2].touchCollider.enabled || menu.IsInTransition());
@@ -361,6 +371,6 @@ public class MenuTests
 		Assert.Equal(90f, gui.WorldToScreenPoint(menu.guiManager.backButton.transform.position).x, 2);
 		Assert.Equal(1366f - 24f, gui.WorldToScreenPoint(gui.transform.Find("DebugMenuEnableButton").position).x, 2);
 		float card = menu.cameraManager.mainCamera.WorldToScreenPoint(menu.characterLoader.polaroids[3].touchCollider.transform.position).x;
-		Assert.InRange(gui.WorldToScreenPoint(GameObject.Find("lock3").transform.position).x, card - 1f, card + 1f);
+		Assert.InRange(menu.cameraManager.mainCamera.WorldToScreenPoint(GameObject.Find("lock3").transform.position).x, card - 1f, card + 1f);
 	}
 }
