@@ -65,7 +65,8 @@ public class ToolGrow : Tool
 		character.characterAnimation.ToolReactionLoop(ToolType.None);
 	}
 
-	private static bool IsUnderTouch(Hair hair, Vector3 touchWorldPos)
+	// Also where the blow-dryer blows.
+	internal static bool IsUnderTouch(Hair hair, Vector3 touchWorldPos)
 	{
 		Vector2 localTouch = hair.trans.InverseTransformPoint(touchWorldPos);
 		for (int j = 0; j < hair.hairPointsCount; j++) {

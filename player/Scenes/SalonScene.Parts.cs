@@ -260,6 +260,7 @@ public static partial class SalonScene
 				tool = shower;
 				break;
 			case ToolType.Towel: tool = toolObject.AddComponent<ToolTowel>(); break;
+			case ToolType.Blowdryier: tool = toolObject.AddComponent<ToolBlowdryer>(); break;
 			case ToolType.Shampoo:
 			case ToolType.ShavingFoam:
 				ToolShavingFoam foam = toolObject.AddComponent<ToolShavingFoam>();

@@ -13,9 +13,9 @@ using UnityEngine;
 // SalonScene.Util.cs.
 //
 // Screen layout at the default 1024x768, at any station: the tray's buttons along y 108 at x 195,
-// 406, 618 and 829 (in tray order; Cutting's fourth is Grow, Beard's first the lotion), the drag
-// area below y 165 (taps above y 248 go to the tool), the dots along y 25 from x 256 to 768, the
-// back button at (90, 690); at the Cutting station the
+// 406, 618 and 829 (in tray order; Cutting's fourth is Grow, Shower's the blow-dryer, Beard's
+// first the lotion), the drag area below y 165 (taps above y 248 go to the tool), the dots along
+// y 25 from x 256 to 768, the back button at (90, 690); at the Cutting station the
 // radio at (783, 595) and the wall clock at (241, 625); at the Colour station the first button is the
 // colour picker, its palette's 12 columns from x 129 to 261, its rows y 108 to 161 and 55 to 108; at
 // the Accessories station the box of the selected button shows its items beside the character: the

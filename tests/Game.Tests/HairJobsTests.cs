@@ -307,6 +307,51 @@ public class HairJobsTests
 		Assert.Empty(salon.exceptions);
 	}
 
+	// The blow-dryer dries the wet strands it blows at, the character in its blow-dry loop while it
+	// does; over empty space it does nothing.
+	[Fact]
+	public void TheBlowdryerDriesTheStrandsItBlowsAt()
+	{
+		var salon = new Salon(3);
+		Hair top = Top(salon);
+		salon.Tool(0);
+		salon.StrokeAcross(salon.Screen(top, 2), 10f, 60);
+		float wet = top.wetFactor;
+		Assert.True(wet > 0f);
+		Vector2 middle = salon.Screen(top, 2);
+
+		salon.Tool(3);
+		Assert.Equal(ToolType.Blowdryier, salon.game.toolManager.selectedToolType);
+		Hold(new Vector2(middle.x, 300f));
+		Assert.Equal(CharacterLoopType.Idle, salon.character.characterAnimation.currentLoopType);
+		Release(middle);
+		Assert.Equal(wet, top.wetFactor);
+		Hold(middle);
+		Assert.Equal(CharacterLoopType.Blowdry, salon.character.characterAnimation.currentLoopType);
+		Assert.True(top.wetFactor < wet, wet + " -> " + top.wetFactor);
+		Release(middle);
+		Assert.Equal(CharacterLoopType.Idle, salon.character.characterAnimation.currentLoopType);
+		Assert.Empty(salon.exceptions);
+	}
+
+	static void Hold(Vector2 position)
+	{
+		Host.SetTouches(new Touch { fingerId = 0, position = position, phase = TouchPhase.Began });
+		Host.RunFrame();
+		for (int i = 0; i < 20; i++) {
+			Host.SetTouches(new Touch { fingerId = 0, position = position, phase = TouchPhase.Moved });
+			Host.RunFrame();
+		}
+	}
+
+	static void Release(Vector2 position)
+	{
+		Host.SetTouches(new Touch { fingerId = 0, position = position, phase = TouchPhase.Ended });
+		Host.RunFrame();
+		Host.SetTouches();
+		Host.RunFrame();
+	}
+
 	// The rules the cuts rest on: beard tools take only facial hair, small cut-offs are capped per
 	// frame, and a cut whose cut-off cannot be built gives its pool entry back.
 	[Fact]
