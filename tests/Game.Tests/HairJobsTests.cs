@@ -73,6 +73,13 @@ public class HairJobsTests
 
 		public static void Drag(Vector2 from, Vector2 to, int frames = 10)
 		{
+			Press(from, to, frames);
+			Release(to);
+		}
+
+		// The finger down at from and moved to to over the frames, still held.
+		public static void Press(Vector2 from, Vector2 to, int frames)
+		{
 			Host.SetTouches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
 			Host.RunFrame();
 			for (int i = 1; i <= frames; i++) {
@@ -80,7 +87,11 @@ public class HairJobsTests
 				Host.SetTouches(new Touch { fingerId = 0, position = position, phase = TouchPhase.Moved });
 				Host.RunFrame();
 			}
-			Host.SetTouches(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended });
+		}
+
+		public static void Release(Vector2 position)
+		{
+			Host.SetTouches(new Touch { fingerId = 0, position = position, phase = TouchPhase.Ended });
 			Host.RunFrame();
 			Host.SetTouches();
 			Host.RunFrame();
@@ -322,34 +333,17 @@ public class HairJobsTests
 
 		salon.Tool(3);
 		Assert.Equal(ToolType.Blowdryier, salon.game.toolManager.selectedToolType);
-		Hold(new Vector2(middle.x, 300f));
+		Vector2 empty = new Vector2(middle.x, 300f);
+		Salon.Press(empty, empty, 20);
 		Assert.Equal(CharacterLoopType.Idle, salon.character.characterAnimation.currentLoopType);
-		Release(middle);
+		Salon.Release(empty);
 		Assert.Equal(wet, top.wetFactor);
-		Hold(middle);
+		Salon.Press(middle, middle, 20);
 		Assert.Equal(CharacterLoopType.Blowdry, salon.character.characterAnimation.currentLoopType);
 		Assert.True(top.wetFactor < wet, wet + " -> " + top.wetFactor);
-		Release(middle);
+		Salon.Release(middle);
 		Assert.Equal(CharacterLoopType.Idle, salon.character.characterAnimation.currentLoopType);
 		Assert.Empty(salon.exceptions);
-	}
-
-	static void Hold(Vector2 position)
-	{
-		Host.SetTouches(new Touch { fingerId = 0, position = position, phase = TouchPhase.Began });
-		Host.RunFrame();
-		for (int i = 0; i < 20; i++) {
-			Host.SetTouches(new Touch { fingerId = 0, position = position, phase = TouchPhase.Moved });
-			Host.RunFrame();
-		}
-	}
-
-	static void Release(Vector2 position)
-	{
-		Host.SetTouches(new Touch { fingerId = 0, position = position, phase = TouchPhase.Ended });
-		Host.RunFrame();
-		Host.SetTouches();
-		Host.RunFrame();
 	}
 
 	// The rules the cuts rest on: beard tools take only facial hair, small cut-offs are capped per
