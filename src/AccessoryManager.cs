@@ -334,8 +334,8 @@ public class AccessoryManager : MonoBehaviour
 
 	public void Update ()
 	{
-		// Unparenting is deferred to Update and runs before falling starts.
-		if (_accessoriesToUnparent.Count > 0) {
+		// Unparenting is deferred to Update and runs before falling starts; Unsetup drops its list.
+		if (_accessoriesToUnparent != null && _accessoriesToUnparent.Count > 0) {
 			for (int i = 0; i < _accessoriesToUnparent.Count; i++) {
 				Accessory accessory = _accessoriesToUnparent [i];
 				if (accessory != null) {

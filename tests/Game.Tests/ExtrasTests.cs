@@ -136,6 +136,14 @@ public class ExtrasTests
 		Assert.True(hat.falling);
 		Assert.DoesNotContain(hat, character.characterAccessories.accessories);
 		Assert.Empty(hair.accessories);
+
+		// Unset, the manager's frame (the engine's too, were it enabled) runs on empty lists.
+		int errors = 0;
+		Application.logMessageReceived += (message, stack, type) => errors += type == LogType.Exception ? 1 : 0;
+		game.accessoryManager.Unsetup();
+		game.accessoryManager.enabled = true;
+		Host.RunFrames(2);
+		Assert.Equal(0, errors);
 	}
 
 	// Job 26: out of the box, a second finger scales and turns the necklace; dropped on the body it
