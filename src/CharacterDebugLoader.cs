@@ -104,8 +104,12 @@ public class CharacterDebugLoader : MonoBehaviour {
 				CharacterEmotionType newCharacterEmotionType = _mainMenuCharacterLoader.characterVariationsToLoad[ _characterIndex ].characterVariations.animationVariations[ _characterAnimationIndex ].characterEmotionType;
 				_voiceEmotionTypeIndex = _mainMenuCharacterLoader.characterVariationsToLoad[_characterIndex].characterVariations.voiceVariations.EmotionToVoiceIndex( newCharacterEmotionType );
 				// A new animation can select a different voice set, so the voice index starts
-				// over; the voice max is not recalculated here.
+				// over with that set's max, and the panel is painted afresh next frame, as after a
+				// character change, so the voice entry does not keep the old set's index.
 				_voiceVariationIndex = 0;
+				_voiceVariationIndexMax = _mainMenuCharacterLoader.characterVariationsToLoad[_characterIndex].characterVariations.voiceVariations.voiceSets[ _voiceEmotionTypeIndex ].voices.Length;
+				ParameterTweaker.Instance.ClearParameters();
+				return;
 			}
 		}
 			

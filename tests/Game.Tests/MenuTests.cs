@@ -297,6 +297,48 @@ public class MenuTests
 		Assert.Same(second.voiceVariations.voiceSets[0].voices[0], CharacterManager.characterVariationToLoad.voiceVariation);
 	}
 
+	// A click on an overlay entry, as its button does it: the next value, round to its max.
+	static void Click(string name)
+	{
+		var entries = (System.Collections.Generic.List<Parameter>)typeof(ParameterTweaker).GetField("_tweakedValues", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ParameterTweaker.Instance);
+		IntParameter entry = (IntParameter)entries.Single(p => p.name == name);
+		entry.value = (entry.value + 1) % entry.max;
+		Host.RunFrame();
+	}
+
+	// The overlay's voice entry follows the voice set of the animation chosen: after the third
+	// voice of a set of three, an animation whose emotion has a set of one starts over on it.
+	[Fact]
+	public void TheDebugOverlaysVoiceFollowsTheChosenAnimationsVoiceSet()
+	{
+		MainMenuManager menu = StartScreen();
+		CharacterVariationsToLoad first = menu.characterLoader.characterVariationsToLoad[0];
+		CharacterAnimationVariation sad = ScriptableObject.CreateInstance<CharacterAnimationVariation>();
+		sad.characterEmotionType = CharacterEmotionType.typeB;
+		CharacterVoice[] voices = Enumerable.Range(0, 4).Select(i => ScriptableObject.CreateInstance<CharacterVoice>()).ToArray();
+		CharacterVariations variations = new CharacterVariations { hairVariations = first.characterVariations.hairVariations, animationVariations = new[] { first.characterVariations.animationVariations[0], sad } };
+		variations.voiceVariations = new CharacterVoiceVariations { voiceSets = new[] {
+			new CharacterVoiceSet { emotionType = CharacterEmotionType.typeA, voices = voices.Take(3).ToArray() },
+			new CharacterVoiceSet { emotionType = CharacterEmotionType.typeB, voices = new[] { voices[3] } } } };
+		menu.characterLoader.characterVariationsToLoad[0] = new CharacterVariationsToLoad { characterPrefab = first.characterPrefab, characterVariations = variations };
+		Press(KeyCode.D);
+		for (int i = 0; i < 3; i++) { // round the three characters to the first again
+			Click("Character");
+			Host.RunFrame();
+		}
+
+		Click("VoiceVariation");
+		Click("VoiceVariation");
+		Click("AnimationVariation");
+		Host.RunFrame();
+		Click("VoiceVariation");
+		ParameterTweaker.Instance.ClearParameters();
+		ParameterTweaker.Instance.PaintParameter("Load", true);
+		Host.RunFrame();
+		Assert.Same(sad, CharacterManager.characterVariationToLoad.animationVariation);
+		Assert.Same(voices[3], CharacterManager.characterVariationToLoad.voiceVariation);
+	}
+
 	[Fact]
 	public void ALowEndAdrenoDeviceGetsTheLowEndSettingsAndLoadsSynchronously()
 	{
