@@ -110,7 +110,7 @@ public class Character : MasterBehaviour
         Vector3 point = ray.GetPoint (distance);
         point.x = point.x * 1.5f;
         point.y = position.y;
-        _hidePosition = transform.InverseTransformPoint (point);
+        _hidePosition = transform.parent.InverseTransformPoint (point);
         transform.localPosition = _hidePosition;
 
         _showTime = 0.0f;

@@ -102,6 +102,14 @@ public class SalonTests
 		Assert.Equal(ToolType.Comb, game.toolManager.selectedTool.type);
 		Assert.Same(character.characterAnimation.root, chair._chair.parent);
 		Assert.False(game.guiManager.overlay.IsFadedIn());
+
+		// Hidden again at another scale, it parks at the same spot off the screen.
+		character.HideCharacter();
+		Vector3 hidden = character.transform.position;
+		character.transform.localPosition = Vector3.zero;
+		character.transform.localScale = Vector3.one * 2f;
+		character.HideCharacter();
+		Assert.Equal(hidden.x, character.transform.position.x, 3);
 	}
 
 	// Job 11: a swipe to the left, a slow drag back and a tap on a dot each move one station; the
