@@ -51,9 +51,10 @@ public class StationDragging : SubComponent
         slidingPivotTransform.position = pos;
         _stationDraggingTarget = pos;
         // World units per screen pixel along x, from projecting the left and right screen edges
-        // onto the z = 0 plane. The sign is negative because the left edge is subtracted from the
-        // right; OnDragUpdate multiplies by it, so dragging right moves the target toward smaller
-        // x.
+        // onto the z = 0 plane, the right edge subtracted from the left. The sign is positive:
+        // the left edge meets the plane at the larger x (ScreenPositionAtZ's depth, the camera's z
+        // minus 0, mirrors the points of a camera looking along +z as well), so OnDragUpdate moves
+        // the target toward larger x on a drag to the right, as a swipe in OnTouchEnd does.
         _deltaTouchScreenToWorld = (SimplyTouch.ScreenPositionAtZ(Vector3.zero, 0) - SimplyTouch.ScreenPositionAtZ(Vector3.right * Screen.width, 0));
         _deltaTouchScreenToWorld.x /= Screen.width;
         // This runs before SetDraggingLimitations, so it reads the bounds as they stand at Setup;
@@ -176,11 +177,11 @@ public class StationDragging : SubComponent
                 var screenDistDeltaY = Mathf.Abs(worldPos.y - _onTouchStartPos.y);
 
                 // Moving vertically, going above the tool line, holding more than 10 frames, or
-                // (with reduced sensitivity) moving more than 0.3 in x all rule out a drag for the
+                // (with reduced sensitivity) moving more than 0.3 in y all rule out a drag for the
                 // rest of this touch. The allowed vertical tolerance grows from 0.01 toward 0.05
                 // the farther the touch is from the tool line.
                 if (screenDistDeltaY > Mathf.Lerp(0.01f, 0.05f, Mathf.Abs(minY) / Screen.height * 4) || minY > 0 || 
-                    (_decreaseSensitivityToStartDrag && touch.FramesDown > 10) || (_decreaseSensitivityToStartDrag && screenDistDeltaX > 0.3f))
+                    (_decreaseSensitivityToStartDrag && touch.FramesDown > 10) || (_decreaseSensitivityToStartDrag && screenDistDeltaY > 0.3f))
                 {
                     _dragging = false;
                     _waitingToDecideDragging = false;

@@ -143,8 +143,24 @@ public class SalonTests
 		Assert.True(stations.station.stationStarted);
 	}
 
-	// Stations are sorted right to left by x and numbered so; a step past either end stays there, and
-	// a short drag falls back to the station it started from.
+	// A drag from a tray button that asks for a longer move starts once it has moved that far.
+	[Fact]
+	public void AToolButtonWithReducedSensitivityStartsADragOnALongerMove()
+	{
+		Game game = EnteredSalon();
+		StationManager stations = game.stationManager;
+		stations.station.GetComponentsInChildren<ToolGUI>()[1].decreaseSensitivityToStartDrag = true;
+		Host.SetTouches(new Touch { fingerId = 0, position = new Vector2(406f, 108f), phase = TouchPhase.Began });
+		Host.RunFrame();
+		for (int i = 1; i <= 8; i++) {
+			Host.SetTouches(new Touch { fingerId = 0, position = new Vector2(406f - 300f * i / 8, 108f), phase = TouchPhase.Moved });
+			Host.RunFrame();
+		}
+		Assert.True(stations.stationDragging.IsDragging());
+		Drag(new Vector2(106f, 108f), new Vector2(106f, 108f), 15); // held there, lifted: no swipe
+		Assert.Equal(StationType.Curling, stations.station.type);
+	}
+
 	[Fact]
 	public void StationOrderAndDragLimits()
 	{
