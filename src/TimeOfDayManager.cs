@@ -168,8 +168,8 @@ public class TimeOfDayManager : MonoBehaviour
 				_skyMaterial.color = _skyMaterialOriginalColor;
 				_skyMaterial = null;
 			}
-			GameObject.Destroy (_timeOfDayInstance);
-			GameObject.Destroy (_weatherInstance);
+			if (_timeOfDayInstance != null) GameObject.Destroy (_timeOfDayInstance.gameObject);
+			if (_weatherInstance != null) GameObject.Destroy (_weatherInstance.gameObject);
 			_weatherInstance = null;
 			_timeOfDayInstance = null;
 		}

@@ -257,6 +257,15 @@ public class SalonTests
 		Assert.True(TimeOfDayManager.darkDayTime);
 		Assert.Equal(new Color(0.6f, 0.6f, 0.7f, 1f), background.skyTintMaterial.color);
 		Assert.Equal(new Color(0.3f * 0.6f, 0.3f * 0.6f, 0.6f * 0.7f, 1f), background.tintMaterial.color);
+
+		// Set up again after an unsetup, the salon keeps one sky and one weather, the new ones.
+		GameObject sky = game.GetComponentInChildren<TimeOfDayDescriptor>().gameObject;
+		GameObject rain = game.GetComponentInChildren<WeatherDescriptor>().gameObject;
+		game.timeOfDayManager.Unsetup();
+		game.timeOfDayManager.Setup(game.transform);
+		Host.RunFrame();
+		Assert.True(sky == null && rain == null);
+		Assert.Single(game.GetComponentsInChildren<WeatherDescriptor>());
 	}
 
 	// The rule of job 31: a modifier's date range replaces the base probability; the months count
