@@ -121,8 +121,8 @@ public class Station : MasterBehaviour
 	protected virtual void ReleaseToolGUI(ToolGUI releasedToolGUI, STTouch touch = null)
 	{
 		// Releases are ignored while dragging between stations or for a tool other than the
-		// selected one.
-		if (!_stationDragging.IsDragging() && selectedToolGUI == releasedToolGUI) {
+		// selected one; a tool that cannot be remembered left no selection behind its press.
+		if (!_stationDragging.IsDragging() && (selectedToolGUI == releasedToolGUI || (selectedToolGUI == null && !releasedToolGUI.canBeRememberedAsSelectedToolGUI))) {
 			releasedToolGUI.Release(touch);
 		}
 	}
