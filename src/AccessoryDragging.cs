@@ -206,6 +206,7 @@ public class AccessoryDragging
 			// Squared screen movement per frame is used up from the budget; once it reaches zero
 			// the drag is valid.
 			_minDraggedAmountForValidDrag -= (pos1 - _prevTouchScreenPos).sqrMagnitude;
+			_prevTouchScreenPos = pos1;
 			if (_minDraggedAmountForValidDrag <= 0f) {
 				_accessory.validDrag = true;
 			}

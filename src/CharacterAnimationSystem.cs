@@ -189,8 +189,9 @@ public class CharacterAnimationSystem
 			if (RootBehaviour<Game>.Instance != null)
 			{
 				// In the salon the entry timer is held off with infinity until PlayEnter starts
-				// it, so isEntering stays false until then. Outside the salon an idle starts at
-				// once, at a random phase.
+				// it, so isEntering stays true until the entry clip has run after it (the chair
+				// follows the character until then). Outside the salon an idle starts at once, at
+				// a random phase.
 				this._timeOfEntering = float.PositiveInfinity;
 			}
 			else
@@ -773,7 +774,7 @@ public class CharacterAnimationSystem
 				// On first entry the face is played directly, without a crossfade. After that, a
 				// new face is picked each time the current transition and idle have both run
 				// through.
-				this.PhotoFacesNext(!this._inPhotoFacesMode);
+				this.PhotoFacesNext(this._inPhotoFacesMode);
 				this._userCanSwitchPhotofaces = true;
 			}
 		}

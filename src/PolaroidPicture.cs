@@ -169,6 +169,9 @@ public class PolaroidPicture : MonoBehaviour
 			if (tintOverlayRenderer != null) {
 				Destroy (tintOverlayRenderer.material);
 			}
+			if (_backgroundMesh != null) {
+				Destroy (_backgroundMesh);
+			}
 		}
 	}
 }
