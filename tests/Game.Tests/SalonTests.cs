@@ -161,6 +161,8 @@ public class SalonTests
 		Assert.Equal(StationType.Curling, stations.station.type);
 	}
 
+	// Stations are sorted right to left by x and numbered so; a step past either end stays there, and
+	// a short drag falls back to the station it started from.
 	[Fact]
 	public void StationOrderAndDragLimits()
 	{
