@@ -51,9 +51,7 @@ public class IntroLoader : MonoBehaviour
 		state = IntroStates.FadeIn;
 		loaderAnimation.Play ("FadeIn");
 		UpdateScissorFade();
-		state = IntroStates.FadeOut;
 		Debug.Log ("IntroLoader:" + Application.loadedLevel);
-		Application.LoadLevel (Application.loadedLevel + 1);
 	}
 	
 	public void LateUpdate ()

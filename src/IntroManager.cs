@@ -19,6 +19,8 @@ public class IntroManager : SingleBehaviour<IntroManager>
 	{
 		Debug.Log ("IntroManager:" + Application.loadedLevel);
 		loadingOperation = Application.LoadLevelAsync (Application.loadedLevel + 1);
+		// The loaded level waits for the intro loader's FinishLoadingScene.
+		loadingOperation.allowSceneActivation = false;
 		Application.logMessageReceived += this.SendDetailsToCrashLytics;
 		Application.targetFrameRate = 60;
 		if (loadingAnimation != null)

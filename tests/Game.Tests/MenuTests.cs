@@ -28,7 +28,7 @@ public class MenuTests
 		FPSCounter.active = true;
 		Scenes.RegisterAll();
 		Host.LoadFirstLevel();
-		Host.RunFrames(6);
+		Host.RunFrames(9);
 		Assert.Equal(1, Application.loadedLevel);
 		return MainMenuManager.Instance;
 	}

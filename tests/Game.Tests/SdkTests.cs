@@ -30,7 +30,7 @@ public class SdkTests
 	{
 		RegisterIntro(dataFolder);
 		Host.LoadFirstLevel();
-		Host.RunFrames(2);
+		Host.RunFrames(4);
 		return Controller.Instance;
 	}
 
@@ -58,7 +58,13 @@ public class SdkTests
 			if (type != LogType.Log && type != LogType.Warning) problems.Add(message);
 		};
 		Host.LoadFirstLevel();
-		Host.RunFrames(2);
+		// The loader's states, one a frame: the fade-in starts the SDK, the scissors end, the fade-out
+		// lets the loaded level in.
+		Host.RunFrames(3);
+		Assert.Equal(0, Application.loadedLevel);
+		Assert.Single(Events(Controller.Instance, MixpanelConstants.EventAppStarted));
+		Assert.True(Object.FindObjectOfType<IntroLoader>().scissorAnimation.IsPlaying("loader_scissors_end"));
+		Host.RunFrame();
 		Assert.Equal(1, Application.loadedLevel);
 		Assert.Empty(problems);
 		Assert.Null(Object.FindObjectOfType<IntroManager>());
@@ -107,9 +113,12 @@ public class SdkTests
 	[Fact]
 	public void ShowGuiShowsTheCornerWithTheLoadedPromoAndHideGuiHidesIt()
 	{
-		Controller sdk = RunIntro();
+		RegisterIntro();
 		PlayerPrefs.SetInt("numberOfLaunches", 4);
-		// Started but not shown: the promo loads, nothing appears.
+		// Started by the intro, and again, but not shown: the promo loads, nothing appears.
+		Host.LoadFirstLevel();
+		Host.RunFrames(4);
+		Controller sdk = Controller.Instance;
 		Facade.OnApplicationStart();
 		Host.RunFrames(3);
 		Assert.Equal(PromoState.Complete, sdk.Promo.State);
