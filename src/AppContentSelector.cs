@@ -66,7 +66,7 @@ public class AppContentSelector : MonoBehaviour
 	/// </summary>
 	public AppContent[] NullifyContent(AppContentSelectorEnum appContentType)
 	{
-		AppContent[] oldContents = new AppContent[contents.Length - 1];
+		AppContent[] oldContents = new AppContent[contents.Length];
 
 		int j = 0;
 		for ( int i = 0; i < contents.Length; i++)
@@ -82,6 +82,7 @@ public class AppContentSelector : MonoBehaviour
 			}
 		}
 
+		System.Array.Resize(ref oldContents, j);
 		return oldContents;
 	}
 

@@ -341,6 +341,15 @@ public class MenuTests
 		AssertNear(Vector3.Lerp(last.aspectPositions.min.position, last.aspectPositions.max.position, SharedGameState.deviceAspectNormalized), last.aspectMoveTransform.position);
 		Assert.Equal(SharedGameState.deviceAspectMultiplier, last.aspectMoveTransform.localScale.x, 4);
 		Assert.Equal("MenuSongUpdate", menu.audioManager.startScreenSong.name);
+
+		// A type no list has: both lists move out, and come back in their places.
+		AppContentSelector selector = menu.audioManager.startScreenSongSelector;
+		AppContent[] lists = selector.contents.ToArray();
+		AppContent[] moved = selector.NullifyContent(AppContentSelectorEnum.TELVELIX_HS3_VALENTINE);
+		Assert.Equal(lists, moved);
+		Assert.All(selector.contents, Assert.Null);
+		selector.RestoreContent(moved);
+		Assert.Equal(lists, selector.contents);
 	}
 
 	// The same tap on lock2's place asks for nothing on the start screen, where the cards are below it.
