@@ -58,10 +58,12 @@ public class ObjectPool<T> where T : PoolableBehaviour<T>
 			}
 		}
 
-		// The oldest slot is handed out without Reset or Start. Its instance may still be in use
-		// by its previous owner.
+		// The oldest slot is freed first, so its instance too comes back inactive under
+		// poolTransform.
 		if (oldestIndex != -1)
 		{
+			_objects[oldestIndex].Free ();
+			_objects[oldestIndex].available = false;
 			_objects[oldestIndex].usedTime = Time.time;
 			return _objects[oldestIndex].obj;
 		}

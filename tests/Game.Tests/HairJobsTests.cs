@@ -245,6 +245,19 @@ public class HairJobsTests
 		Assert.False(falling.gameObject.activeSelf);
 		Assert.Empty(Object.FindObjectsOfType<HairCutoff>());
 		Assert.Empty(salon.exceptions);
+
+		// With every cut-off out, the oldest, still falling, is handed out again freed.
+		HairCutoff oldest = salon.game.hairTypeManager.GetHairCutoff();
+		Transform pool = oldest.transform.parent;
+		oldest.transform.parent = null;
+		oldest.gameObject.SetActive(true);
+		for (int i = 1; i < 80; i++) {
+			salon.game.hairTypeManager.GetHairCutoff();
+		}
+		HairCutoff again = salon.game.hairTypeManager.GetHairCutoff();
+		Assert.Same(oldest, again);
+		Assert.False(again.gameObject.activeSelf);
+		Assert.Same(pool, again.transform.parent);
 	}
 
 	// Job 12: Grow brings a strand the scissors cut back toward its installed length, never past it.
