@@ -140,13 +140,13 @@ public class MusicManager : SubComponent
 	}
 
 	/// <summary>
-	/// Swaps sources so the old one fades out and the new one starts silent; skipped during a full
-	/// fade-out.
+	/// Swaps sources so the old one fades out and the new one starts silent; a running full
+	/// fade-out gives way to this crossfade.
 	/// </summary>
 	void StartCrossfade()
 	{
 		if (DoingFadeOut()) {
-			return;
+			fadeOutDuration = -1f;
 		}
 		SwapSources();
 
@@ -348,8 +348,10 @@ public class MusicManager : SubComponent
 	public void Unsetup()
 	{
 		UnityEngine.Object.Destroy(source);
+		UnityEngine.Object.Destroy(fadeFrom);
 
 		source = null;
+		fadeFrom = null;
 	}
 
 	public float CurrentSourceVolume

@@ -213,6 +213,16 @@ public class SalonTests
 		Tap(radio);
 		Assert.Equal(0, music.GetCurrentTrack());
 		Assert.True(music.IsMusicPlaying());
+
+		// A tap while the music fades out into silence: the first song comes in and stays.
+		while (!music.IsSilentTrack()) {
+			Tap(radio);
+		}
+		Host.RunFrames(15);
+		Tap(radio);
+		Host.RunFrames(90);
+		Assert.Equal(0, music.GetCurrentTrack());
+		Assert.True(music.IsMusicPlaying() && music.CurrentSourceVolume > 0f);
 	}
 
 	// Job 31: the hour picks the time of day (its tint on the wall, its sky), and the weather rolled
