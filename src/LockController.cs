@@ -49,9 +49,10 @@ public class LockController : MonoBehaviour
         if ("0".Equals(msg))
         {
             AllUnlockPanel.SetActive(false);
-            GameObject.Find("lock1").SetActive(false);
-            GameObject.Find("lock2").SetActive(false);
-            GameObject.Find("lock3").SetActive(false);
+            // A lock already opened on its own is inactive, so Find no longer returns it.
+            GameObject.Find("lock1")?.SetActive(false);
+            GameObject.Find("lock2")?.SetActive(false);
+            GameObject.Find("lock3")?.SetActive(false);
 
             // Emptied so that the single-slot lookup below is skipped once everything is open.
             msg = "";

@@ -206,6 +206,10 @@ public class MenuTests
 		Assert.True(second.touchCollider.enabled);
 		Assert.Null(GameObject.Find("lock1"));
 		Assert.False(menu.characterLoader.polaroids[2].touchCollider.enabled);
+		// The unlock-all reward after that opens the other locks too.
+		LockController._ins.SuccessAeward("0");
+		Assert.True(menu.characterLoader.polaroids.All(card => card.touchCollider.enabled));
+		Assert.Null(GameObject.Find("lock2") ?? GameObject.Find("lock3"));
 		Tap(menu.cameraManager.mainCamera, second.touchCollider.transform);
 		Assert.True(menu.IsInTransition());
 		Assert.Same(CardCharacters(menu)[1], menu.characterLoader.selectedCharacter);
