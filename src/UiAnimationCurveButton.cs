@@ -46,6 +46,7 @@ public class UiAnimationCurveButton : UiButton
 
     public override void Setup()
     {
+        base.Setup();
         _initialScale = buttonTransform.localScale;
         _buttonGameObject = buttonTransform.gameObject;
         

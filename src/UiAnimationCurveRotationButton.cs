@@ -42,6 +42,7 @@ public class UiAnimationCurveRotationButton : UiButton
 
     public override void Setup()
     {
+        base.Setup();
         _initialScale = buttonTransform.localScale;
         _initialRotation = buttonTransform.rotation;
         _buttonGameObject = buttonTransform.gameObject;

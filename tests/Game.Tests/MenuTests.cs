@@ -21,12 +21,12 @@ public class MenuTests
 	{
 		Host.Reset();
 		AppStart.ClearQuitting();
-		if (device != null)
-			device();
 		SharedGameState.loadedLevel = 0;
 		LogViewer.isEnabled = false;
 		FPSCounter.active = true;
 		Scenes.RegisterAll();
+		if (device != null)
+			device();
 		Host.LoadFirstLevel();
 		Host.RunFrames(9);
 		Assert.Equal(1, Application.loadedLevel);
@@ -138,6 +138,22 @@ public class MenuTests
 		Assert.False(menu.characterLoader.polaroids[3].AlphaIsZero());
 		Host.RunFrames(65);
 		Assert.True(menu.characterLoader.polaroids[3].AlphaIsZero());
+	}
+
+	// Buttons set up with their collider left empty take the one on their object.
+	[Fact]
+	public void ButtonsWithTheirColliderLeftEmptyTakeTheOneOnTheirObject()
+	{
+		MainMenuManager menu = FreshMenu(() => Host.RegisterScene(1, () => {
+			MenuScene.Build();
+			MainMenuGUIManager built = Object.FindObjectOfType<MainMenuGUIManager>();
+			built.startButton.ccCollider = built.randomButton.ccCollider = null;
+		}));
+		Host.RunFrames(100);
+		Tap(menu.guiManager.guiCamera, menu.guiManager.startButton.transform);
+		Host.RunFrames(65);
+		Tap(menu.guiManager.guiCamera, menu.guiManager.randomButton.transform);
+		Assert.True(menu.characterLoader.thrownPolaroids.All(card => card.IsMoving()));
 	}
 
 	[Fact]
