@@ -65,10 +65,10 @@ public partial class SimplyTouch : SingleBehaviour<SimplyTouch> {
 		if (ForceTouchMode) {
 			proxy = new STTouchProxy();
 		} else {
-			// Device types other than Desktop and Handheld leave proxy null, which makes Update
-			// throw once started.
+			// Device types other than Handheld (Desktop, Console, Unknown) read the mouse.
 			switch (SystemInfo.deviceType) {
 			case DeviceType.Desktop:
+			default:
 				proxy = new STMouseProxy();
 				break;
 

@@ -39,11 +39,14 @@ public class LoopAndInputTests
 		Assert.Equal(new[] { "mid:Release", "low" }, calls);
 	}
 
-	[Fact]
-	public void DesktopMouseBecomesATouchThatPressesHoldsAndReleases()
+	// On a desktop, and on any other device but a handheld.
+	[Theory]
+	[InlineData(DeviceType.Desktop)]
+	[InlineData(DeviceType.Console)]
+	public void TheMouseBecomesATouchThatPressesHoldsAndReleases(DeviceType device)
 	{
 		Host.Reset();
-		Host.SetDevice(DeviceType.Desktop);
+		Host.SetDevice(device);
 		SimplyTouch simplyTouch = NewSimplyTouch();
 		var seen = new List<string>();
 		simplyTouch.AddTouchDelegate(touches => {
