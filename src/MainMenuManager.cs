@@ -46,10 +46,13 @@ public class MainMenuManager : RootBehaviour<MainMenuManager>
 	public override void Init()
 	{
 		// Hides the native Android splash screen before any other setup, so the menu is visible as
-		// soon as this scene initialises.
-		AndroidJavaClass nativeSplashPlugin = new AndroidJavaClass("com.falang.nativesplash.NativeSplashPlugin");
-		Debug.Log("hideSplash");
-		nativeSplashPlugin.CallStatic("hideSplash");
+		// soon as this scene initialises. The Java class exists only on Android.
+		if (Application.platform == RuntimePlatform.Android)
+		{
+			AndroidJavaClass nativeSplashPlugin = new AndroidJavaClass("com.falang.nativesplash.NativeSplashPlugin");
+			Debug.Log("hideSplash");
+			nativeSplashPlugin.CallStatic("hideSplash");
+		}
 
 		InitSubComponent(ref aspectManager);
 
