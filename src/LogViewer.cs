@@ -44,7 +44,8 @@ public class LogViewer : MonoBehaviour
 		bool toOpen = false;
 
 		// Builds every message that arrived since the last frame, so one frame may create many
-		// entries.
+		// entries. Read under the lock HandleLog adds under, so the three lists stay aligned.
+		lock(_lockObject)
 		while(entries < logList.Count)
 		{
  
@@ -100,7 +101,7 @@ public class LogViewer : MonoBehaviour
 	}
  
 	void OnEnable(){
-		// The threaded event fires for logs from any thread, hence the lock in HandleLog.
+		// The threaded event fires for logs from any thread, hence the lock in HandleLog and Update.
 		Application.logMessageReceivedThreaded += HandleLog;
 	}
 
