@@ -18,6 +18,10 @@ public class DebugMenuEnableButton : MasterBehaviour
 		// On first load or when moving to the same or a later level, the frame rate and vertex
 		// graph start hidden until the button is tapped.
 		bool showInfo = SharedGameState.previousLoadedLevel == -1 || SharedGameState.previousLoadedLevel <= Application.loadedLevel;
+		if ( showInfo )
+		{
+			active = false;
+		}
 		
 		_fpsCounter = FindObjectOfType<FPSCounter>();
 

@@ -47,6 +47,8 @@ public class DeviceLockFilterAndroidGraphicsDevice : ScriptableObject
     /// </summary>
     private bool Evaluate()
     {
+		if (Application.isEditor && EditorPass)
+			return true;
 		string name = SystemInfo.graphicsDeviceName;
 		// Case-insensitive name match.
 		if(name.ToLower().Contains(graphicsDeviceNameToMatch.ToLower()))

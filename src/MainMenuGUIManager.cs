@@ -155,8 +155,9 @@ public class MainMenuGUIManager : MasterBehaviour
 	public void AppearCharacterSelectGUI ()
 	{
 		// Replaces the gameObject field with the new tip instance, which becomes a child of the
-		// random button.
+		// random button; the tip it held is destroyed.
 		AssetBundle bundle = AssetBundle.LoadFromFile(Application.dataPath + "!assets/btntip");
+		Object.Destroy(gameObject);
 		gameObject = Object.Instantiate<GameObject>(bundle.LoadAsset<GameObject>("btntip"));
 		gameObject.transform.SetParent(randomButton.transform);
 		GameObject.Find("btntip(Clone)/Canvas/Text").transform.localPosition -= new Vector3(0, 160f, 0);

@@ -49,7 +49,7 @@ namespace MelreDor
 		{ 
 			StackTrace stackTrace = new StackTrace();           // get call stack
 			StackFrame stackFrame = stackTrace.GetFrame(1);  // get calling method name
-			Type type = stackFrame.GetType();
+			Type type = stackFrame.GetMethod().DeclaringType;
 			return string.Format("{0}.{1} -> {2}", type.Namespace, type.Name, stackFrame.GetMethod().Name);
 		}
 	}
