@@ -62,7 +62,7 @@ public class AppContentSelector : MonoBehaviour
 
 	/// <summary>
 	/// Moves every non-null entry of another type out of contents, leaves null in its slot, and
-	/// returns the moved entries in their original order.
+	/// returns the moved entries in their original order, then nulls up to the length of contents.
 	/// </summary>
 	public AppContent[] NullifyContent(AppContentSelectorEnum appContentType)
 	{
@@ -82,7 +82,6 @@ public class AppContentSelector : MonoBehaviour
 			}
 		}
 
-		System.Array.Resize(ref oldContents, j);
 		return oldContents;
 	}
 
