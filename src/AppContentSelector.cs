@@ -62,11 +62,11 @@ public class AppContentSelector : MonoBehaviour
 
 	/// <summary>
 	/// Moves every non-null entry of another type out of contents, leaves null in its slot, and
-	/// returns the moved entries in their original order.
+	/// returns the moved entries in their original order, then nulls up to the length of contents.
 	/// </summary>
 	public AppContent[] NullifyContent(AppContentSelectorEnum appContentType)
 	{
-		AppContent[] oldContents = new AppContent[contents.Length - 1];
+		AppContent[] oldContents = new AppContent[contents.Length];
 
 		int j = 0;
 		for ( int i = 0; i < contents.Length; i++)

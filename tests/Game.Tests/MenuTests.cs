@@ -21,14 +21,14 @@ public class MenuTests
 	{
 		Host.Reset();
 		AppStart.ClearQuitting();
-		if (device != null)
-			device();
 		SharedGameState.loadedLevel = 0;
 		LogViewer.isEnabled = false;
 		FPSCounter.active = true;
 		Scenes.RegisterAll();
+		if (device != null)
+			device();
 		Host.LoadFirstLevel();
-		Host.RunFrames(6);
+		Host.RunFrames(9);
 		Assert.Equal(1, Application.loadedLevel);
 		return MainMenuManager.Instance;
 	}
@@ -140,6 +140,22 @@ public class MenuTests
 		Assert.True(menu.characterLoader.polaroids[3].AlphaIsZero());
 	}
 
+	// Buttons set up with their collider left empty take the one on their object.
+	[Fact]
+	public void ButtonsWithTheirColliderLeftEmptyTakeTheOneOnTheirObject()
+	{
+		MainMenuManager menu = FreshMenu(() => Host.RegisterScene(1, () => {
+			MenuScene.Build();
+			MainMenuGUIManager built = Object.FindObjectOfType<MainMenuGUIManager>();
+			built.startButton.ccCollider = built.randomButton.ccCollider = null;
+		}));
+		Host.RunFrames(100);
+		Tap(menu.guiManager.guiCamera, menu.guiManager.startButton.transform);
+		Host.RunFrames(65);
+		Tap(menu.guiManager.guiCamera, menu.guiManager.randomButton.transform);
+		Assert.True(menu.characterLoader.thrownPolaroids.All(card => card.IsMoving()));
+	}
+
 	[Fact]
 	public void BackAndEscapeReturnToTheStartScreenWhereEscapeQuits()
 	{
@@ -206,6 +222,10 @@ public class MenuTests
 		Assert.True(second.touchCollider.enabled);
 		Assert.Null(GameObject.Find("lock1"));
 		Assert.False(menu.characterLoader.polaroids[2].touchCollider.enabled);
+		// The unlock-all reward after that opens the other locks too.
+		LockController._ins.SuccessAeward("0");
+		Assert.True(menu.characterLoader.polaroids.All(card => card.touchCollider.enabled));
+		Assert.Null(GameObject.Find("lock2") ?? GameObject.Find("lock3"));
 		Tap(menu.cameraManager.mainCamera, second.touchCollider.transform);
 		Assert.True(menu.IsInTransition());
 		Assert.Same(CardCharacters(menu)[1], menu.characterLoader.selectedCharacter);
@@ -383,6 +403,15 @@ public class MenuTests
 		AssertNear(Vector3.Lerp(last.aspectPositions.min.position, last.aspectPositions.max.position, SharedGameState.deviceAspectNormalized), last.aspectMoveTransform.position);
 		Assert.Equal(SharedGameState.deviceAspectMultiplier, last.aspectMoveTransform.localScale.x, 4);
 		Assert.Equal("MenuSongUpdate", menu.audioManager.startScreenSong.name);
+
+		// A type no list has: both lists move out, and come back in their places.
+		AppContentSelector selector = menu.audioManager.startScreenSongSelector;
+		AppContent[] lists = selector.contents.ToArray();
+		AppContent[] moved = selector.NullifyContent(AppContentSelectorEnum.TELVELIX_HS3_VALENTINE);
+		Assert.Equal(lists, moved);
+		Assert.All(selector.contents, Assert.Null);
+		selector.RestoreContent(moved);
+		Assert.Equal(lists, selector.contents);
 	}
 
 	// The same tap on lock2's place asks for nothing on the start screen, where the cards are below it.
