@@ -334,13 +334,13 @@ public class Hair : MonoBehaviour
 		hairBandOriginalLocalPos = new Vector2[count];
 		hairBandModifiedLocalPos = new Vector2[count];
 		if (prevP != null) {
-			float percentageFactor = prevP.Length/hairPointsCount;
+			float percentageFactor = (float)prevP.Length/hairPointsCount;
 			for (int i = 0; i < hairPointsCount; i++) {
 				var percentage = (percentageFactor*i)%1;
 				var floorIndex = Mathf.FloorToInt(percentageFactor*i);
-				var nextIndex = floorIndex != p.Length -1 ? floorIndex +1 : floorIndex;
-				p[i] = Vector2.Lerp (p[floorIndex], p[nextIndex], percentage);
-				distances[i] = Mathf.Lerp(distances[floorIndex], distances[nextIndex], percentage);
+				var nextIndex = floorIndex != prevP.Length -1 ? floorIndex +1 : floorIndex;
+				p[i] = Vector2.Lerp (prevP[floorIndex], prevP[nextIndex], percentage);
+				distances[i] = Mathf.Lerp(prevDistances[floorIndex], prevDistances[nextIndex], percentage);
 			}
 		}
 		ResetHair ();
@@ -826,7 +826,7 @@ public class Hair : MonoBehaviour
 
 		set { 
 			if (value != _targetHairType || _targetHairTypeData == null) {
-				if (braidHair && _targetHairType != HairTypeEnum.Braid) {
+				if (braidHair && value != HairTypeEnum.Braid) {
 					braidHair = false;
 				}
 				_targetHairType = value;

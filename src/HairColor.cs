@@ -21,6 +21,7 @@ public class HairColor
 	public HairColor(Color32 hairRootColor, Gradient rootToTipGradient, float hairVariance)
 	{
 		rootColor = hairRootColor;
+		this.rootToTipGradient = rootToTipGradient;
 	}
 
 	/// <summary>

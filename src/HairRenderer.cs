@@ -26,7 +26,7 @@ public class HairRenderer : MasterBehaviour
   {
     if (skinnedMesh == null)
       skinnedMesh = GetComponent<SkinnedMeshRenderer>();
-    else if (skinnedMesh.sharedMaterial == null && material != null)
+    if (skinnedMesh.sharedMaterial == null && material != null)
       skinnedMesh.sharedMaterial = material;
     if (!Application.isPlaying)
       return;
@@ -335,11 +335,12 @@ public class HairRenderer : MasterBehaviour
       var hair = hairs[index1];
       if (!hair.forceRasterisation && (!hair.hairIsDirty || hair.customLineRenderer.isInvisible))
         continue;
+      var lerpFactor = deltaTime;
       if (hair.isShaved || hair.forceRasterisation)
-        deltaTime = 1f;
+        lerpFactor = 1f;
       hair.forceRasterisation = false;
       for (var index2 = 0; index2 < hair.lerpedP.Length; ++index2)
-        hair.lerpedP[index2] = Vector2.LerpUnclamped(hair.lerpedP[index2], hair.p[index2], deltaTime);
+        hair.lerpedP[index2] = Vector2.LerpUnclamped(hair.lerpedP[index2], hair.p[index2], lerpFactor);
       var normalized = hair.lerpedP[1].normalized;
       if (!hair.isBackHair)
       {
@@ -469,7 +470,7 @@ public class HairRenderer : MasterBehaviour
       customLineRenderer.hairRenderer.SetDirtyUvs();
       --hair.dirtyFrames;
       // Hairs keep being rebuilt for their dirtyFrames count unless this pass snapped them.
-      if (hair.dirtyFrames > 0 && deltaTime != 1f)
+      if (hair.dirtyFrames > 0 && lerpFactor != 1f)
         continue;
       hair.dirtyFrames = 0;
       hair.hairIsDirty = false;

@@ -189,6 +189,35 @@ public class HairTests
 			Assert.Equal(world.hairs.hairRenderer.colors[tip], loaded.characterHairs.hairRenderer.colors[tip]);
 		}
 		Assert.True(loaded.characterHairs.HasVisibleBeard());
+		// A colour made from a gradient alone, with no stored mesh colours, colours the strand from it.
+		var red = new Gradient();
+		red.SetKeys(new[] { new GradientColorKey(Color.red, 0f), new GradientColorKey(Color.red, 1f) },
+			new[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) });
+		new HairColor(Color.black, red, 0f).Clone(styled[4]);
+		Assert.Equal((Color32)Color.red, world.hairs.hairRenderer.colors[Slice(styled[4], 1)]);
+	}
+
+	// A strand snapped to its points (forced) leaves the next moved strand blending toward them;
+	// a strand takes a new point count.
+	[Fact]
+	public void ASnappedStrandLeavesTheNextOneBlendingAndAStrandTakesANewPointCount()
+	{
+		Host.Reset();
+		var world = new World();
+		Hair moved = world.hairs.hairs[1];
+		world.MoveAndRelease(moved);
+		world.hairs.hairs[0].forceRasterisation = true;
+		world.hairs.UpdateHairMeshData();
+		int tip = moved.hairPointsCount - 1;
+		Assert.NotEqual(moved.p[tip], moved.lerpedP[tip]);
+		Assert.True(moved.hairIsDirty);
+
+		Hair hair = world.hairs.hairs[2];
+		int count = hair.hairPointsCount;
+		hair.SetHairPoints(count / 2);
+		Assert.Equal(count / 2, hair.p.Length);
+		hair.SetHairPoints(count);
+		Assert.Equal(count, hair.distances.Length);
 	}
 
 	[Fact]
