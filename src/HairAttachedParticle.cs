@@ -216,6 +216,7 @@ public class HairAttachedParticle {
 				if(destroyAnimationTime > _descriptor.destroyAnimationDuration) {
 					_destroyed = true;
 					FreeParticle();
+					return;
 				}
 				
 				scale = _scale * (_descriptor.destroyAnimationCurve.Evaluate(destroyAnimationTime));

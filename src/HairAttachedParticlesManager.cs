@@ -104,7 +104,7 @@ public class HairAttachedParticlesManager : SubComponent {
 		// The list is in add order, so index 0 is the oldest. RemoveDueToOldness only starts the
 		// animation, so these particles stay listed until it ends.
 		if(_activeParticles.Count > maxActiveParticles) {
-			int count = totalParticles - maxActiveParticles;
+			int count = _activeParticles.Count - maxActiveParticles;
 			for(int i = 0; i < count; i++) {
 				_activeParticles[i].RemoveDueToOldness();
 			}

@@ -121,6 +121,7 @@ public class HairAttachedParticlesRenderer {
 	public void OnDestroy() {
 		if(_mesh != null) {
 			GameObject.Destroy(_mesh);
+			GameObject.Destroy(_gameObject);
 			_mesh = null;
 			vertices = null;
 			uvs = null;

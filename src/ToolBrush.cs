@@ -232,7 +232,7 @@ public class ToolBrush : Tool {
 
             hair.p[i] += mp * 3f * 0.07f * (threshold2 + ((threshold - hair.distances[i] * 0.1f) / threshold) * 0.3f);
 
-            threshold2 = Mathf.Clamp01(threshold2 + 0.5f) + i * i * 0.5f;
+            threshold2 = Mathf.Clamp01(threshold2 + 0.5f) + i * 0.5f;
         }
 
         // At most 30 neighbour steps are shared between both sides, which bounds the walk even if
@@ -250,8 +250,7 @@ public class ToolBrush : Tool {
                     dir = -dir;
                 }
 
-                // The walk only ends on break or the limit, since a missing neighbour leaves
-                // hairPusher unchanged.
+                // The walk ends at a missing or distant neighbour, or at the limit.
                 while (limit > 0 && hairPusher != null) {
                     Hair.NeighborInfo hnInfo = dir >= 0 ? hairPusher.rightHairInfo : hairPusher.leftHairInfo;
 
@@ -270,6 +269,8 @@ public class ToolBrush : Tool {
                         // gives them the larger 0.7 push.
                         hairPusher.pulling            = j > 0;
                         hairPusher.neighbourHairUpdate = true;
+                    } else {
+                        break;
                     }
 
                     limit--;

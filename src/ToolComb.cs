@@ -242,7 +242,7 @@ public class ToolComb : Tool {
 
             hair.p[i] += mp * 3f * 0.07f * (threshold2 + ((threshold - hair.distances[i] * 0.1f) / threshold) * 0.3f);
 
-            threshold2 = Mathf.Clamp01(threshold2 + 0.5f) + i * i * 0.5f;
+            threshold2 = Mathf.Clamp01(threshold2 + 0.5f) + i * 0.5f;
         }
 
         int limit = 30;
@@ -272,6 +272,8 @@ public class ToolComb : Tool {
                         hairPusher.pushDirec          = (Vector2)(_touchWorldPos - _prevTouchWorldPos).normalized * tMagnitude;
                         hairPusher.pulling            = j > 0;
                         hairPusher.neighbourHairUpdate = true;
+                    } else {
+                        break;
                     }
 
                     limit--;

@@ -180,6 +180,26 @@ public class HairJobsTests
 		Assert.True(Vector2.Distance(before, top.p[top.hairPointsCount - 1]) > 0.1f);
 	}
 
+	// Job 14 on an afro beard: the edge strand, with no neighbour on the side it pushes toward,
+	// pushes those on its other side.
+	[Fact]
+	public void TheBrushOnAnAfroEdgeStrandPushesItsNeighbours()
+	{
+		var salon = new Salon(2);
+		salon.Tool(3);
+		foreach (Hair hair in salon.beardHairs) {
+			hair.hairType = HairTypeEnum.Afro;
+		}
+		Host.RunFrames(60);
+		Hair edge = salon.beardHairs.First(hair => hair.leftHairInfo == null);
+		Vector2[] before = Tips(salon.beardHairs);
+		Vector3 at = edge.trans.TransformPoint(edge.p[2]) + Vector3.left * 0.03f;
+		Salon.Press(salon.Screen(at), salon.Screen(at + Vector3.left * 0.02f), 1);
+		Vector2[] after = Tips(salon.beardHairs);
+		Assert.All(Enumerable.Range(2, 3), i => Assert.NotEqual(before[i], after[i]));
+		Assert.Empty(salon.exceptions);
+	}
+
 	// The colours drawn at each strand's points (two vertices a point).
 	static Color32[] Drawn(Hair hair)
 	{
@@ -483,6 +503,35 @@ public class HairJobsTests
 		salon.StrokeAcross(salon.Screen(beard, 0), 30f, 20);
 		Assert.Empty(beard.attachedParticles);
 		Assert.True(beard.isShaved);
+		Assert.Empty(salon.exceptions);
+	}
+
+	// Job 23 past the particles' cap: over 475 the oldest are retired, only as many as go over,
+	// and a freed particle's quad stays hidden.
+	[Fact]
+	public void PastTheCapTheOldestFoamIsRetiredAndFreedQuadsStayHidden()
+	{
+		var salon = new Salon(4);
+		var foam = (ToolShavingFoam)salon.game.toolManager.ToolTypeToTool(ToolType.ShavingFoam);
+		HairAttachedParticlesManager manager = salon.game.hairAttachedParticlesManager;
+		Hair beard = salon.beardHairs[2];
+		System.Action add = () => {
+			beard.particleInfo = manager.GetParticleInfo(beard, 2, Vector4.zero, foam.particleDescriptor);
+			beard.PlayParticle();
+		};
+		for (int i = 0; i < 490; i++) {
+			add();
+		}
+		Assert.Equal(476, beard.attachedParticles.Count);
+		// The 14 retired ones end their destroy animation and are pooled, their quads hidden.
+		Host.RunFrames(120);
+		var pool = (List<HairAttachedParticle>)typeof(HairAttachedParticlesManager).GetField("_particlesPool", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+		var renderer = (HairAttachedParticlesRenderer)typeof(HairAttachedParticlesManager).GetField("_particlesRenderer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+		Assert.Equal(14, pool.Count);
+		Assert.All(pool, particle => Assert.True(float.IsInfinity(renderer.vertices[particle.renderIndexOffset].x)));
+
+		add();
+		Assert.Equal(476, beard.attachedParticles.Count);
 		Assert.Empty(salon.exceptions);
 	}
 
