@@ -47,12 +47,12 @@ public class TextureBlitter {
 		sourceStartY = (destinationY >= 0 ? sourceStartY : -destinationY);
 		sourceEndY =  (destinationY + sourceEndY <= destination.height ? sourceEndY : sourceEndY - ((destinationY + sourceEndY) - destination.height));
 		
-		// The offset is clamped after clipping, but the loops below still add the unclipped start
-		// x/y to it for indexing.
+		// The offset is clamped after clipping; the loops below subtract the clipped start x/y
+		// when indexing the destination.
 		destinationX = (destinationX >= 0 ? destinationX : 0);
 		destinationY = (destinationY >= 0 ? destinationY : 0);
 		
-		if (sourceStartX >= sourceWidth || sourceStartY >= sourceHeight || sourceEndX > destination.width || sourceEndY > destination.height || sourceEndX < 0 || sourceEndY < 0)
+		if (sourceStartX >= sourceWidth || sourceStartY >= sourceHeight || sourceEndX - sourceStartX > destination.width || sourceEndY - sourceStartY > destination.height || sourceEndX < 0 || sourceEndY < 0)
 			return destination;
 		
 		int sourceBlitWidth = (sourceEndX - sourceStartX);
@@ -67,7 +67,7 @@ public class TextureBlitter {
 				for (int x = sourceStartX; x < sourceEndX; ++x) {
 					int sourceIndex = y * sourceWidth + x;
                     int newIndex = (y - sourceStartY) * sourceBlitWidth + (x - sourceStartX);
-                    int destinationIndex = (destinationY + y) * destination.width + (destinationX + x);
+                    int destinationIndex = (destinationY + y - sourceStartY) * destination.width + (destinationX + x - sourceStartX);
 					
 					// Standard over-blend with source alpha; the result is always opaque.
 					float alpha = sourcePixels[sourceIndex].a / 255.0f;

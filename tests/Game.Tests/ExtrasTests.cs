@@ -246,6 +246,26 @@ public class ExtrasTests
 		Assert.False(game.changingScene);
 	}
 
+	// TextureBlitter.Blit: a source drawn partly off the destination's left and bottom
+	// edges lands, blended, on the pixels it covers.
+	[Fact]
+	public void TheBlitterDrawsASourcePartlyOffTheEdges()
+	{
+		var blue = new Color32(0, 0, 255, 255);
+		var destination = new Texture2D(4, 4);
+		destination.SetPixels32(Enumerable.Repeat(new Color32(0, 255, 0, 255), 16).ToArray());
+		destination.SetPixels32(0, 0, 1, 1, new[] { blue });
+		Color32[] red = Enumerable.Repeat(new Color32(255, 0, 0, 255), 12).ToArray();
+		red[3] = new Color32(255, 0, 0, 0);
+
+		// 2x2 at (-1, -1): its clear top right pixel leaves the destination's own there.
+		TextureBlitter.Blit(destination, red, 2, 2, -1, -1);
+		Assert.Equal(blue, destination.GetPixels32()[0]);
+		// Wider than the destination at (-1, 0): its pixels 1 to 4 of the bottom row.
+		TextureBlitter.Blit(destination, red, 6, 2, -1, 0, false);
+		Assert.Equal(new Color32(255, 0, 0, 255), destination.GetPixels32()[3]);
+	}
+
 	// Job 29: each tap on the selector moves the backdrop to the next mesh, wrapping; a tap within
 	// 0.2 s of the last waits until then.
 	[Fact]
