@@ -87,9 +87,8 @@ public class HairCutOffInfo
 		// Vertex count from the cut to the tip; for vertexCount 10 and cutIndex 3, that is 20 - 6
 		// = 14.
 		int num3 = num2 - num;
-		_numVertsInArray = num3;
 		// Kept between 3 and num2 - 1 so a strip of at least one triangle is built;
-		// _numVertsInArray keeps the unclamped count for colour picking.
+		// _numVertsInArray keeps the clamped count, the vertices filled, for colour picking.
 		if (num3 <= 2)
 		{
 			num3 = 3;
@@ -98,6 +97,7 @@ public class HairCutOffInfo
 		{
 			num3 = num2 - 1;
 		}
+		_numVertsInArray = num3;
 		// Cut length is the removed share of the hair; 14 of 20 vertices gives 0.7 * length.
 		cutLength = hair.length * ((float)num3 / (float)num2);
 		if (_verts == null)

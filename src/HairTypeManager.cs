@@ -12,10 +12,11 @@ public class HairTypeManager : MonoBehaviour
 			{
 				return RootBehaviour<Game>.Instance.hairTypeManager;
 			}
-			else
+			else if (RootBehaviour<MainMenuManager>.Instance != null)
 			{
 				return RootBehaviour<MainMenuManager>.Instance.hairTypeManager;
 			}
+			return null;
 		}
 	}
 	/// <summary>

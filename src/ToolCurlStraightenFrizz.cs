@@ -76,6 +76,7 @@ public class ToolCurlStraightenFrizz : Tool {
         }
 
         if (indexGrabbed < 0) {
+            hair.wasGrabbedLastFrame = false;
             return false;
         }
 
