@@ -87,6 +87,8 @@ public class HairJobsTests
 				Host.SetTouches(new Touch { fingerId = 0, position = position, phase = TouchPhase.Moved });
 				Host.RunFrame();
 			}
+			// The last frame's hair job (the tool's step among it) may still run on its worker.
+			CharacterHairs.WaitForHairJob();
 		}
 
 		public static void Release(Vector2 position)
@@ -95,6 +97,7 @@ public class HairJobsTests
 			Host.RunFrame();
 			Host.SetTouches();
 			Host.RunFrame();
+			CharacterHairs.WaitForHairJob();
 		}
 
 		public static void Tap(float x, float y)
@@ -163,6 +166,7 @@ public class HairJobsTests
 		Hair top = Top(salon);
 		salon.StrokeAcross(salon.Screen(top, 2), 120f, 30);
 		Host.RunFrames(40);
+		CharacterHairs.WaitForHairJob();
 		Assert.Empty(salon.exceptions);
 		return salon.hairs.SelectMany(hair => hair.p).ToArray();
 	}
@@ -191,6 +195,7 @@ public class HairJobsTests
 			hair.hairType = HairTypeEnum.Afro;
 		}
 		Host.RunFrames(60);
+		CharacterHairs.WaitForHairJob();
 		Hair edge = salon.beardHairs.First(hair => hair.leftHairInfo == null);
 		Vector2[] before = Tips(salon.beardHairs);
 		Vector3 at = edge.trans.TransformPoint(edge.p[2]) + Vector3.left * 0.03f;
