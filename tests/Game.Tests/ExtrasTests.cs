@@ -129,7 +129,8 @@ public class ExtrasTests
 		Host.RunFrames(120);
 		Assert.True(glasses == null);
 
-		// The strand cut between its root and the hat.
+		// The strand cut between its root and the hat, once the last frame's hair job is done.
+		CharacterHairs.WaitForHairJob();
 		Vector3 root = hair.trans.TransformPoint(hair.p[0]), next = hair.trans.TransformPoint(hair.p[1]);
 		Vector3 across = Vector3.Cross(next - root, Vector3.forward).normalized * 0.2f;
 		Assert.True(ToolCut.Cut((root + next) * 0.5f + across, (root + next) * 0.5f - across, 1f / 60f, hair));

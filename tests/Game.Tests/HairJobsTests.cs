@@ -135,10 +135,12 @@ public class HairJobsTests
 
 		// Job 18: the strands go on falling over the following frames, then rest.
 		Host.RunFrames(40);
+		CharacterHairs.WaitForHairJob();
 		Vector2[] settled = Tips(salon.headHairs);
 		Assert.NotEqual(combed, settled);
 		Assert.All(salon.hairs, hair => Assert.Equal(0, hair.goDownFramesLeft));
 		Host.RunFrames(3);
+		CharacterHairs.WaitForHairJob();
 		Assert.Equal(settled, Tips(salon.headHairs));
 		Assert.Empty(salon.exceptions);
 	}
