@@ -15,7 +15,7 @@ namespace MelreDor
 				// Unity overloads == so a destroyed controller compares equal to null, and a new
 				// hierarchy is built then. No instance is created outside play mode or once
 				// quitting has begun, so callers can receive null at those times.
-				if (IsPlaying && !IsQuitting && (s_Instance as Controller) == null) {
+				if (IsPlaying && !IsQuitting && s_Instance == null) {
 					s_Instance = new GameObject("MelreDor").AddComponent<Controller>();
 					Analytics analytics = new GameObject("Analytics").AddComponent<Analytics>();
 					GameObject gameLock = new GameObject("Lock");
@@ -96,7 +96,7 @@ namespace MelreDor
 			get{
 				// ProductInfo is converted to bool, so this lookup repeats until that conversion
 				// returns true.
-				if(!(bool)m_ProductInfo){
+				if(!m_ProductInfo){
 					m_ProductInfo =  NorvoRa.PlatformUtil.GetActiveProductInfo(Native.BundleId);
 				}
 				return m_ProductInfo; 
@@ -488,7 +488,7 @@ namespace MelreDor
 			// The gesture initializer is created for the lock screen and destroyed in the
 			// callback, whatever the lock result.
 			GameObject androidGesturesPrefab = Resources.Load<GameObject>("AndroidGestures/AK Finger Gestures Initializer");
-			GameObject androidGestures = (GameObject)Instantiate (androidGesturesPrefab);
+			GameObject androidGestures = Instantiate (androidGesturesPrefab);
 			Analytics.TrackEvent(NorvoRa.MixpanelConstants.EventSettingsClicksHomeScreenIcon);
 			ParentalLock.Show((bool success) => {
 				if (success) {
@@ -514,7 +514,7 @@ namespace MelreDor
 			Analytics.TrackEvent(NorvoRa.MixpanelConstants.EventForParentsClicksHomeScreenIcon);
 
 			GameObject androidGesturesPrefab = Resources.Load<GameObject>("AndroidGestures/AK Finger Gestures Initializer");
-			GameObject androidGestures = (GameObject)Instantiate (androidGesturesPrefab);
+			GameObject androidGestures = Instantiate (androidGesturesPrefab);
 			ParentalLock.Show((bool success) => {
 				if (success) {
 					Analytics.TrackEvent ("Lock Screen - Impression", new Dictionary<string, object> () {
