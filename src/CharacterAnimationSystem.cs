@@ -46,18 +46,18 @@ public class CharacterAnimationSystem
 			// Distortion offsets are scaled by the character's uniform x scale, so larger
 			// characters move proportionally more.
 			float x = character.transform.localScale.x;
-			float num = 0.02f * x;
-			float num2 = 0.035f * x;
-			float num3 = 0.05f * x;
-			float num4 = 0.02f * x;
-			float num5 = 0.02f * x;
-			float num6 = 0.03f * x;
-			float num7 = 0.03f * x;
-			this._positionAnimationDistorters.Add(new DistortAnimationPosition(this.leftEye, null, 0.4f, num4, 0.8f, AnimationGroup.kAnimationGroupAlways, num));
-			this._positionAnimationDistorters.Add(new DistortAnimationPosition(this.rightEye, null, 0.4f, num4, 0.8f, AnimationGroup.kAnimationGroupAlways, num));
-			this._positionAnimationDistorters.Add(new DistortAnimationPosition(this.face, null, 0.1f, num5, 0.95f, AnimationGroup.kAnimationGroupBlowDry, num2));
-			this._positionAnimationDistorters.Add(new DistortAnimationPosition(this.headTranslation, this.ears, 0.2f, num6, 0.95f, AnimationGroup.kAnimationGroupBlowDry, num3));
-			this._rotationAnimationDistorters.Add(new DistortAnimationRotation(this.headTranslation, 0.1f, num7, 0.95f, AnimationGroup.kAnimationGroupBlowDry));
+			float eyeInvertedMaxOffset = 0.02f * x;
+			float faceInvertedMaxOffset = 0.035f * x;
+			float headInvertedMaxOffset = 0.05f * x;
+			float eyeMaxOffset = 0.02f * x;
+			float faceMaxOffset = 0.02f * x;
+			float headMaxOffset = 0.03f * x;
+			float headMaxTurn = 0.03f * x;
+			this._positionAnimationDistorters.Add(new DistortAnimationPosition(this.leftEye, null, 0.4f, eyeMaxOffset, 0.8f, AnimationGroup.kAnimationGroupAlways, eyeInvertedMaxOffset));
+			this._positionAnimationDistorters.Add(new DistortAnimationPosition(this.rightEye, null, 0.4f, eyeMaxOffset, 0.8f, AnimationGroup.kAnimationGroupAlways, eyeInvertedMaxOffset));
+			this._positionAnimationDistorters.Add(new DistortAnimationPosition(this.face, null, 0.1f, faceMaxOffset, 0.95f, AnimationGroup.kAnimationGroupBlowDry, faceInvertedMaxOffset));
+			this._positionAnimationDistorters.Add(new DistortAnimationPosition(this.headTranslation, this.ears, 0.2f, headMaxOffset, 0.95f, AnimationGroup.kAnimationGroupBlowDry, headInvertedMaxOffset));
+			this._rotationAnimationDistorters.Add(new DistortAnimationRotation(this.headTranslation, 0.1f, headMaxTurn, 0.95f, AnimationGroup.kAnimationGroupBlowDry));
 			this.RefreshReactions();
 			// This runs only in play mode. It captures the tongue rest positions once so they can
 			// be restored later while photo faces blend in and out.
@@ -139,28 +139,26 @@ public class CharacterAnimationSystem
 				for (int m = 0; m < this._character.voiceVariation.photoPoseVoices.voices.Length; m++)
 				{
 					int poseIndex = this._character.voiceVariation.photoPoseVoices.voices[m].poseIndex;
-					CharacterPhotoPoseVoice.PhotoPoseVoice[] array = this._character.voiceVariation.photoPoseVoices.voices;
-					int num = m;
 					// Pose indices in the voice data are 1-based while the photo face array is
 					// 0-based, so pose 1 maps to face 0. Only the first voice matching a face is
 					// taken, and faces with no matching voice keep whatever voice they already
 					// had.
 					if (l == poseIndex - 1)
 					{
-						this.photoFaces.photoFaces[l].voice = array[num].voice;
+						this.photoFaces.photoFaces[l].voice = this._character.voiceVariation.photoPoseVoices.voices[m].voice;
 						break;
 					}
 				}
 			}
 		}
-		List<AnimationClip> list;
-		this.reactions.TryGetValue(CharacterReactionType.ChairMoveLeft, out list);
-		List<AnimationClip> list2;
-		this.reactions.TryGetValue(CharacterReactionType.ChairMoveRight, out list2);
-		if (list != null && list.Count > 0 && list2 != null && list2.Count > 0)
+		List<AnimationClip> leanLeftClips;
+		this.reactions.TryGetValue(CharacterReactionType.ChairMoveLeft, out leanLeftClips);
+		List<AnimationClip> leanRightClips;
+		this.reactions.TryGetValue(CharacterReactionType.ChairMoveRight, out leanRightClips);
+		if (leanLeftClips != null && leanLeftClips.Count > 0 && leanRightClips != null && leanRightClips.Count > 0)
 		{
-			this._leanLeft = this._animation[list[0].name];
-			this._leanRight = this._animation[list2[0].name];
+			this._leanLeft = this._animation[leanLeftClips[0].name];
+			this._leanRight = this._animation[leanRightClips[0].name];
 			// Layer 10 with additive blending lets the lean clips stack on top of whatever base
 			// loop is playing. ClampForever keeps each state alive and lets normalizedTime act as
 			// a 0..1 pose scrub.
@@ -208,9 +206,9 @@ public class CharacterAnimationSystem
 		{
 			this._rotationAnimationDistorters[n].RestartDistort();
 		}
-		for (int num2 = 0; num2 < this._positionAnimationDistorters.Count; num2++)
+		for (int i = 0; i < this._positionAnimationDistorters.Count; i++)
 		{
-			this._positionAnimationDistorters[num2].RestartDistort();
+			this._positionAnimationDistorters[i].RestartDistort();
 		}
 	}
 
@@ -225,33 +223,33 @@ public class CharacterAnimationSystem
 	private AnimationLoopWithStartEnd GenerateAnimationLoopWithStartEnd(CharacterReactionType startReactionType, CharacterReactionType loopReactionType, CharacterReactionType endReactionType)
 	{
 		AnimationLoopWithStartEnd animationLoopWithStartEnd = new AnimationLoopWithStartEnd();
-		List<AnimationClip> list = new List<AnimationClip>();
-		List<AnimationClip> list2 = new List<AnimationClip>();
-		List<AnimationClip> list3 = new List<AnimationClip>();
+		List<AnimationClip> startClips = new List<AnimationClip>();
+		List<AnimationClip> loopClips = new List<AnimationClip>();
+		List<AnimationClip> endClips = new List<AnimationClip>();
 		// A None type is not looked up, so that part stays null.
 		if (startReactionType != CharacterReactionType.None)
 		{
-			this.reactions.TryGetValue(startReactionType, out list);
+			this.reactions.TryGetValue(startReactionType, out startClips);
 		}
 		if (loopReactionType != CharacterReactionType.None)
 		{
-			this.reactions.TryGetValue(loopReactionType, out list2);
+			this.reactions.TryGetValue(loopReactionType, out loopClips);
 		}
 		if (endReactionType != CharacterReactionType.None)
 		{
-			this.reactions.TryGetValue(endReactionType, out list3);
+			this.reactions.TryGetValue(endReactionType, out endClips);
 		}
-		if (list != null && list.Count > 0)
+		if (startClips != null && startClips.Count > 0)
 		{
-			animationLoopWithStartEnd.startAnimation = list[0];
+			animationLoopWithStartEnd.startAnimation = startClips[0];
 		}
-		if (list2 != null && list2.Count > 0)
+		if (loopClips != null && loopClips.Count > 0)
 		{
-			animationLoopWithStartEnd.loopAnimation = list2[0];
+			animationLoopWithStartEnd.loopAnimation = loopClips[0];
 		}
-		if (list3 != null && list3.Count > 0)
+		if (endClips != null && endClips.Count > 0)
 		{
-			animationLoopWithStartEnd.endAnimation = list3[0];
+			animationLoopWithStartEnd.endAnimation = endClips[0];
 		}
 		return animationLoopWithStartEnd;
 	}
@@ -260,18 +258,18 @@ public class CharacterAnimationSystem
 	{
 		// Entering is only true in the salon and only until the chosen entry clip's length has
 		// passed since PlayEnter.
-		bool flag = this._isSalon && Time.time < this._timeOfEntering + this._enterAnimationLength;
-		this._isEntering = flag;
+		bool entering = this._isSalon && Time.time < this._timeOfEntering + this._enterAnimationLength;
+		this._isEntering = entering;
 		if (this._leanHasReferences && this._isSalon)
 		{
 			// While the entry animation runs, the lean is scaled by entry progress, so it fades in
 			// over the entry. For example, 1 s into a 4 s entry the lean is multiplied by 0.25.
 			// Once the entry is over the factor is 1.
-			float value = (!flag) ? 1f : Mathf.Clamp01((Time.time - this._timeOfEntering) / this._enterAnimationLength);
+			float leanFade = (!entering) ? 1f : Mathf.Clamp01((Time.time - this._timeOfEntering) / this._enterAnimationLength);
 			// The lean chases its target at a rate of deltaTime * 6. Meanwhile the target itself
 			// decays toward zero at deltaTime * 8, so Lean has to be called again and again to
 			// hold a lean.
-			this._leanAmount = Mathf.Lerp(this._leanAmount, this._leanTargetAmount, Time.deltaTime * this._leanTargetReachSpeed) * value;
+			this._leanAmount = Mathf.Lerp(this._leanAmount, this._leanTargetAmount, Time.deltaTime * this._leanTargetReachSpeed) * leanFade;
 			this._leanTargetAmount = Mathf.Lerp(this._leanTargetAmount, 0f, Time.deltaTime * this._leanAnnihilationSpeed);
 			// Snaps tiny values and NaN to zero so the lean states settle and the root offset
 			// cannot become NaN.
@@ -300,49 +298,49 @@ public class CharacterAnimationSystem
 		// During the entry only the entry sound runner advances. Touch tracking, idle breaks,
 		// expression endings and distortion are all skipped until the entry ends or a scene change
 		// begins.
-		if (flag && !RootBehaviour<Game>.Instance.changingScene)
+		if (entering && !RootBehaviour<Game>.Instance.changingScene)
 		{
 			this.salonEntrySoundEffectsRunner.Run();
 		}
 		else
 		{
 			float smoothDeltaTime = Time.smoothDeltaTime;
-			bool flag2 = (!this._isSalon) ? RootBehaviour<MainMenuManager>.Instance.characterLoader.HasTouch() : RootBehaviour<Game>.Instance.toolManager.HasTouch();
-			if (!flag)
+			bool hasTouch = (!this._isSalon) ? RootBehaviour<MainMenuManager>.Instance.characterLoader.HasTouch() : RootBehaviour<Game>.Instance.toolManager.HasTouch();
+			if (!entering)
 			{
-				if (flag2 != this._hadTouch)
+				if (hasTouch != this._hadTouch)
 				{
 					// When a touch is released, the gaze keeps holding on its last point for a
 					// random 1 to 2 s.
-					if (!flag2)
+					if (!hasTouch)
 					{
 						this._keepLookAtTouchTime = 1f + UnityEngine.Random.Range(0f, 1f);
 						this._lastTouchTime = Time.time;
 					}
-					this._hadTouch = flag2;
+					this._hadTouch = hasTouch;
 				}
-				if (flag2)
+				if (hasTouch)
 				{
 					float lerpSpeed = 100f;
-					Vector3 b;
+					Vector3 touchPosition;
 					if (this._isSalon)
 					{
-						b = RootBehaviour<Game>.Instance.toolManager.FirstTouch().ScreenPositionAtDepth(RootBehaviour<Game>.Instance.cameraManager.mainCamera.transform.position.z);
+						touchPosition = RootBehaviour<Game>.Instance.toolManager.FirstTouch().ScreenPositionAtDepth(RootBehaviour<Game>.Instance.cameraManager.mainCamera.transform.position.z);
 					}
 					else
 					{
 						lerpSpeed = 10f;
-						b = RootBehaviour<MainMenuManager>.Instance.characterLoader.FirstTouch().ScreenPositionAtDepth(RootBehaviour<MainMenuManager>.Instance.cameraManager.mainCamera.transform.position.z);
+						touchPosition = RootBehaviour<MainMenuManager>.Instance.characterLoader.FirstTouch().ScreenPositionAtDepth(RootBehaviour<MainMenuManager>.Instance.cameraManager.mainCamera.transform.position.z);
 					}
 					// In the salon the gaze snaps to the touch almost at once (lerp factor 100),
 					// while in the menu it follows smoothly (factor 10).
-					this._lookAtTouch = Vector3.Lerp(this._lookAtTouch, b, Time.deltaTime * lerpSpeed);
+					this._lookAtTouch = Vector3.Lerp(this._lookAtTouch, touchPosition, Time.deltaTime * lerpSpeed);
 				}
 				else if (Time.time - this._lastTouchTime < this._keepLookAtTouchTime)
 				{
 					// Reports a touch as still present during the hold window, so the distorters
 					// keep looking at the last point.
-					flag2 = true;
+					hasTouch = true;
 				}
 			}
 			// For a short time after entering or leaving photo faces, the tongue bones are forced
@@ -391,15 +389,15 @@ public class CharacterAnimationSystem
 			{
 				return;
 			}
-			if (!flag)
+			if (!entering)
 			{
 				for (int j = 0; j < this._positionAnimationDistorters.Count; j++)
 				{
-					this._positionAnimationDistorters[j].Distort(this._lookAtTouch, flag2, smoothDeltaTime);
+					this._positionAnimationDistorters[j].Distort(this._lookAtTouch, hasTouch, smoothDeltaTime);
 				}
 				for (int k = 0; k < this._rotationAnimationDistorters.Count; k++)
 				{
-					this._rotationAnimationDistorters[k].Distort(this._lookAtTouch, flag2, smoothDeltaTime);
+					this._rotationAnimationDistorters[k].Distort(this._lookAtTouch, hasTouch, smoothDeltaTime);
 				}
 			}
 		}
@@ -430,12 +428,11 @@ public class CharacterAnimationSystem
 		{
 			return;
 		}
-		ToolType toolType2 = toolType;
-		if (toolType2 != ToolType.None)
+		if (toolType != ToolType.None)
 		{
-			if (toolType2 != ToolType.Grow)
+			if (toolType != ToolType.Grow)
 			{
-				switch (toolType2)
+				switch (toolType)
 				{
 				case ToolType.Blowdryier:
 				{
@@ -466,8 +463,8 @@ public class CharacterAnimationSystem
 					{
 						return;
 					}
-					string randomAnimationName2 = this.GetRandomAnimationName(this._towelAnimationLoops);
-					this.CrossFadeQueued(randomAnimationName2, 0.2f, QueueMode.PlayNow);
+					string randomAnimationName = this.GetRandomAnimationName(this._towelAnimationLoops);
+					this.CrossFadeQueued(randomAnimationName, 0.2f, QueueMode.PlayNow);
 					this.SetAnimationDistortersInversion(false);
 					break;
 				}
@@ -477,7 +474,7 @@ public class CharacterAnimationSystem
 					this.SetAnimationDistortersInversion(true);
 					break;
 				default:
-					if (toolType2 == ToolType.BeardGrowingLotion)
+					if (toolType == ToolType.BeardGrowingLotion)
 					{
 						this.CrossFadeQueued(this._beardGrowingAnimation.startAnimation.name, 0.2f, QueueMode.PlayNow);
 						this.CrossFadeQueued(this._beardGrowingAnimation.loopAnimation.name, 0.2f, QueueMode.CompleteOthers);
@@ -495,8 +492,8 @@ public class CharacterAnimationSystem
 		}
 		else
 		{
-			string randomAnimationName3 = this.GetRandomAnimationName(this._idleLoops);
-			this.CrossFade(randomAnimationName3, 0.3f, PlayMode.StopSameLayer);
+			string randomAnimationName = this.GetRandomAnimationName(this._idleLoops);
+			this.CrossFade(randomAnimationName, 0.3f, PlayMode.StopSameLayer);
 			this.SetAnimationDistortersInversion(false);
 		}
 		this.currentLoopType = characterLoopType;
@@ -510,8 +507,8 @@ public class CharacterAnimationSystem
 		}
 		// Each expression size has its own cooldown: its last start time plus the last expression
 		// length plus a 4 s penalty. WillReact must also pass.
-		bool flag = Time.time > ((expression != CharacterReactionExpression.Small) ? this._lastTimeExpressionBig : this._lastTimeExpressionSmall) + this._lastExpressionLength + this._reactionPenaltyTime && this.WillReact(probabilityToReact);
-		if (!flag)
+		bool canReact = Time.time > ((expression != CharacterReactionExpression.Small) ? this._lastTimeExpressionBig : this._lastTimeExpressionSmall) + this._lastExpressionLength + this._reactionPenaltyTime && this.WillReact(probabilityToReact);
+		if (!canReact)
 		{
 			return;
 		}
@@ -538,8 +535,8 @@ public class CharacterAnimationSystem
 		}
 		else if (this._inPropsMode && this._hasPropsReactionReference)
 		{
-			string randomAnimationName2 = this.GetRandomAnimationName(this._propsReactions);
-			this.CrossFadeQueued(randomAnimationName2, 0.2f, QueueMode.PlayNow);
+			string randomAnimationName = this.GetRandomAnimationName(this._propsReactions);
+			this.CrossFadeQueued(randomAnimationName, 0.2f, QueueMode.PlayNow);
 			this.CrossFadeQueued(this._propsStationAnimation.loopAnimation.name, 0.2f, QueueMode.CompleteOthers);
 			if (expression == CharacterReactionExpression.Small)
 			{
@@ -549,15 +546,14 @@ public class CharacterAnimationSystem
 			{
 				this._lastTimeExpressionBig = this._lastTimeReacted;
 			}
-			this._lastExpressionLength = this._animation[randomAnimationName2].length;
+			this._lastExpressionLength = this._animation[randomAnimationName].length;
 			this.PlayAudioVoice(CharacterReactionType.ReactionSmallStart);
 		}
 		else
 		{
-			CharacterReactionExpression characterReactionExpression = expression;
-			if (characterReactionExpression != CharacterReactionExpression.Small)
+			if (expression != CharacterReactionExpression.Small)
 			{
-				if (characterReactionExpression == CharacterReactionExpression.Big)
+				if (expression == CharacterReactionExpression.Big)
 				{
 					this.CrossFadeQueued(this._reactionBig.startAnimation.name, 0.2f, QueueMode.PlayNow);
 					this.PlayQueued(this._reactionBig.loopAnimation.name, QueueMode.CompleteOthers);
@@ -597,17 +593,16 @@ public class CharacterAnimationSystem
 		CharacterReactionExpression expression = (UnityEngine.Random.value <= 0.5f) ? CharacterReactionExpression.Small : CharacterReactionExpression.Big;
 		// The hold time is fixed at 1 s. It is used only for the cooldown length, and the actual
 		// hold uses the last value stored in _expressionIdleLength.
-		float num = 1f;
-		CharacterReactionExpression characterReactionExpression = expression;
-		if (characterReactionExpression != CharacterReactionExpression.Small)
+		float holdTime = 1f;
+		if (expression != CharacterReactionExpression.Small)
 		{
-			if (characterReactionExpression == CharacterReactionExpression.Big)
+			if (expression == CharacterReactionExpression.Big)
 			{
 				this.CrossFadeQueued(this._reactionBig.startAnimation.name, 0.2f, QueueMode.PlayNow);
 				this.PlayQueued(this._reactionBig.loopAnimation.name, QueueMode.CompleteOthers);
 				this.currentLoopType = CharacterLoopType.ReactionExpressionBig;
 				this._lastTimeExpressionBig = this._lastTimeReacted;
-				this._lastExpressionLength = this._reactionBig.startAnimation.length + num + this._reactionBig.endAnimation.length;
+				this._lastExpressionLength = this._reactionBig.startAnimation.length + holdTime + this._reactionBig.endAnimation.length;
 				this.PlayAudioVoice(CharacterReactionType.ReactionBigStart);
 			}
 		}
@@ -617,7 +612,7 @@ public class CharacterAnimationSystem
 			this.PlayQueued(this._reactionSmall.loopAnimation.name, QueueMode.CompleteOthers);
 			this.currentLoopType = CharacterLoopType.ReactionExpressionSmall;
 			this._lastTimeExpressionSmall = this._lastTimeReacted;
-			this._lastExpressionLength = this._reactionSmall.startAnimation.length + num + this._reactionSmall.endAnimation.length;
+			this._lastExpressionLength = this._reactionSmall.startAnimation.length + holdTime + this._reactionSmall.endAnimation.length;
 			this.PlayAudioVoice(CharacterReactionType.ReactionSmallStart);
 		}
 	}
@@ -880,11 +875,11 @@ public class CharacterAnimationSystem
 		this._animation[randomAnimationName].normalizedTime = timeOffset;
 	}
 
-	private string GetRandomAnimationName(List<AnimationClip> arr)
+	private string GetRandomAnimationName(List<AnimationClip> clips)
 	{
 		// Random.Range with int bounds excludes the upper bound, so every index is valid. An empty
 		// list throws.
-		return arr[UnityEngine.Random.Range(0, arr.Count)].name;
+		return clips[UnityEngine.Random.Range(0, clips.Count)].name;
 	}
 
 	private void SetAnimationDistortersInversion(bool invert)
@@ -902,16 +897,16 @@ public class CharacterAnimationSystem
 	private void ReactOneShot(CharacterReactionType reaction, float probabilityToReact = 1f)
 	{
 		// None never plays, even with probability 1.
-		bool flag = reaction != CharacterReactionType.None && this.WillReact(probabilityToReact);
-		if (!flag)
+		bool willReact = reaction != CharacterReactionType.None && this.WillReact(probabilityToReact);
+		if (!willReact)
 		{
 			return;
 		}
-		List<AnimationClip> list = new List<AnimationClip>();
-		this.reactions.TryGetValue(reaction, out list);
-		if (list != null && list.Count > 0)
+		List<AnimationClip> clips = new List<AnimationClip>();
+		this.reactions.TryGetValue(reaction, out clips);
+		if (clips != null && clips.Count > 0)
 		{
-			string randomAnimationName = this.GetRandomAnimationName(list);
+			string randomAnimationName = this.GetRandomAnimationName(clips);
 			this.CrossFadeQueued(randomAnimationName, 0.2f, QueueMode.PlayNow);
 			// Every one-shot reaction returns to a random idle once it completes, whatever loop
 			// was running before.
@@ -930,11 +925,11 @@ public class CharacterAnimationSystem
 	{
 		if (this._character.voiceVariation != null)
 		{
-			SAEffect sAEffect;
-			this.voiceReactions.TryGetValue(reaction, out sAEffect);
-			if (sAEffect != null)
+			SAEffect voice;
+			this.voiceReactions.TryGetValue(reaction, out voice);
+			if (voice != null)
 			{
-				AudioManager.PlayEffect(sAEffect, 0f, this._voiceVolume, -1f);
+				AudioManager.PlayEffect(voice, 0f, this._voiceVolume, -1f);
 			}
 		}
 	}
