@@ -24,10 +24,10 @@ public class AccessoryFalling
 		_originalZ = pos.z;
 		_targetZ = Game.Instance.accessoryManager.draggingPlaneZ;
 		Vector3 deltaVelocity =  accessory.deltaVelocity;
-		// This holds the magnitude, not the squared magnitude. At zero, as with a cancelled or
+		// At zero, as with a cancelled or
 		// too-early drop, the accessory pops upward with a small random sideways push.
-		float vSqrMagnitude = deltaVelocity.magnitude;
-		if (vSqrMagnitude == 0) {
+		float speed = deltaVelocity.magnitude;
+		if (speed == 0) {
 			_velocity = Vector3.up * 5f + Vector3.right * UnityEngine.Random.Range (-0.5f, 0.5f);
 			_rotationAngle = UnityEngine.Random.Range (-45f, 45f);
 		} else {
@@ -36,7 +36,7 @@ public class AccessoryFalling
 			_velocity = deltaVelocity;
 			// The maximum spin grows with speed: at a speed of 0.1 or more the limit is 90
 			// degrees, and at rest it is 30.
-			_rotationAngle = UnityEngine.Random.Range (0f, Mathf.Lerp (30, 90, vSqrMagnitude * 10)) * Mathf.Sign (deltaVelocity.x);
+			_rotationAngle = UnityEngine.Random.Range (0f, Mathf.Lerp (30, 90, speed * 10)) * Mathf.Sign (deltaVelocity.x);
 		}
 		_fallOffCurve = Game.Instance.curveManager.accessoryFallOffCurve;
 		// The accessory never shrinks below half its starting scale while falling.
@@ -46,15 +46,15 @@ public class AccessoryFalling
 
 	public bool Update ()
 	{
-		float val = _fallOffCurve.Evaluate (Time.time - _animateStartTime);
+		float fallOff = _fallOffCurve.Evaluate (Time.time - _animateStartTime);
 
 		_velocity += Vector3.down * _gravity * Time.deltaTime;
 
 		Vector3 position = transform.position + _velocity * Time.deltaTime;
-		position.z = Mathf.Lerp (_originalZ, _targetZ, val * 2.0f);
+		position.z = Mathf.Lerp (_originalZ, _targetZ, fallOff * 2.0f);
 
 		transform.position = position;
-		transform.rotation = _originalRotation * Quaternion.AngleAxis (Mathf.LerpAngle (0f, _rotationAngle, val), Vector3.forward);
+		transform.rotation = _originalRotation * Quaternion.AngleAxis (Mathf.LerpAngle (0f, _rotationAngle, fallOff), Vector3.forward);
 
 		if (accessory.SupportsMultiTouchScaleRotation ()) {
 			transform.localScale = Vector3.Lerp (transform.localScale, _targetScale, Time.deltaTime * 10f);
