@@ -43,7 +43,7 @@ public class Clock : MonoBehaviour {
 			_secondsStartRotation = secondsTrans.localRotation;
 			// Each time the second changes, the hand eases from wherever it is toward 6 degrees
 			// per second along secondsCurve, sampled by time since the change.
-			_secondsEndRotation = Quaternion.Euler(-seconds * 6, 0, 0);
+			_secondsEndRotation = Quaternion.Euler(-seconds * secondsToDegrees, 0, 0);
 			_secondsAmount = seconds;
 		}
 
@@ -55,7 +55,7 @@ public class Clock : MonoBehaviour {
 		{
 			_minutesAnimationTime = Time.time;
 			_minutesStartRotation = minutesTrans.localRotation;
-			_minutesEndRotation = Quaternion.Euler(-minutes * 6, 0, 0);
+			_minutesEndRotation = Quaternion.Euler(-minutes * minutesToDegrees, 0, 0);
 			_minutesAmount = minutes;
 		}
 
