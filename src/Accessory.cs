@@ -176,9 +176,9 @@ public class Accessory : MonoBehaviour
 	/// </summary>
 	float ComputeHairRotation ()
 	{
-		var l = hairObjectToFollow.customLineRenderer.transform;
-		Vector3 point0 = l.TransformPoint (hairObjectToFollow.customLineRenderer.points [pointIndex - 1].position);
-		Vector3 point1 = l.TransformPoint (hairObjectToFollow.customLineRenderer.points [pointIndex].position);
+		var lineTransform = hairObjectToFollow.customLineRenderer.transform;
+		Vector3 point0 = lineTransform.TransformPoint (hairObjectToFollow.customLineRenderer.points [pointIndex - 1].position);
+		Vector3 point1 = lineTransform.TransformPoint (hairObjectToFollow.customLineRenderer.points [pointIndex].position);
 		return Mathf.Atan2 (point0.y - point1.y, point0.x - point1.x) * Mathf.Rad2Deg;
 	}
 

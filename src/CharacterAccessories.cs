@@ -252,17 +252,17 @@ public class CharacterAccessories
 
 		Plane wolrdPlane = new Plane(Vector3.forward, _character.characterRootPos);
 
-		Vector3 points = mainCamera.WorldToScreenPoint(min);
+		Vector3 screenPoint = mainCamera.WorldToScreenPoint(min);
 
-		Ray ray = mainCamera.ScreenPointToRay(points);
+		Ray ray = mainCamera.ScreenPointToRay(screenPoint);
 		float outDistance = 0;
 
 		wolrdPlane.Raycast(ray, out outDistance);
 
 		min = ray.GetPoint(outDistance);
 
-		points = mainCamera.WorldToScreenPoint(max);
-		ray = mainCamera.ScreenPointToRay(points);
+		screenPoint = mainCamera.WorldToScreenPoint(max);
+		ray = mainCamera.ScreenPointToRay(screenPoint);
 
 		wolrdPlane.Raycast(ray, out outDistance);
 
