@@ -24,8 +24,8 @@ public class AccessoryFalling
 		_originalZ = pos.z;
 		_targetZ = Game.Instance.accessoryManager.draggingPlaneZ;
 		Vector3 deltaVelocity =  accessory.deltaVelocity;
-		// At zero, as with a cancelled or
-		// too-early drop, the accessory pops upward with a small random sideways push.
+		// At zero speed, as with a cancelled or too-early drop, the accessory pops upward with a
+		// small random sideways push.
 		float speed = deltaVelocity.magnitude;
 		if (speed == 0) {
 			_velocity = Vector3.up * 5f + Vector3.right * UnityEngine.Random.Range (-0.5f, 0.5f);
