@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The character's parts (issue 4): the layered renderer's stack of render layers and the timed
+// The character's parts: the layered renderer's stack of render layers and the timed
 // entrance sounds.
 public class CharacterTests
 {

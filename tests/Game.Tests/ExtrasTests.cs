@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Accessories, clothes, photo and the character's reactions in the salon (issue 9; jobs 26-30,
-// 34): the player's level 2, driven by touches and keys as the player gives them.
+// Accessories, clothes, photo and the character's reactions in the salon: the player's level 2,
+// driven by touches and keys as the player gives them.
 public class ExtrasTests
 {
 	static Game Salon()
@@ -98,7 +98,7 @@ public class ExtrasTests
 			.OrderBy(hair => hair.transform.TransformPoint(hair.customLineRenderer.points[14].position).y).Last();
 	}
 
-	// Job 26: taken from the box and dropped slowly over the hair, the hat rides its strand with a
+	// Taken from the box and dropped slowly over the hair, the hat rides its strand with a
 	// layer of its own, and so does a hair clip; the glasses thrown fast fall off the screen and are
 	// gone; a cut below the hat drops it too.
 	[Fact]
@@ -147,7 +147,7 @@ public class ExtrasTests
 		Assert.Equal(0, errors);
 	}
 
-	// Job 26: out of the box, a second finger scales and turns the necklace; dropped on the body it
+	// Out of the box, a second finger scales and turns the necklace; dropped on the body it
 	// rides the bone.
 	[Fact]
 	public void TwoFingersScaleAndTurnTheNecklaceAndOnTheBodyItFollowsTheBone()
@@ -182,7 +182,7 @@ public class ExtrasTests
 		Assert.Equal(x + 0.1f, necklace.transform.position.x, 3);
 	}
 
-	// Job 27: the clothes box opens from its tray button; a dress dropped away from the body falls and is
+	// The clothes box opens from its tray button; a dress dropped away from the body falls and is
 	// not worn; the jacket's draggable cloth follows it and swells over the body; dropped there it
 	// goes on in place of the sweater, the character reacts, and the item and its cloth are gone.
 	[Fact]
@@ -220,7 +220,7 @@ public class ExtrasTests
 		Assert.True(jacket == null && cloth == null);
 	}
 
-	// Job 28: a tap on the camera takes the photo at the Capture clip's events and shows it on the
+	// A tap on the camera takes the photo at the Capture clip's events and shows it on the
 	// polaroid; a tap puts it away, and so does Escape, without leaving the salon.
 	[Fact]
 	public void TheCameraTakesAPhotoThatATapOrEscapePutsAway()
@@ -275,7 +275,7 @@ public class ExtrasTests
 		Assert.Equal(new Color32(255, 0, 0, 255), destination.GetPixels32()[3]);
 	}
 
-	// Job 29: each tap on the selector moves the backdrop to the next mesh, wrapping; a tap within
+	// Each tap on the selector moves the backdrop to the next mesh, wrapping; a tap within
 	// 0.2 s of the last waits until then.
 	[Fact]
 	public void TheBackgroundSelectorCyclesTheBackdropsWithItsDebounce()
@@ -295,7 +295,7 @@ public class ExtrasTests
 		Assert.Equal("Beach", backdrop.mesh.name);
 	}
 
-	// Job 30: at the photo station the character pulls photo faces; the face button steps to
+	// At the photo station the character pulls photo faces; the face button steps to
 	// another one at once, with its pose voice.
 	[Fact]
 	public void TheFaceButtonStepsThePhotoFaceWithItsVoice()
@@ -321,7 +321,7 @@ public class ExtrasTests
 			.OrderBy(state => state.weight).Last().name.Substring(11, 1);
 	}
 
-	// Job 34: left idle, the character breaks the idle within 20 s of the entrance's end, saying
+	// Left idle, the character breaks the idle within 20 s of the entrance's end, saying
 	// its line; the trimmer through the hair makes it react with its voice, and so does an accessory
 	// from the box put on (the props pose's reaction).
 	[Fact]
@@ -350,7 +350,7 @@ public class ExtrasTests
 		Assert.True(Heard(voice + "ReactionSmallStart"));
 	}
 
-	// Job 34: the character leans against a slide and sits straight again where it stopped; its
+	// The character leans against a slide and sits straight again where it stopped; its
 	// eyes look towards a held touch and come back after it.
 	[Fact]
 	public void TheCharacterLeansWhileSlidingAndLooksAtTheTouch()

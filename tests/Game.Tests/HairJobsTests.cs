@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The hair jobs (issue 8) in the salon as the player builds it: a tool is picked from its station's
+// The hair tools in the salon as the player builds it: a tool is picked from its station's
 // tray with a tap, then a finger strokes across the character's hair. Tray buttons sit along y 108
 // at x 195, 406, 618, 829; the dots along y 25 lead to the stations.
 public class HairJobsTests
@@ -117,7 +117,7 @@ public class HairJobsTests
 		return salon.headHairs.OrderByDescending(hair => salon.Screen(hair, hair.hairPointsCount - 1).y).First();
 	}
 
-	// Jobs 13 and 18: the comb takes the strands ahead of its stroke; they settle after it.
+	// The comb takes the strands ahead of its stroke; they settle after it.
 	[Fact]
 	public void TheCombMovesTheStrandsAheadOfItsStrokeAndTheySettleBack()
 	{
@@ -133,7 +133,7 @@ public class HairJobsTests
 		Assert.True(Enumerable.Range(0, head.Length).Count(i => Vector2.Distance(head[i], combed[i]) > 0.1f) >= 2);
 		Assert.Equal(beard, Tips(salon.beardHairs));
 
-		// Job 18: the strands go on falling over the following frames, then rest.
+		// The strands go on falling over the following frames, then rest.
 		Host.RunFrames(40);
 		CharacterHairs.WaitForHairJob();
 		Vector2[] settled = Tips(salon.headHairs);
@@ -145,7 +145,7 @@ public class HairJobsTests
 		Assert.Empty(salon.exceptions);
 	}
 
-	// Job 40: the salon moves the hair on a worker thread; a comb stroke settles as it does with
+	// The salon moves the hair on a worker thread; a comb stroke settles as it does with
 	// the hair update on the main thread.
 	[Fact]
 	public void AStrokeSettlesAlikeWithTheHairUpdateThreadedOrNot()
@@ -173,7 +173,7 @@ public class HairJobsTests
 		return salon.hairs.SelectMany(hair => hair.p).ToArray();
 	}
 
-	// Job 14, at the colour station.
+	// The brush at the colour station.
 	[Fact]
 	public void TheBrushDragsTheStrandsUnderIt()
 	{
@@ -186,7 +186,7 @@ public class HairJobsTests
 		Assert.True(Vector2.Distance(before, top.p[top.hairPointsCount - 1]) > 0.1f);
 	}
 
-	// Job 14 on an afro beard: the edge strand, with no neighbour on the side it pushes toward,
+	// The brush on an afro beard: the edge strand, with no neighbour on the side it pushes toward,
 	// pushes those on its other side.
 	[Fact]
 	public void TheBrushOnAnAfroEdgeStrandPushesItsNeighbours()
@@ -219,7 +219,7 @@ public class HairJobsTests
 		return Mathf.Abs(a.r / 255f - b.r) + Mathf.Abs(a.g / 255f - b.g) + Mathf.Abs(a.b / 255f - b.b);
 	}
 
-	// Job 24: a touch on the colour picker picks the colour; a can's stroke then sprays it on the
+	// A touch on the colour picker picks the colour; a can's stroke then sprays it on the
 	// strands it passes, the Big can over a wider band than the Small one.
 	[Fact]
 	public void TheCansSprayThePickedColourOnTheStrandsTheyPass()
@@ -250,7 +250,6 @@ public class HairJobsTests
 		Assert.Empty(salon.exceptions);
 	}
 
-	// Jobs 15 and 17.
 	[Fact]
 	public void ScissorsCutTheStrandTheStrokeCrossesAndTheCutOffFallsBackIntoThePool()
 	{
@@ -287,7 +286,7 @@ public class HairJobsTests
 		Assert.Same(pool, again.transform.parent);
 	}
 
-	// Job 12: Grow brings a strand the scissors cut back toward its installed length, never past it.
+	// Grow brings a strand the scissors cut back toward its installed length, never past it.
 	[Fact]
 	public void GrowRegrowsACutStrandUpToItsMaxLength()
 	{
@@ -311,7 +310,7 @@ public class HairJobsTests
 		Assert.Empty(salon.exceptions);
 	}
 
-	// Job 16: the trimmer through the roots of the head shaves them to stubble.
+	// The trimmer through the roots of the head shaves them to stubble.
 	[Fact]
 	public void TheTrimmerShavesTheStrandsWhoseRootsItPasses()
 	{
@@ -329,7 +328,7 @@ public class HairJobsTests
 		Assert.Empty(salon.exceptions);
 	}
 
-	// Jobs 21, 22 and 23 at the shower station: shampoo blobs stick to the strands, the shower
+	// At the shower station, shampoo blobs stick to the strands, the shower
 	// wets the hair under its handle and washes the blobs off, the towel dries it.
 	[Fact]
 	public void ShampooShowerAndTowelAtTheShowerStation()
@@ -437,7 +436,7 @@ public class HairJobsTests
 		Assert.Equal(0.2f * length, Vector2.Distance(hair.p[2], hair.p[3]), 4);
 	}
 
-	// Job 19: held on a strand, each tool moves its type factor toward the tool's target and turns
+	// Held on a strand, each tool moves its type factor toward the tool's target and turns
 	// the strand into the tool's type, curls popping out.
 	[Fact]
 	public void CurlStraightenAndFrizzTurnTheStrandTheyHold()
@@ -475,7 +474,7 @@ public class HairJobsTests
 		Assert.Empty(salon.exceptions);
 	}
 
-	// Job 20: the braider drags the strand it takes into a braid, done after a long enough hold.
+	// The braider drags the strand it takes into a braid, done after a long enough hold.
 	[Fact]
 	public void TheBraiderBraidsTheStrandItTakesToTheEnd()
 	{
@@ -504,7 +503,7 @@ public class HairJobsTests
 		Assert.Empty(salon.exceptions);
 	}
 
-	// Job 23 at the beard station: shaving foam sticks to the beard, the beard trimmer clears it.
+	// At the beard station, shaving foam sticks to the beard, the beard trimmer clears it.
 	[Fact]
 	public void ShavingFoamSticksToTheBeardAndTheTrimmerClearsIt()
 	{
@@ -526,7 +525,7 @@ public class HairJobsTests
 		Assert.Empty(salon.exceptions);
 	}
 
-	// Job 23 past the particles' cap: over 475 the oldest are retired, only as many as go over,
+	// Past the particles' cap, over 475 the oldest are retired, only as many as go over,
 	// and a freed particle's quad stays hidden.
 	[Fact]
 	public void PastTheCapTheOldestFoamIsRetiredAndFreedQuadsStayHidden()
@@ -555,7 +554,7 @@ public class HairJobsTests
 		Assert.Empty(salon.exceptions);
 	}
 
-	// Job 25: without a visible beard the flap stays shut over the beard tools and the lotion is the
+	// Without a visible beard the flap stays shut over the beard tools and the lotion is the
 	// tool; the lotion grows the shaved beard back, then the flap opens and the scissors are picked.
 	[Fact]
 	public void TheLotionRegrowsAShavedBeardAndTheFlapOpens()

@@ -3,8 +3,8 @@ using PlaygroundSplines;
 using UnityEngine;
 using Xunit;
 
-// The character's hair (issue 4): CharacterHairs set-up and settling, saving and loading a styled
-// character (job 41) and the trimmer's shave (job 16). The threaded hair update (job 40) is a
+// The character's hair: CharacterHairs set-up and settling, saving and loading a styled
+// character and the trimmer's shave. The threaded hair update is a
 // stroke in the salon (HairJobsTests).
 public class HairTests
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 
-// The main menu (issue 6; jobs 3-9, 38, 39, 42): the player's level 1, reached through the intro
+// The main menu: the player's level 1, reached through the intro
 // and driven by touches and keys.
 public class MenuTests
 {

@@ -5,7 +5,7 @@ using MelreDor;
 using UnityEngine;
 using Xunit;
 
-// The salon (issue 7; jobs 9, 10-12, 31-33, 35, 36): the player's level 2, entered from the menu or
+// The salon: the player's level 2, entered from the menu or
 // directly, driven by touches, keys and pauses.
 public class SalonTests
 {
@@ -72,7 +72,7 @@ public class SalonTests
 		Host.RunFrame();
 	}
 
-	// Job 10: the camera pans in from one station away, the dots and back button appear, the
+	// The camera pans in from one station away, the dots and back button appear, the
 	// character slides in from the side, the chair's seat turns to it and then follows it, and the
 	// first station (Cutting) starts with its first tool.
 	[Fact]
@@ -112,7 +112,7 @@ public class SalonTests
 		Assert.Equal(hidden.x, character.transform.position.x, 3);
 	}
 
-	// Job 11: a swipe to the left, a slow drag back and a tap on a dot each move one station; the
+	// A swipe to the left, a slow drag back and a tap on a dot each move one station; the
 	// tool is put down as the slide starts and the new station starts with its own tool.
 	[Fact]
 	public void SwipeDragAndDotTapSlideBetweenStations()
@@ -187,7 +187,7 @@ public class SalonTests
 		Assert.Equal(1f, stations.stationDragging.GetStationRelativePosition(), 3);
 	}
 
-	// Job 12: a tap on a tray button selects its tool; the button plays its select clip and the one
+	// A tap on a tray button selects its tool; the button plays its select clip and the one
 	// put down its unselect clip.
 	[Fact]
 	public void TappingATrayButtonSelectsItsTool()
@@ -201,7 +201,7 @@ public class SalonTests
 		Assert.True(tray[0].newToolAnimation.IsPlaying("unselect"));
 	}
 
-	// Job 9 (salon): the radio plays the current song; a tap goes to the next one, past the last to
+	// In the salon, the radio plays the current song; a tap goes to the next one, past the last to
 	// silence (the music fades out) and from there to the first; it bobs to the song's beat.
 	[Fact]
 	public void RadioTapChangesTrackThroughTheSilentSlot()
@@ -251,7 +251,7 @@ public class SalonTests
 		Assert.True(music.IsMusicPlaying() && music.CurrentSourceVolume > 0f);
 	}
 
-	// Job 31: the hour picks the time of day (its tint on the wall, its sky), and the weather rolled
+	// The hour picks the time of day (its tint on the wall, its sky), and the weather rolled
 	// from its probabilities tints the wall further and the sky; night is dark.
 	[Fact]
 	public void TimeOfDayAndWeatherTintFromTheClock()
@@ -280,7 +280,7 @@ public class SalonTests
 		Assert.Single(game.GetComponentsInChildren<WeatherDescriptor>());
 	}
 
-	// The rule of job 31: a modifier's date range replaces the base probability; the months count
+	// The weather's rule: a modifier's date range replaces the base probability; the months count
 	// from 1 (January) as DateTime's do.
 	[Fact]
 	public void WeatherProbabilityFollowsTheDate()
@@ -293,7 +293,7 @@ public class SalonTests
 		Assert.Equal(0f, snow.GetProbability(3, 1, 10));
 	}
 
-	// Job 32: 5 to 8 s in, a car sets off along its lane, drives it to the end and goes back to the
+	// 5 to 8 s in, a car sets off along its lane, drives it to the end and goes back to the
 	// pool (inactive again), from which it sets off once more after the others.
 	[Fact]
 	public void ACarDrivesAlongItsLaneAndIsFreed()
@@ -321,7 +321,7 @@ public class SalonTests
 		Assert.True(car.gameObject.activeSelf);
 	}
 
-	// Job 33: the wall clock's hands show the time of day. The minute hand eases over 1 s; run long
+	// The wall clock's hands show the time of day. The minute hand eases over 1 s; run long
 	// enough that a minute turning over during its first ease has settled too.
 	[Fact]
 	public void WallClockShowsTheTime()
@@ -333,7 +333,7 @@ public class SalonTests
 		Assert.True(Quaternion.Angle(Quaternion.Euler(-now.Minute * 6f, 0f, 0f), clock.minutesTrans.localRotation) < 7f);
 	}
 
-	// Job 35: the back button leaves for the main menu, which comes back on character select; in
+	// The back button leaves for the main menu, which comes back on character select; in
 	// the salon again, Back first puts an open photo away and only then leaves.
 	[Fact]
 	public void BackButtonAndEscapeLeaveForTheMenu()
@@ -364,7 +364,7 @@ public class SalonTests
 		Assert.Equal(1, Application.loadedLevel);
 	}
 
-	// Job 36: on resume the music switch is read again (switched off, the song stops), the next set
+	// On resume the music switch is read again (switched off, the song stops), the next set
 	// up rolls the weather anew, and the SDK's corner stays hidden in the salon; on the start screen
 	// a pause hides the corner and the resume shows it again.
 	[Fact]

@@ -5,7 +5,7 @@ using NorvoRa;
 using UnityEngine;
 using Xunit;
 
-// The intro (jobs 1, 2) and the SDK corner (job 37): Controller with Parents, Promo, Settings and
+// The intro and the SDK corner: Controller with Parents, Promo, Settings and
 // Service, over the phone bridge, analytics, promo server and lock screen stand-ins.
 public class SdkTests
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The tools and their tray buttons (issue 5): a touch turned into a tool's action, the tool
+// The tools and their tray buttons: a touch turned into a tool's action, the tool
 // manager's selection, the tray buttons, the scissors' cut and the spray can.
 public class ToolTests
 {
