@@ -32,7 +32,7 @@ public class STTouchProxy : SimplyTouch.TouchProxy {
 		foreach (Touch touch in Input.touches) {
 			actualTouchCount++;
 
-			STTouch released = null;
+			STTouch trackedTouch = null;
 			switch (touch.phase) {
 			//Press
 			case TouchPhase.Began:
@@ -41,25 +41,25 @@ public class STTouchProxy : SimplyTouch.TouchProxy {
 					continue;
 
 				//get and setup touch
-				released = touchPool.Pop();
+				trackedTouch = touchPool.Pop();
 
-				if (null == released)
+				if (null == trackedTouch)
 					continue;
 
-				touchList.Add(released);
+				touchList.Add(trackedTouch);
 
 				// Every field is reset here because pooled objects keep the values of their
 				// previous press.
-				released.Index = touch.fingerId;
-				released.State = STTouchState.Press;
-				released.UserData = null;
-				released.FramesDown = 0;
-				released.Used = false;
-				released.StartPosition = touch.position;
-				released.PrevPosition = released.StartPosition;
-				released.StartTime = Time.time;
+				trackedTouch.Index = touch.fingerId;
+				trackedTouch.State = STTouchState.Press;
+				trackedTouch.UserData = null;
+				trackedTouch.FramesDown = 0;
+				trackedTouch.Used = false;
+				trackedTouch.StartPosition = touch.position;
+				trackedTouch.PrevPosition = trackedTouch.StartPosition;
+				trackedTouch.StartTime = Time.time;
 				
-				st.SubmitTouch(released);
+				st.SubmitTouch(trackedTouch);
 
 				status = true;
 				break;
@@ -67,20 +67,20 @@ public class STTouchProxy : SimplyTouch.TouchProxy {
 			//MOVE and HOLD
 			case TouchPhase.Moved:
 			case TouchPhase.Stationary:
-				released = GetTouchById(touch.fingerId);
+				trackedTouch = GetTouchById(touch.fingerId);
 
 				//can't find it? might be an error
-				if (null == released)
+				if (null == trackedTouch)
 					continue;
 				
 				//submit data
-				released.State = STTouchState.Hold;
-				released.FramesDown += 1;
+				trackedTouch.State = STTouchState.Hold;
+				trackedTouch.FramesDown += 1;
 				// Position still holds last frame's value at this point, because it is overwritten
 				// only after the switch.
-				released.PrevPosition = released.Position;
+				trackedTouch.PrevPosition = trackedTouch.Position;
 				
-				st.SubmitTouch(released);
+				st.SubmitTouch(trackedTouch);
 				
 				status = true;
 				break;
@@ -88,18 +88,18 @@ public class STTouchProxy : SimplyTouch.TouchProxy {
 			//RELEASE
 			case TouchPhase.Ended:
 			case TouchPhase.Canceled:
-				released = GetTouchById(touch.fingerId);
+				trackedTouch = GetTouchById(touch.fingerId);
 
-				if (null == released)
+				if (null == trackedTouch)
 					continue;
 				
 				//submit data
-				released.State = STTouchState.Release;
+				trackedTouch.State = STTouchState.Release;
 				
-				st.SubmitTouch(released);
+				st.SubmitTouch(trackedTouch);
 				
 				//remove from active touches
-				touchList.Remove(released);
+				touchList.Remove(trackedTouch);
 				
 				//be sure the release process is finished
 				if (null == releaseTouches)
@@ -107,22 +107,22 @@ public class STTouchProxy : SimplyTouch.TouchProxy {
 				
 				// Released touches go back to the pool only after the loop, so a finger pressed in
 				// the same frame cannot reuse a touch while its release is still being handled.
-				releaseTouches.Add(released);
+				releaseTouches.Add(trackedTouch);
 				
 				status = true;
 				break;
 			}
 
 			//who knows whats changed
-			if (null == released)
+			if (null == trackedTouch)
 				continue;
 			
 			// A touch that reports no phase change still counts as a change when its position
 			// moved.
-			if (released.Position != touch.position)
+			if (trackedTouch.Position != touch.position)
 				status = true;
 			
-			released.Position = touch.position;
+			trackedTouch.Position = touch.position;
 		}
 		
 		//clear released touches
@@ -146,9 +146,9 @@ public class STTouchProxy : SimplyTouch.TouchProxy {
 	public void ReleaseAllTouches() {
 		// Touches go back to the pool marked Release but are not submitted, so listeners get no
 		// release event from this call.
-		foreach(STTouch st in touchList) {
-			st.State = STTouchState.Release;
-			touchPool.Push(st);
+		foreach(STTouch touch in touchList) {
+			touch.State = STTouchState.Release;
+			touchPool.Push(touch);
 		}
 		
 		touchList.Clear();

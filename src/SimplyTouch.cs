@@ -119,10 +119,10 @@ public partial class SimplyTouch : SingleBehaviour<SimplyTouch> {
 	}
 	
 	public bool RemoveTouchDelegate(OnTouchDelegate dg) {
-		int touchDelegate = GetIndexOfTouchDelegate(dg);
+		int index = GetIndexOfTouchDelegate(dg);
 
-		if (touchDelegate != -1) {
-			touchDelegates.RemoveAt (touchDelegate);
+		if (index != -1) {
+			touchDelegates.RemoveAt (index);
 			return true;
 		}
 		
