@@ -40,16 +40,16 @@ public class LogEntry : MonoBehaviour
 		newStackTraceString = newStackTraceString.TrimEnd(new char[] { '\r','\n' });
  
 		// The default multi-line behviour makes this look really ugly, so we'll just prefix each line with a bullet
-		stackTraceString = newStackTraceString.Replace("\n","\n" + stuff);
+		stackTraceString = newStackTraceString.Replace("\n","\n" + bulletPrefix);
 		// Prefixes the first line too, since Replace only caught lines after a newline. Example:
 		// "a\nb" becomes "• a\n• b".
-		stackTraceString = stuff + stackTraceString;
+		stackTraceString = bulletPrefix + stackTraceString;
 	}
  
 	/// <summary>
 	/// Bullet plus space put before every stack trace line.
 	/// </summary>
-	static string stuff = '•' + " ";
+	static string bulletPrefix = '•' + " ";
  
 	/// <summary>
 	/// Only one entry is selected at a time; the previous one loses its outline before this one

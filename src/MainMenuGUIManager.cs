@@ -48,13 +48,13 @@ public class MainMenuGUIManager : MasterBehaviour
 				{
 					// The polaroid area acts as the start button, but only while the start button
 					// is enabled.
-					bool polaroi = startButton.IsEnabled() && PolaroidButtonInterestedInTouch (touch);
-					if (startButton.InterestedInTouch(touch) || polaroi)
+					bool onPolaroids = startButton.IsEnabled() && PolaroidButtonInterestedInTouch (touch);
+					if (startButton.InterestedInTouch(touch) || onPolaroids)
 					{
 						startButton.Press(true);
 						_touch = touch;
 						_touch.Used = true;
-						_touchDownButtonCollider = polaroi ? polaroidsButton : startButton.ccCollider;
+						_touchDownButtonCollider = onPolaroids ? polaroidsButton : startButton.ccCollider;
 					}
 				}
 				else

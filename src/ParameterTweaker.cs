@@ -137,12 +137,12 @@ public class ParameterTweaker : SingleBehaviour<ParameterTweaker>
 				GUILayout.Space (Screen.height / 50);
 				GUILayout.BeginHorizontal ();
 
-				string	str = p.name;
+				string	parameterName = p.name;
 			
 				// Names starting with "<>" are headers. They are drawn as a label with the marker
 				// removed, and their parameter never draws itself.
-				if (str.StartsWith (_headerString))
-					GUILayout.Label (str.Replace (_headerString, string.Empty));
+				if (parameterName.StartsWith (_headerString))
+					GUILayout.Label (parameterName.Replace (_headerString, string.Empty));
 				else
 					p.OnGUI ();
 				GUILayout.EndHorizontal ();

@@ -310,12 +310,12 @@ public class SimplyAudio : SingleBehaviour<SimplyAudio>
 		{
 			i ++;
 			effectSrcPoolI = (effectSrcPoolI + 1) % effectSrcPool.Length;
-			SASource ssrc = effectSrcPool[effectSrcPoolI];
+			SASource candidate = effectSrcPool[effectSrcPoolI];
 			
-			if (ssrc.DontOverride && !ssrc.IsDone())
+			if (candidate.DontOverride && !candidate.IsDone())
 				continue;
 				
-			src = ssrc;
+			src = candidate;
 		}
 		if (src == null)
 		{

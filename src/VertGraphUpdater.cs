@@ -65,16 +65,16 @@ public class VertGraphUpdater : MonoBehaviour
 	{
 		// The tweaker returns the desired visibility each frame; only a change toggles the
 		// renderer.
-		bool tweaker = SingleBehaviour<ParameterTweaker>.Instance.PaintParameter(paramID, showGraph);
+		bool tweakedShowGraph = SingleBehaviour<ParameterTweaker>.Instance.PaintParameter(paramID, showGraph);
 
-		if (tweaker != showGraph)
+		if (tweakedShowGraph != showGraph)
 		{
-			if (tweaker == false && showGraph == true)
+			if (tweakedShowGraph == false && showGraph == true)
 			{
 				showGraph = false;					
 				renderer.enabled = false;
 			}
-			else if (tweaker == true && showGraph == false)
+			else if (tweakedShowGraph == true && showGraph == false)
 			{
 				showGraph = true;
 				renderer.enabled = true;
