@@ -37,22 +37,22 @@ public class ObjectPool<T> where T : PoolableBehaviour<T>
 		int oldestIndex = -1;
 		for (int i = 0; i < _objects.Length; i++) 
 		{
-			var obj = _objects [i];
-			if (obj.available) 
+			var slot = _objects [i];
+			if (slot.available) 
 			{
 				// The instance comes back inactive under poolTransform, so the caller must
 				// activate and position it.
-				obj.available = false;
-				obj.usedTime = Time.time;
-				obj.Start ();
+				slot.available = false;
+				slot.usedTime = Time.time;
+				slot.Start ();
 
 				return _objects [i].obj;
 			}
 			else
 			{
-				if (obj.usedTime < oldestObject)
+				if (slot.usedTime < oldestObject)
 				{
-					oldestObject = obj.usedTime;
+					oldestObject = slot.usedTime;
 					oldestIndex = i;
 				}
 			}

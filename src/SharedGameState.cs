@@ -21,12 +21,12 @@ public class SharedGameState
         get { return _activeTool; }
         set
 		{
-			ActiveTool currentTool = _activeTool;
+			ActiveTool previousTool = _activeTool;
 			_activeTool = value;
 			// Handlers receive the previous tool; the event fires even when the value is
 			// unchanged.
 			if (changedActiveTool != null) {
-               changedActiveTool(currentTool);
+               changedActiveTool(previousTool);
 			}
         }
     }

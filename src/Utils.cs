@@ -58,12 +58,12 @@ public static class Utils {
 	// interpolate angle without Mathf.Lerp() magic
 	public static float UnclampedLerpAngle(float a, float b, float t) {
 		// Takes the shortest signed difference in the range (-180, 180], e.g. a=350, b=10 gives
-		// num=20, so the angle goes through 360. A t outside 0..1 extrapolates.
-		float num = Mathf.Repeat (b - a, 360);
-		if (num > 180) {
-			num -= 360;
+		// delta=20, so the angle goes through 360. A t outside 0..1 extrapolates.
+		float delta = Mathf.Repeat (b - a, 360);
+		if (delta > 180) {
+			delta -= 360;
 		}
-		return a + num * t;
+		return a + delta * t;
 	}
 
 	// random point in defined bounds
@@ -131,25 +131,25 @@ public static class Utils {
 
 	// instantiate a prefab and set parent. Set localposition and rotation to identity (ie. no offset)
 	public static GameObject InstantiateAndParent(GameObject prefab, Transform parent) {
-		GameObject obj = GameObject.Instantiate(prefab) as GameObject;
-		Transform t = obj.transform;
+		GameObject instance = GameObject.Instantiate(prefab) as GameObject;
+		Transform t = instance.transform;
 		// Setting parent keeps the world transform, so the local values are reset afterwards.
 		t.parent = parent;
 		t.localPosition = Vector3.zero;
 		t.localRotation = Quaternion.identity;
 		
-		return obj;
+		return instance;
 	}
 
 	// same as above, but with generic type
 	public static T InstantiateAndParent<T>(T prefab, Transform parent) where T : MonoBehaviour {
-		T obj = GameObject.Instantiate(prefab) as T;
-		Transform t = obj.gameObject.transform;
+		T instance = GameObject.Instantiate(prefab) as T;
+		Transform t = instance.gameObject.transform;
 		t.parent = parent;
 		t.localPosition = Vector3.zero;
 		t.localRotation = Quaternion.identity;
 		
-		return obj;
+		return instance;
 	}
 
 	// fisher yates shuffle
@@ -254,8 +254,8 @@ public static class Utils {
 				return current;
 			
 			nodesToVisit.RemoveAt(0);
-			foreach (Transform children in current) {
-				nodesToVisit.Add(children);
+			foreach (Transform child in current) {
+				nodesToVisit.Add(child);
 			}
 		}
 		
