@@ -16,9 +16,7 @@ public class ArrayParamaterList : ArrayParamater
 
 		for (int i=0; i<_values.Length; i++)
 		{
-			string	val = _values[i];
-
-			string	valueString = val;
+			string	valueString = _values[i];
 
 			if (i == _currentValueIndex)
 			{

@@ -117,8 +117,7 @@ public class RootBehaviour<T> : MasterBehaviour where T : MasterBehaviour
 
         for (int i = 0; i < Root.MasterBehaviours.Count; i++)
         {
-            MasterBehaviour mb = Root.MasterBehaviours[i];
-            mb._LateSetup();
+            Root.MasterBehaviours[i]._LateSetup();
         }
 
     }
@@ -133,8 +132,7 @@ public class RootBehaviour<T> : MasterBehaviour where T : MasterBehaviour
 
         for (int i = 0; i < Root.MasterBehaviours.Count; i++)
         {
-            MasterBehaviour mb = Root.MasterBehaviours[i];
-            mb._Tick();
+            Root.MasterBehaviours[i]._Tick();
         }
     }
 
@@ -145,8 +143,7 @@ public class RootBehaviour<T> : MasterBehaviour where T : MasterBehaviour
 
         for (int i = 0; i < Root.MasterBehaviours.Count; i++)
         {
-            MasterBehaviour mb = Root.MasterBehaviours[i];
-            mb._LateTick();
+            Root.MasterBehaviours[i]._LateTick();
         }
     }
 
@@ -156,8 +153,7 @@ public class RootBehaviour<T> : MasterBehaviour where T : MasterBehaviour
 
         for (int i = 0; i < Root.MasterBehaviours.Count; i++)
         {
-            MasterBehaviour mb = Root.MasterBehaviours[i];
-            mb._FixedTick();
+            Root.MasterBehaviours[i]._FixedTick();
         }
     }
 }
