@@ -158,7 +158,7 @@ public class MainMenuAudioManager : SubComponent
 			_songSource.Play();
 		}
 
-		_fade = fadeInTime > 0.0f ? true : false;
+		_fade = fadeInTime > 0.0f;
 
 		if (!_fade) {
 			_songSource.volume = _songMaxVolume;

@@ -262,7 +262,7 @@ public class UiButton : MasterBehaviour
 	{
 		// Animations play only when the state changes, not on every frame the finger stays in or
 		// out.
-		if (!this.onButton && onButton != false)
+		if (!this.onButton && onButton)
 		{
 			OnIn();
 		}
