@@ -54,34 +54,34 @@ public class HairRenderer : MasterBehaviour
     _character = character;
     int hairCount = character.characterHairs.hairCount;
     int numberOfPointsPerHair = SharedGameState.numberOfPointsPerHair;
-    var num1 = numberOfPointsPerHair * 2;
-    var length = character.characterHairs.hairCount * num1;
+    var verticesPerHair = numberOfPointsPerHair * 2;
+    var vertexCount = character.characterHairs.hairCount * verticesPerHair;
     // Buffer sized at three indices per vertex, which covers the six indices written for each
     // point pair after the first.
-    var num3 = length * 3;
-    vertices = new Vector3[length];
-    uvs = new Vector2[length];
-    uvs2 = new Vector2[length];
-    colors = new Color32[length];
+    var indexCount = vertexCount * 3;
+    vertices = new Vector3[vertexCount];
+    uvs = new Vector2[vertexCount];
+    uvs2 = new Vector2[vertexCount];
+    colors = new Color32[vertexCount];
     rootColors = new Color32[hairCount];
     rootColorsTmp = new Color32[hairCount];
     var useUnitySkinning = CharacterHairsSkinning.doUnitySkinning;
     // Four bone slots per hair when Unity skinning is used, otherwise one bone per hair.
-    var num4 = !useUnitySkinning ? 1 : 4;
-    var numArray = new int[num3];
-    var transformArray = new Transform[hairCount * num4];
-    var matrix4x4Array = new Matrix4x4[hairCount * num4];
-    var boneWeightArray = new BoneWeight[length];
-    var index1 = 0;
+    var bonesPerHair = !useUnitySkinning ? 1 : 4;
+    var triangles = new int[indexCount];
+    var hairBones = new Transform[hairCount * bonesPerHair];
+    var bindPoses = new Matrix4x4[hairCount * bonesPerHair];
+    var vertexBoneWeights = new BoneWeight[vertexCount];
+    var pointIndex = 0;
     var boneWeight = new BoneWeight();
-    for (var index2 = 0; index2 < hairCount; ++index2)
+    for (var hairIndex = 0; hairIndex < hairCount; ++hairIndex)
     {
-      var transform = character.characterHairs.hairs[index2].transform;
+      var transform = character.characterHairs.hairs[hairIndex].transform;
       boneWeight.weight0 = 1f;
       boneWeight.weight1 = 0.0f;
       boneWeight.weight2 = 0.0f;
       boneWeight.weight3 = 0.0f;
-      boneWeight.boneIndex0 = index2;
+      boneWeight.boneIndex0 = hairIndex;
       boneWeight.boneIndex1 = 0;
       boneWeight.boneIndex2 = 0;
       boneWeight.boneIndex3 = 0;
@@ -90,73 +90,72 @@ public class HairRenderer : MasterBehaviour
         var boneWeights = character.characterHairs.hairSkinning.boneWeights;
         // Weights and bones come in groups of four per hairId, so hairId * 4 is the first slot for
         // this hair.
-        var num7 = character.characterHairs.hairs[index2].hairId * 4;
-        boneWeight.weight0 = boneWeights[num7];
-        boneWeight.weight1 = boneWeights[num7 + 1];
-        boneWeight.weight2 = boneWeights[num7 + 2];
-        boneWeight.weight3 = boneWeights[num7 + 3];
-        boneWeight.boneIndex0 = num7;
-        boneWeight.boneIndex1 = num7 + 1;
-        boneWeight.boneIndex2 = num7 + 2;
-        boneWeight.boneIndex3 = num7 + 3;
-        for (var index3 = 0; index3 < 4; ++index3)
-          matrix4x4Array[num7 + index3] = character.characterHairs.hairSkinning.bones[num7 + index3].worldToLocalMatrix * transform.localToWorldMatrix;
+        var firstSlot = character.characterHairs.hairs[hairIndex].hairId * 4;
+        boneWeight.weight0 = boneWeights[firstSlot];
+        boneWeight.weight1 = boneWeights[firstSlot + 1];
+        boneWeight.weight2 = boneWeights[firstSlot + 2];
+        boneWeight.weight3 = boneWeights[firstSlot + 3];
+        boneWeight.boneIndex0 = firstSlot;
+        boneWeight.boneIndex1 = firstSlot + 1;
+        boneWeight.boneIndex2 = firstSlot + 2;
+        boneWeight.boneIndex3 = firstSlot + 3;
+        for (var slot = 0; slot < 4; ++slot)
+          bindPoses[firstSlot + slot] = character.characterHairs.hairSkinning.bones[firstSlot + slot].worldToLocalMatrix * transform.localToWorldMatrix;
       }
 
-      for (var index3 = 0; index3 < numberOfPointsPerHair; ++index3)
+      for (var point = 0; point < numberOfPointsPerHair; ++point)
       {
-        // index1 counts points across all hairs, so index4 is the first of this point's two
+        // pointIndex counts points across all hairs, so vertexIndex is the first of this point's two
         // vertices.
-        var index4 = index1 * 2;
-        // num1 is twice the point count, so this test passes for every point of a hair.
-        if (index3 < num1 - 1)
+        var vertexIndex = pointIndex * 2;
+        // verticesPerHair is twice the point count, so this test passes for every point of a hair.
+        if (point < verticesPerHair - 1)
         {
           // The first point of a hair starts a strip and makes no quad, which keeps strips of
           // different hairs from being joined.
-          if (index3 > 0)
+          if (point > 0)
           {
-            var num7 = (index4 - 1) * 3;
-            var num8 = index4;
-            // Two triangles join the previous vertex pair (index4-2, index4-1) with this pair
-            // (index4, index4+1).
-            numArray[num7] = num8 - 2;
-            numArray[num7 + 1] = num8 - 1;
-            numArray[num7 + 2] = num8;
-            numArray[num7 + 3] = num8;
-            numArray[num7 + 4] = num8 - 1;
-            numArray[num7 + 5] = num8 + 1;
+            var firstIndex = (vertexIndex - 1) * 3;
+            // Two triangles join the previous vertex pair (vertexIndex-2, vertexIndex-1) with this pair
+            // (vertexIndex, vertexIndex+1).
+            triangles[firstIndex] = vertexIndex - 2;
+            triangles[firstIndex + 1] = vertexIndex - 1;
+            triangles[firstIndex + 2] = vertexIndex;
+            triangles[firstIndex + 3] = vertexIndex;
+            triangles[firstIndex + 4] = vertexIndex - 1;
+            triangles[firstIndex + 5] = vertexIndex + 1;
           }
 
           // u runs 0 to 1 along the hair; with 5 points, point 2 gets 0.5. uv2.y uses the point
           // count as divisor, so it stays below 1.
-          uvs[index4] = uvs[index4 + 1] = new Vector2(index3 / (float) (numberOfPointsPerHair - 1), 0.0f);
-          uvs2[index4] = uvs2[index4 + 1] = new Vector2(0.0f, index3 / (float) numberOfPointsPerHair);
+          uvs[vertexIndex] = uvs[vertexIndex + 1] = new Vector2(point / (float) (numberOfPointsPerHair - 1), 0.0f);
+          uvs2[vertexIndex] = uvs2[vertexIndex + 1] = new Vector2(0.0f, point / (float) numberOfPointsPerHair);
           // The second vertex of each pair gets v = 1, spanning the strip's width.
-          uvs[index4 + 1].y = 1f;
-          boneWeightArray[index4] = boneWeightArray[index4 + 1] = boneWeight;
-          colors[index4] = colors[index4 + 1] = character.characterHairs.hairs[index2].customLineRenderer.points[index3].color;
+          uvs[vertexIndex + 1].y = 1f;
+          vertexBoneWeights[vertexIndex] = vertexBoneWeights[vertexIndex + 1] = boneWeight;
+          colors[vertexIndex] = colors[vertexIndex + 1] = character.characterHairs.hairs[hairIndex].customLineRenderer.points[point].color;
         }
 
-        ++index1;
+        ++pointIndex;
       }
 
       if (!useUnitySkinning)
       {
-        transformArray[index2 * num4] = transform;
+        hairBones[hairIndex * bonesPerHair] = transform;
         // Without Unity skinning each hair is its own bone, and this product gives an identity
         // bind pose.
-        matrix4x4Array[index2 * num4] = transform.worldToLocalMatrix * transform.localToWorldMatrix;
+        bindPoses[hairIndex * bonesPerHair] = transform.worldToLocalMatrix * transform.localToWorldMatrix;
       }
     }
 
     var mesh = new Mesh();
     mesh.name = gameObject.name;
     mesh.vertices = vertices;
-    mesh.boneWeights = boneWeightArray;
+    mesh.boneWeights = vertexBoneWeights;
     mesh.uv = uvs;
     mesh.uv2 = uvs2;
-    mesh.triangles = numArray;
-    mesh.bindposes = matrix4x4Array;
+    mesh.triangles = triangles;
+    mesh.bindposes = bindPoses;
     mesh.colors32 = colors;
     // Marked dynamic because vertices, colours and uvs are rewritten often.
     mesh.MarkDynamic();
@@ -169,8 +168,8 @@ public class HairRenderer : MasterBehaviour
     // hair.
     skinnedMesh.updateWhenOffscreen = true;
     // One bone quality per hair, four when Unity skinning weights are used.
-    skinnedMesh.quality = num4 != 1 ? (num4 != 2 ? SkinQuality.Bone4 : SkinQuality.Bone2) : SkinQuality.Bone1;
-    skinnedMesh.bones = !useUnitySkinning ? transformArray : character.characterHairs.hairSkinning.bones;
+    skinnedMesh.quality = bonesPerHair != 1 ? (bonesPerHair != 2 ? SkinQuality.Bone4 : SkinQuality.Bone2) : SkinQuality.Bone1;
+    skinnedMesh.bones = !useUnitySkinning ? hairBones : character.characterHairs.hairSkinning.bones;
     skinnedMesh.receiveShadows = false;
     skinnedMesh.shadowCastingMode = ShadowCastingMode.Off;
     InitializeLagrange();
@@ -234,15 +233,15 @@ public class HairRenderer : MasterBehaviour
 
     if (doubleBufferedMesh.colourUpdateFrame == _colorsUpdateFrame)
       return;
-    // Vertices per hair, so num1 * index is the root pair of each hair.
-    var num1 = colors.Length / rootColorsTmp.Length;
+    // verticesPerHair * index is the root pair of each hair.
+    var verticesPerHair = colors.Length / rootColorsTmp.Length;
     for (var index = 0; index < rootColors.Length; ++index)
     {
-      var num2 = num1 * index;
+      var rootVertex = verticesPerHair * index;
       // Root colours are put in only for the upload and the original first-point colours are
       // restored afterwards, so colours keeps the per-point values.
-      rootColorsTmp[index] = colors[num2];
-      colors[num2] = colors[num2 + 1] = rootColors[index];
+      rootColorsTmp[index] = colors[rootVertex];
+      colors[rootVertex] = colors[rootVertex + 1] = rootColors[index];
     }
 
     doubleBufferedMesh.mesh.colors32 = colors;
@@ -250,8 +249,8 @@ public class HairRenderer : MasterBehaviour
     skinnedMesh.sharedMesh = doubleBufferedMesh.mesh;
     for (var index = 0; index < rootColors.Length; ++index)
     {
-      var num2 = num1 * index;
-      colors[num2] = colors[num2 + 1] = rootColorsTmp[index];
+      var rootVertex = verticesPerHair * index;
+      colors[rootVertex] = colors[rootVertex + 1] = rootColorsTmp[index];
     }
   }
 
@@ -280,38 +279,38 @@ public class HairRenderer : MasterBehaviour
     var numberOfPointsPerHair = SharedGameState.numberOfPointsPerHair;
     _lagrangeFactors = new float[numberOfPointsPerHair, 4];
     _lagrangeMustache = new float[numberOfPointsPerHair, 4];
-    var numArray = new float[4]
+    var nodes = new float[4]
     {
       0.0f,
       0.33f,
       0.66f,
       1f
     };
-    var num1 = 0.0f;
+    var t = 0.0f;
     // With 10 points, t goes 0, 0.1, ... 0.9 for normal hair and 0, 0.05, ... 0.45 for mustaches.
-    var num2 = 1f / numberOfPointsPerHair;
-    var num3 = num2 * 0.5f;
-    var num4 = 0.0f;
-    for (var index1 = 0; index1 < numberOfPointsPerHair; ++index1)
+    var step = 1f / numberOfPointsPerHair;
+    var mustacheStep = step * 0.5f;
+    var mustacheT = 0.0f;
+    for (var point = 0; point < numberOfPointsPerHair; ++point)
     {
-      for (var index2 = 0; index2 < 4; ++index2)
+      for (var node = 0; node < 4; ++node)
       {
-        var num5 = 1f;
-        var num6 = 1f;
-        for (var index3 = 0; index3 < 4; ++index3)
+        var factor = 1f;
+        var mustacheFactor = 1f;
+        for (var otherNode = 0; otherNode < 4; ++otherNode)
         {
-          if (index2 != index3)
-            num5 = num5 * (num1 - numArray[index3]) / (numArray[index2] - numArray[index3]);
-          if (index2 != index3)
-            num6 = num6 * (num4 - numArray[index3]) / (numArray[index2] - numArray[index3]);
+          if (node != otherNode)
+            factor = factor * (t - nodes[otherNode]) / (nodes[node] - nodes[otherNode]);
+          if (node != otherNode)
+            mustacheFactor = mustacheFactor * (mustacheT - nodes[otherNode]) / (nodes[node] - nodes[otherNode]);
         }
 
-        _lagrangeFactors[index1, index2] = num5;
-        _lagrangeMustache[index1, index2] = num6;
+        _lagrangeFactors[point, node] = factor;
+        _lagrangeMustache[point, node] = mustacheFactor;
       }
 
-      num1 += num2;
-      num4 += num3;
+      t += step;
+      mustacheT += mustacheStep;
     }
   }
 
@@ -327,145 +326,145 @@ public class HairRenderer : MasterBehaviour
     // Rebuilds the strip vertices of every dirty, visible or force-rasterised hair from its
     // control points.
     var hairs = _character.characterHairs.hairs;
-    var length = hairs.Length;
+    var hairCount = hairs.Length;
     // deltaTime is a lerp factor; clamping keeps the blend toward the targets from overshooting.
     deltaTime = Mathf.Clamp01(deltaTime);
-    for (var index1 = 0; index1 < length; ++index1)
+    for (var hairIndex = 0; hairIndex < hairCount; ++hairIndex)
     {
-      var hair = hairs[index1];
+      var hair = hairs[hairIndex];
       if (!hair.forceRasterisation && (!hair.hairIsDirty || hair.customLineRenderer.isInvisible))
         continue;
       var lerpFactor = deltaTime;
       if (hair.isShaved || hair.forceRasterisation)
         lerpFactor = 1f;
       hair.forceRasterisation = false;
-      for (var index2 = 0; index2 < hair.lerpedP.Length; ++index2)
-        hair.lerpedP[index2] = Vector2.LerpUnclamped(hair.lerpedP[index2], hair.p[index2], lerpFactor);
-      var normalized = hair.lerpedP[1].normalized;
+      for (var point = 0; point < hair.lerpedP.Length; ++point)
+        hair.lerpedP[point] = Vector2.LerpUnclamped(hair.lerpedP[point], hair.p[point], lerpFactor);
+      var rootDirection = hair.lerpedP[1].normalized;
       if (!hair.isBackHair)
       {
         // Maps the direction's y from [-1, 1] to [1, 0]; a hair pointing straight down gets t = 1.
-        var t = (-normalized.y + 1f) * 0.5f;
+        var t = (-rootDirection.y + 1f) * 0.5f;
         hair.UpdateRootColor(t);
       }
       else
         hair.UpdateRootColor(1f);
-      var zero = new Vector3(0.0f, 0.0f, 0.0f);
-      var flag1 = hair.hairType == HairTypeEnum.Braid;
-      var vector2_1 = Vector2.zero;
-      var vector2_2 = Vector2.zero;
+      var position = new Vector3(0.0f, 0.0f, 0.0f);
+      var isBraid = hair.hairType == HairTypeEnum.Braid;
+      var rootOffset = Vector2.zero;
+      var rootPosition = Vector2.zero;
       var lagrangeFactors = !hair.isMustache ? _lagrangeFactors : _lagrangeMustache;
-      for (var index2 = 0; index2 < hair.lengthOfLineRenderer; ++index2)
+      for (var point = 0; point < hair.lengthOfLineRenderer; ++point)
       {
-        zero.x = 0.0f;
-        zero.y = 0.0f;
-        if (index2 > 0)
+        position.x = 0.0f;
+        position.y = 0.0f;
+        if (point > 0)
         {
           var hairPointsCount = hair.hairPointsCount;
           // Node 0 is skipped, so the first control point adds nothing to the curve.
-          for (var index3 = 1; index3 < hairPointsCount; ++index3)
+          for (var node = 1; node < hairPointsCount; ++node)
           {
-            var num1 = lagrangeFactors[index2, index3];
-            zero.x += hair.lerpedP[index3].x * num1;
-            zero.y += hair.lerpedP[index3].y * num1;
+            var weight = lagrangeFactors[point, node];
+            position.x += hair.lerpedP[node].x * weight;
+            position.y += hair.lerpedP[node].y * weight;
           }
         }
 
         // Shifts the whole hair back along its initial direction; beards use half, mustaches none,
         // afros 10% more.
-        var vector2_3 = normalized * 0.04f;
+        var shadowOffset = rootDirection * 0.04f;
         if (hair.isBeard)
-          vector2_3 *= 0.5f;
+          shadowOffset *= 0.5f;
         else if (hair.isMustache)
-          vector2_3 *= 0.0f;
+          shadowOffset *= 0.0f;
         if (hair.hairType == HairTypeEnum.Afro)
-          vector2_3 *= 1.1f;
-        var num2 = 0.0011f;
+          shadowOffset *= 1.1f;
+        var depthFactor = 0.0011f;
         if (hair.isShaved)
-          num2 = 0.0f;
-        zero.x -= vector2_3.x;
-        zero.y -= vector2_3.y;
+          depthFactor = 0.0f;
+        position.x -= shadowOffset.x;
+        position.y -= shadowOffset.y;
         // Depth grows along the hair so later points sit further along z; shaved hair stays flat.
-        zero.z = index2 * num2 * hair.length;
-        if (flag1)
-          zero.z *= Mathf.Lerp(1f, 1.5f, (index2 - hair.lengthOfLineRenderer * 0.2f) / (hair.lengthOfLineRenderer * 0.8f));
-        if (index2 == 0)
+        position.z = point * depthFactor * hair.length;
+        if (isBraid)
+          position.z *= Mathf.Lerp(1f, 1.5f, (point - hair.lengthOfLineRenderer * 0.2f) / (hair.lengthOfLineRenderer * 0.8f));
+        if (point == 0)
         {
-          vector2_2.x = zero.x;
-          vector2_2.y = zero.y;
+          rootPosition.x = position.x;
+          rootPosition.y = position.y;
         }
-        else if (index2 == 1 && !hair.isShaved)
+        else if (point == 1 && !hair.isShaved)
         {
-          vector2_1.x = zero.x - vector2_2.x;
-          vector2_1.y = zero.y - vector2_2.y;
-          vector2_1.Normalize();
-          vector2_1 *= 0.01f;
-          vector2_1.x -= zero.x;
-          vector2_1.y -= zero.y;
+          rootOffset.x = position.x - rootPosition.x;
+          rootOffset.y = position.y - rootPosition.y;
+          rootOffset.Normalize();
+          rootOffset *= 0.01f;
+          rootOffset.x -= position.x;
+          rootOffset.y -= position.y;
         }
 
-        zero.x += vector2_1.x;
-        zero.y += vector2_1.y;
-        hair.customLineRenderer.points[index2].position = zero;
+        position.x += rootOffset.x;
+        position.y += rootOffset.y;
+        hair.customLineRenderer.points[point].position = position;
       }
 
       var customLineRenderer = hair.customLineRenderer;
       var vertices = customLineRenderer.hairRenderer.vertices;
       var points = customLineRenderer.points;
-      var zero1 = Vector3.zero;
-      var zero2 = Vector3.zero;
-      var zero3 = Vector3.zero;
+      var normal = Vector3.zero;
+      var direction = Vector3.zero;
+      var newNormal = Vector3.zero;
       var vertexCount = customLineRenderer.vertexCount;
       var indexOffset = customLineRenderer.indexOffset;
-      var num3 = customLineRenderer.width * customLineRenderer.widthMultiplier;
-      var zero4 = Vector3.zero;
-      for (var index2 = 0; index2 < vertexCount - 1; ++index2)
+      var width = customLineRenderer.width * customLineRenderer.widthMultiplier;
+      var inflateDirection = Vector3.zero;
+      for (var point = 0; point < vertexCount - 1; ++point)
       {
-        zero2.x = points[index2 + 1].position.x - points[index2].position.x;
-        zero2.y = points[index2 + 1].position.y - points[index2].position.y;
-        zero3.x = zero2.y;
-        zero3.y = -zero2.x;
+        direction.x = points[point + 1].position.x - points[point].position.x;
+        direction.y = points[point + 1].position.y - points[point].position.y;
+        newNormal.x = direction.y;
+        newNormal.y = -direction.x;
         // Each side vector sums the normals of the previous and next segments, giving a mitred
         // width at joints; for point 0 the previous normal is zero.
-        zero4.x = zero1.x + zero3.x;
-        zero4.y = zero1.y + zero3.y;
-        var num2 = Mathf.Sqrt(zero4.x * zero4.x + zero4.y * zero4.y);
-        var num4 = num3 / num2;
+        inflateDirection.x = normal.x + newNormal.x;
+        inflateDirection.y = normal.y + newNormal.y;
+        var inflateLength = Mathf.Sqrt(inflateDirection.x * inflateDirection.x + inflateDirection.y * inflateDirection.y);
+        var newWidth = width / inflateLength;
         if (customLineRenderer.animateSinusoidalGrowFactor > 0.0f)
         {
-          var num5 = (1f + Mathf.Sin(Game.time * 12f + hair.length * (customLineRenderer.randomWidthGrow01 + 1f) - index2)) * 0.5f;
-          num4 *= 0.8f + num5 * customLineRenderer.animateSinusoidalGrowFactor;
+          var wave = (1f + Mathf.Sin(Game.time * 12f + hair.length * (customLineRenderer.randomWidthGrow01 + 1f) - point)) * 0.5f;
+          newWidth *= 0.8f + wave * customLineRenderer.animateSinusoidalGrowFactor;
           customLineRenderer.animateSinusoidalGrowFactor = Mathf.MoveTowards(customLineRenderer.animateSinusoidalGrowFactor, 0.0f, Game.deltaTime);
         }
 
-        zero4.x *= num4;
-        zero4.y *= num4;
-        var index5 = indexOffset + index2 * 2;
-        vertices[index5].x = points[index2].position.x - zero4.x;
-        vertices[index5].y = points[index2].position.y - zero4.y;
-        vertices[index5].z = points[index2].position.z;
-        vertices[index5 + 1].x = points[index2].position.x + zero4.x;
-        vertices[index5 + 1].y = points[index2].position.y + zero4.y;
-        vertices[index5 + 1].z = points[index2].position.z;
-        zero1.x = zero3.x;
-        zero1.y = zero3.y;
+        inflateDirection.x *= newWidth;
+        inflateDirection.y *= newWidth;
+        var vertexIndex = indexOffset + point * 2;
+        vertices[vertexIndex].x = points[point].position.x - inflateDirection.x;
+        vertices[vertexIndex].y = points[point].position.y - inflateDirection.y;
+        vertices[vertexIndex].z = points[point].position.z;
+        vertices[vertexIndex + 1].x = points[point].position.x + inflateDirection.x;
+        vertices[vertexIndex + 1].y = points[point].position.y + inflateDirection.y;
+        vertices[vertexIndex + 1].z = points[point].position.z;
+        normal.x = newNormal.x;
+        normal.y = newNormal.y;
       }
 
-      zero3.x = zero2.y;
-      zero3.y = -zero2.x;
-      var num7 = 1f / Mathf.Sqrt(zero3.x * zero3.x + zero3.y * zero3.y);
-      zero3.x = zero3.x * (num7 * num3);
-      zero3.y = zero3.y * (num7 * num3);
+      newNormal.x = direction.y;
+      newNormal.y = -direction.x;
+      var inverseLength = 1f / Mathf.Sqrt(newNormal.x * newNormal.x + newNormal.y * newNormal.y);
+      newNormal.x = newNormal.x * (inverseLength * width);
+      newNormal.y = newNormal.y * (inverseLength * width);
       // Last vertex pair of the hair, using the final segment's normal.
-      var index6 = (vertexCount - 2) * 2 + 2 + indexOffset;
-      var num8 = vertexCount - 1;
-      vertices[index6].x = points[num8].position.x - zero3.x;
-      vertices[index6].y = points[num8].position.y - zero3.y;
-      vertices[index6].z = points[num8].position.z;
-      ++index6;
-      vertices[index6].x = points[num8].position.x + zero3.x;
-      vertices[index6].y = points[num8].position.y + zero3.y;
-      vertices[index6].z = points[num8].position.z;
+      var lastVertex = (vertexCount - 2) * 2 + 2 + indexOffset;
+      var lastPoint = vertexCount - 1;
+      vertices[lastVertex].x = points[lastPoint].position.x - newNormal.x;
+      vertices[lastVertex].y = points[lastPoint].position.y - newNormal.y;
+      vertices[lastVertex].z = points[lastPoint].position.z;
+      ++lastVertex;
+      vertices[lastVertex].x = points[lastPoint].position.x + newNormal.x;
+      vertices[lastVertex].y = points[lastPoint].position.y + newNormal.y;
+      vertices[lastVertex].z = points[lastPoint].position.z;
       customLineRenderer.hairRenderer.SetDirtyVertices();
       customLineRenderer.hairRenderer.SetDirtyUvs();
       --hair.dirtyFrames;
