@@ -34,10 +34,10 @@ public class HairColor
 		int indexOffset = hair.customLineRenderer.indexOffset;
 		// Two vertices per line point, so the hair's slice of the shared colour array is
 		// indexOffset to indexOffset + vertexCount * 2.
-		int num = indexOffset + hair.customLineRenderer.vertexCount * 2;
+		int endIndex = indexOffset + hair.customLineRenderer.vertexCount * 2;
 		if (serialize)
 		{
-			hairColor.meshColors = new Color32[num - indexOffset];
+			hairColor.meshColors = new Color32[endIndex - indexOffset];
 			for (int i = 0; i < hairColor.meshColors.Length; i++)
 			{
 				hairColor.meshColors[i] = hair.customLineRenderer.hairRenderer.colors[indexOffset + i];
@@ -60,10 +60,10 @@ public class HairColor
 			hairColor.rootToTipGradient.SetKeys(rootToTipGradient.colorKeys, rootToTipGradient.alphaKeys);
 			// Gradient is sampled per vertex; with 10 vertices, k = 5 samples at 0.5, and the tip
 			// vertex samples at 0.9, never 1.
-			int num2 = num - indexOffset;
-			for (int k = 0; k < num2; k++)
+			int vertexCount = endIndex - indexOffset;
+			for (int k = 0; k < vertexCount; k++)
 			{
-				hair.customLineRenderer.hairRenderer.colors[indexOffset + k] = rootToTipGradient.Evaluate((float)k / (float)num2);
+				hair.customLineRenderer.hairRenderer.colors[indexOffset + k] = rootToTipGradient.Evaluate((float)k / (float)vertexCount);
 			}
 		}
 		// Only rootColor is carried in every mode.

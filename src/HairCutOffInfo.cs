@@ -68,8 +68,8 @@ public class HairCutOffInfo
 		{
 			cutIndex = lineRenderer.vertexCount - 2;
 		}
-		int num = cutIndex * 2;
-		int num2 = lineRenderer.vertexCount * 2;
+		int cutVertex = cutIndex * 2;
+		int stripVertexCount = lineRenderer.vertexCount * 2;
 		if (hair.trans == null || lineRenderer.points == null || lineRenderer.hairRenderer == null)
 		{
 			return false;
@@ -86,46 +86,46 @@ public class HairCutOffInfo
 		int indexOffset = lineRenderer.indexOffset;
 		// Vertex count from the cut to the tip; for vertexCount 10 and cutIndex 3, that is 20 - 6
 		// = 14.
-		int num3 = num2 - num;
-		// Kept between 3 and num2 - 1 so a strip of at least one triangle is built;
+		int cutVertexCount = stripVertexCount - cutVertex;
+		// Kept between 3 and stripVertexCount - 1 so a strip of at least one triangle is built;
 		// _numVertsInArray keeps the clamped count, the vertices filled, for colour picking.
-		if (num3 <= 2)
+		if (cutVertexCount <= 2)
 		{
-			num3 = 3;
+			cutVertexCount = 3;
 		}
-		else if (num3 >= num2)
+		else if (cutVertexCount >= stripVertexCount)
 		{
-			num3 = num2 - 1;
+			cutVertexCount = stripVertexCount - 1;
 		}
-		_numVertsInArray = num3;
+		_numVertsInArray = cutVertexCount;
 		// Cut length is the removed share of the hair; 14 of 20 vertices gives 0.7 * length.
-		cutLength = hair.length * ((float)num3 / (float)num2);
+		cutLength = hair.length * ((float)cutVertexCount / (float)stripVertexCount);
 		if (_verts == null)
 		{
-			_verts = new Vector3[num2];
-			_colors = new Color32[num2];
-			_uvs = new Vector2[num2];
-			_uvs2 = new Vector2[num2];
+			_verts = new Vector3[stripVertexCount];
+			_colors = new Color32[stripVertexCount];
+			_uvs = new Vector2[stripVertexCount];
+			_uvs2 = new Vector2[stripVertexCount];
 			// Buffers are sized for the whole hair, so a later cut on the same info can reuse
 			// them.
-			_tris = new List<int>((num2 - 2) * 3);
+			_tris = new List<int>((stripVertexCount - 2) * 3);
 		}
 		if (_tris == null)
 		{
 			return false;
 		}
 		_tris.Clear();
-		int num4 = 0;
-		for (int i = 0; i < num3; i++)
+		int firstVertex = 0;
+		for (int i = 0; i < cutVertexCount; i++)
 		{
-			int num5 = i + indexOffset + num;
-			_verts[i] = vertices[num5];
-			_colors[i] = colors[num5];
-			_uvs[i] = uvs[num5];
-			_uvs2[i] = uvs2[num5];
+			int sourceIndex = i + indexOffset + cutVertex;
+			_verts[i] = vertices[sourceIndex];
+			_colors[i] = colors[sourceIndex];
+			_uvs[i] = uvs[sourceIndex];
+			_uvs2[i] = uvs2[sourceIndex];
 			// Each vertex after the first two closes one triangle of the strip, so the last two
 			// start none.
-			if (i >= num3 - 2)
+			if (i >= cutVertexCount - 2)
 			{
 				continue;
 			}
@@ -133,17 +133,17 @@ public class HairCutOffInfo
 			// way.
 			if (i % 2 != 0)
 			{
-				_tris.Add(num4 + 2);
-				_tris.Add(num4 + 1);
-				_tris.Add(num4);
+				_tris.Add(firstVertex + 2);
+				_tris.Add(firstVertex + 1);
+				_tris.Add(firstVertex);
 			}
 			else
 			{
-				_tris.Add(num4);
-				_tris.Add(num4 + 1);
-				_tris.Add(num4 + 2);
+				_tris.Add(firstVertex);
+				_tris.Add(firstVertex + 1);
+				_tris.Add(firstVertex + 2);
 			}
-			num4++;
+			firstVertex++;
 		}
 		if (_colors.Length > 2)
 		{
