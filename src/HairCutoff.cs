@@ -94,15 +94,15 @@ public class HairCutoff : PoolableBehaviour<HairCutoff>
 	{
 		// The fall curve value is computed but not used for movement.
 		float time = Time.time - _animateStartTime;
-		float num = _fallOffCurve.Evaluate(time);
+		float fallOffFactor = _fallOffCurve.Evaluate(time);
 		_velocity += Vector3.down * _gravity * Time.deltaTime;
-		Vector3 vector = base.transform.position + _velocity * Time.deltaTime;
-		base.transform.position = vector;
+		Vector3 newPosition = base.transform.position + _velocity * Time.deltaTime;
+		base.transform.position = newPosition;
 		// Spin reaches its full angle after one second.
 		base.transform.rotation = _originalRotation * Quaternion.AngleAxis(Mathf.LerpAngle(0f, _rotationAngle, time), Vector3.forward);
 		// Once below y = -2 the strand is hidden, its info released, and the object returned to
 		// the pool.
-		if (vector.y < -2f)
+		if (newPosition.y < -2f)
 		{
 			RemoveMe();
 		}

@@ -44,7 +44,7 @@ public class HairRoots : MasterBehaviour
   /// </summary>
   public void UpdateHairRoots()
   {
-    var flag = spline != null;
+    var hasSpline = spline != null;
     randomSeed = Mathf.Clamp(randomSeed, 0, 100);
     _random = new System.Random(randomSeed);
     rootModifier.SetRandom(ref _random);
@@ -56,20 +56,19 @@ public class HairRoots : MasterBehaviour
     }
     else
     {
-      if (flag)
+      if (hasSpline)
         spline.UpdateSpline(false);
       // Scatter is applied only with a spline and a non-zero range.
-      var flag2 = rootModifier.applyScatter && rootModifier.scatterAmount != Vector2.zero && flag;
+      var applyScatter = rootModifier.applyScatter && rootModifier.scatterAmount != Vector2.zero && hasSpline;
       for (var index = 0; index < hairRoots.Length; ++index)
       {
         var hairInfo = hairRoots[index];
-        var position = !flag ? transform.position : RootPositionOnSpline(index);
-        var rotation = !flag ? transform.rotation : RootRotationOnSpline(index);
-        if (flag2)
+        var position = !hasSpline ? transform.position : RootPositionOnSpline(index);
+        var rotation = !hasSpline ? transform.rotation : RootRotationOnSpline(index);
+        if (applyScatter)
         {
           // Pushes the root along its own up axis by the scatter distance.
-          var rhs = rotation * Vector3.up * RootScatterOnSpline(index);
-          position += rhs;
+          position += rotation * Vector3.up * RootScatterOnSpline(index);
         }
 
         var hairTransform = hairInfo.transform;
@@ -120,10 +119,10 @@ public class HairRoots : MasterBehaviour
 
   private Quaternion RootRotationOnSpline(int index)
   {
-    var quaternion = Quaternion.Euler(rootModifier.eulerRotationOffset);
+    var offsetRotation = Quaternion.Euler(rootModifier.eulerRotationOffset);
     if (rootModifier.rotationModifierType == RootModifierType.SplineVelocity)
-      return Quaternion.LookRotation(spline.GetVelocity(IndexToTime(index)), rootModifier.rootUp) * quaternion;
-    return quaternion;
+      return Quaternion.LookRotation(spline.GetVelocity(IndexToTime(index)), rootModifier.rootUp) * offsetRotation;
+    return offsetRotation;
   }
 
   private float RootScatterOnSpline(int index)

@@ -34,9 +34,9 @@ public class RootModifier
   /// </summary>
   public float EvaluateWidth(float t)
   {
-    var time = splineWidthMultiplier.Evaluate(t);
-    var num = Random(randomWidthMultiplierRange.x, randomWidthMultiplierRange.y);
-    return baseWidth * time * num;
+    var curveMultiplier = splineWidthMultiplier.Evaluate(t);
+    var randomMultiplier = Random(randomWidthMultiplierRange.x, randomWidthMultiplierRange.y);
+    return baseWidth * curveMultiplier * randomMultiplier;
   }
 
   public float Random(float min, float max)
