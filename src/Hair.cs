@@ -159,9 +159,9 @@ public class Hair : MonoBehaviour
 					if (currP.x != 0 || currP.y != 0) {
 						for (int u = 0; u < count; u++) {
 							if (i != u) {
-								float num = (sum - lastDist);
+								float numerator = (sum - lastDist);
 								float denom = (dist - lastDist);
-								dest = dest * (num) / (denom);
+								dest = dest * (numerator) / (denom);
 							}
 							// Once a factor makes the weight zero, the product stays zero, so the
 							// rest of the loop is skipped.
@@ -418,11 +418,11 @@ public class Hair : MonoBehaviour
 			}	
 			if (hairType == HairTypeEnum.Afro && i >= 2) {
 				if (l < 0.2f * effectiveLength) {
-					// i2 is 0 at 20% of maxLength and 1 at 40%. Lerp clamps it, so short afro
+					// stretchFactor is 0 at 20% of maxLength and 1 at 40%. Lerp clamps it, so short afro
 					// segments are left alone below 20% and fully stretched to 0.2 of the length
 					// from 40% on.
-					float i2 = (length - maxLength * 0.2f) / (maxLength * 0.2f);
-					p [i + 1] = p [i] + ((p [i + 1] - p [i]) * Mathf.Lerp (1, 0.2f * effectiveLength / l, i2));
+					float stretchFactor = (length - maxLength * 0.2f) / (maxLength * 0.2f);
+					p [i + 1] = p [i] + ((p [i + 1] - p [i]) * Mathf.Lerp (1, 0.2f * effectiveLength / l, stretchFactor));
 
 				}
 			}

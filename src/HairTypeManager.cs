@@ -144,9 +144,9 @@ public class HairTypeManager : MonoBehaviour
 			}
 			if (setHaircutOffInfo)
 			{
-				bool gotació = cutOffInfo.SetHairCutOffInfo(h, cutDirection, startIndex);
+				bool filled = cutOffInfo.SetHairCutOffInfo(h, cutDirection, startIndex);
 				// On failure the entry is freed again, so a failed cut does not leak it from the pool.
-				if (!gotació)
+				if (!filled)
 				{
 					cutOffInfo.isFree = true;
 				}
