@@ -595,7 +595,7 @@ public class Hair : MonoBehaviour
 					countOfParticlesSimilarParticleInSameHair++;
 				}
 			}
-			if (countOfParticlesSimilarParticleInSameHair < 4) {
+			if (countOfParticlesSimilarParticleInSameHair < HairAttachedParticlesManager.maxParticlesPerIndex) {
 				particleInfo = RootBehaviour<Game>.Instance.hairAttachedParticlesManager.GetParticleInfo (this, index, uvStartEnd, descriptor);
 			}
 		}

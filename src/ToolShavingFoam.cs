@@ -122,7 +122,7 @@ public class ToolShavingFoam : Tool
 	/// </summary>
 	private bool Foam(Hair hair, Vector3 touchWorldPos)
 	{
-		if (hair.particleInfo == null && hair.attachedParticles.Count < hair.hairPointsCount * 4)
+		if (hair.particleInfo == null && hair.attachedParticles.Count < hair.hairPointsCount * HairAttachedParticlesManager.maxParticlesPerIndex)
 		{
 			var toucPos = (Vector2)hair.trans.InverseTransformPoint(touchWorldPos);
 
