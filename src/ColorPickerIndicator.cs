@@ -117,9 +117,9 @@ public class ColorPickerIndicator : MonoBehaviour
 
     protected void UpdateTargetPosition(Vector3 targetPos)
     {
-        var _dist = 0f;
-        var _CenterRay = _mainCam.ScreenPointToRay(_mainCam.WorldToScreenPoint(targetPos));
-        _interactionPlane.Raycast(_CenterRay, out _dist);
-        _targetPosition = _CenterRay.GetPoint(_dist);
+        var distance = 0f;
+        var centerRay = _mainCam.ScreenPointToRay(_mainCam.WorldToScreenPoint(targetPos));
+        _interactionPlane.Raycast(centerRay, out distance);
+        _targetPosition = centerRay.GetPoint(distance);
     }
 }

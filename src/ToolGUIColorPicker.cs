@@ -174,12 +174,12 @@ public class ToolGUIColorPicker : ToolGUI
 					if(!_colorPickerPendingToOpen)
 					{
 						// Clamp touch position in within color picker bounds
-						float zz = _colorPickerBounds.center.z;
-						Vector3 touchPos = _touch.ScreenPositionAtZ(zz);
+						float pickerZ = _colorPickerBounds.center.z;
+						Vector3 touchPos = _touch.ScreenPositionAtZ(pickerZ);
 						float cX = Mathf.Clamp(touchPos.x, _colorPickerBounds.min.x, _colorPickerBounds.max.x);
 						float cY = Mathf.Clamp(touchPos.y, _colorPickerBounds.min.y, _colorPickerBounds.max.y);
 
-						colorPickerIndicator.OnTouchUpdate(new Vector3(cX, cY, zz));
+						colorPickerIndicator.OnTouchUpdate(new Vector3(cX, cY, pickerZ));
 						
 						float offCenterX = cX - _colorPickerBounds.min.x;
 						float offCenterY = cY - _colorPickerBounds.min.y;
