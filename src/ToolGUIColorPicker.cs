@@ -220,8 +220,7 @@ public class ToolGUIColorPicker : ToolGUI
 						_colorManager.SelectColor(selectedGradient);
 
 						Vector2 newPickerPos = new Vector2(cX, cY);
-						var aux = newPickerPos - _prevPickerPos;
-						float speedSqr = aux.sqrMagnitude;
+						float speedSqr = (newPickerPos - _prevPickerPos).sqrMagnitude;
 						// Squared movement in world units per frame, scaled up; a move of 0.001
 						// gives 1.5 and 0.003 gives 13.5, above the threshold of 10 below.
 						float animateStep = speedSqr * 1500000;

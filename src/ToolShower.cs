@@ -44,8 +44,7 @@ public class ToolShower : Tool
 			return;
 		}
 
-		var touchWorldPos = action.touchWorldPos;
-		this._touchWorldPos = touchWorldPos;
+		this._touchWorldPos = action.touchWorldPos;
 
 		for (int i = 0; i < this.character.characterHairs.hairCount; i++)
 		{
