@@ -207,8 +207,7 @@ public class ToolGUIColorPicker : ToolGUI
 						float topToBottomPercentage = Mathf.Clamp01((tmpInputPosY - colorRow * 0.5f)/0.5f);
 						// The last argument cycles from 0 to 0.5 once per second, so the lead
 						// colour shimmers while held.
-						Color sampeledColor = colors.SampleColorAt(colorColumn, colorRow, topToBottomPercentage, Mathf.Lerp(0,0.5f, (Time.time * 1f)%1));
-						_colors[0] = sampeledColor;
+						_colors[0] = colors.SampleColorAt(colorColumn, colorRow, topToBottomPercentage, Mathf.Lerp(0,0.5f, (Time.time * 1f)%1));
 
 						for(int i = 0; i < _colorKeys.Length; i++)
 						{
