@@ -174,12 +174,12 @@ public class ToolGUIColorPicker : ToolGUI
 					if(!_colorPickerPendingToOpen)
 					{
 						// Clamp touch position in within color picker bounds
-						float zz = _colorPickerBounds.center.z;
-						Vector3 touchPos = _touch.ScreenPositionAtZ(zz);
+						float pickerZ = _colorPickerBounds.center.z;
+						Vector3 touchPos = _touch.ScreenPositionAtZ(pickerZ);
 						float cX = Mathf.Clamp(touchPos.x, _colorPickerBounds.min.x, _colorPickerBounds.max.x);
 						float cY = Mathf.Clamp(touchPos.y, _colorPickerBounds.min.y, _colorPickerBounds.max.y);
 
-						colorPickerIndicator.OnTouchUpdate(new Vector3(cX, cY, zz));
+						colorPickerIndicator.OnTouchUpdate(new Vector3(cX, cY, pickerZ));
 						
 						float offCenterX = cX - _colorPickerBounds.min.x;
 						float offCenterY = cY - _colorPickerBounds.min.y;
@@ -207,8 +207,7 @@ public class ToolGUIColorPicker : ToolGUI
 						float topToBottomPercentage = Mathf.Clamp01((tmpInputPosY - colorRow * 0.5f)/0.5f);
 						// The last argument cycles from 0 to 0.5 once per second, so the lead
 						// colour shimmers while held.
-						Color sampeledColor = colors.SampleColorAt(colorColumn, colorRow, topToBottomPercentage, Mathf.Lerp(0,0.5f, (Time.time * 1f)%1));
-						_colors[0] = sampeledColor;
+						_colors[0] = colors.SampleColorAt(colorColumn, colorRow, topToBottomPercentage, Mathf.Lerp(0,0.5f, (Time.time * 1f)%1));
 
 						for(int i = 0; i < _colorKeys.Length; i++)
 						{
@@ -220,8 +219,7 @@ public class ToolGUIColorPicker : ToolGUI
 						_colorManager.SelectColor(selectedGradient);
 
 						Vector2 newPickerPos = new Vector2(cX, cY);
-						var aux = newPickerPos - _prevPickerPos;
-						float speedSqr = aux.sqrMagnitude;
+						float speedSqr = (newPickerPos - _prevPickerPos).sqrMagnitude;
 						// Squared movement in world units per frame, scaled up; a move of 0.001
 						// gives 1.5 and 0.003 gives 13.5, above the threshold of 10 below.
 						float animateStep = speedSqr * 1500000;
