@@ -372,18 +372,18 @@ public class HairRenderer : MasterBehaviour
 
         // Shifts the whole hair back along its initial direction; beards use half, mustaches none,
         // afros 10% more.
-        var shadowOffset = rootDirection * 0.04f;
+        var backOffset = rootDirection * 0.04f;
         if (hair.isBeard)
-          shadowOffset *= 0.5f;
+          backOffset *= 0.5f;
         else if (hair.isMustache)
-          shadowOffset *= 0.0f;
+          backOffset *= 0.0f;
         if (hair.hairType == HairTypeEnum.Afro)
-          shadowOffset *= 1.1f;
+          backOffset *= 1.1f;
         var depthFactor = 0.0011f;
         if (hair.isShaved)
           depthFactor = 0.0f;
-        position.x -= shadowOffset.x;
-        position.y -= shadowOffset.y;
+        position.x -= backOffset.x;
+        position.y -= backOffset.y;
         // Depth grows along the hair so later points sit further along z; shaved hair stays flat.
         position.z = point * depthFactor * hair.length;
         if (isBraid)
